@@ -1,0 +1,6 @@
+internal delegate void ExporterFunc(object obj, JsonWriter writer);
+public delegate void ExporterFunc<T>(T obj, JsonWriter writer);
+
+internal delegate object ImporterFunc(object input);
+
+public delegate TValue ImporterFunc<TJson, TValue>(TJson input);

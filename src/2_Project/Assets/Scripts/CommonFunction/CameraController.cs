@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum CameraMoveType
+    {
+        None = 0,
+        EnterHole,
+        EnterBridge,
+        Exit
+    };

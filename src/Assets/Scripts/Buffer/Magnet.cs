@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Magnet : Buffer 
+{
+    public override BufferType GetBufferType()
+    {
+        return BufferType.BUF_MAGNET;
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// 主角数据
+/// </summary>
+public class MasterData : PlayerData
+{
+
+}

@@ -1,0 +1,7 @@
+public class PlayerRankNode
+{
+    public uint AccountID;
+    public float fDistance;
+    public byte DisConnectIndex;
+    public bool isElimination = false;
+}

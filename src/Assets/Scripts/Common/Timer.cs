@@ -1,0 +1,1 @@
+public delegate void RoadDataEvent<T>(T v);

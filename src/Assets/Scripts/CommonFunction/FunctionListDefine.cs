@@ -1,0 +1,7 @@
+using System;
+
+[Flags]
+public enum FunctionList
+{
+    FUNC_DEFENSE_GEARBOX = 1 << 0,
+}

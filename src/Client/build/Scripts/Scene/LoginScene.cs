@@ -1,0 +1,79 @@
+using UnityEngine;
+
+public class LoginScene : Scene
+{
+    private GameObject mShowObj;                                                        //播放视频动画对象
+    private GameObject m_LoginMainCamera;                                               //登录摄影机
+
+   
+
+    public LoginScene()
+        : base()
+    {
+    }
+
+    string s_strLoginMainCameraPreafab = "UI/Prefabs/LoginMainCamera";
+    string s_strUIPreafab = "UI/Prefabs/LoginUI";
+
+
+    //场景物体
+    GameObject m_MapObject = null;                                                        //整个场景物体（暂时用大厅）
+    string s_strMapPreafab = "Scene/Prefabs/HallMap";                                   //场景物体预设
+
+    public override void Create()
+    {
+        base.Create();
+        m_MapObject = Utility.CreateGameObjectFromPrefab(s_strMapPreafab);
+        if (m_MapObject != null)
+        {
+            m_MapObject.transform.parent = m_SceneObject.transform;
+            m_MapObject.SetActive(false);
+        }
+        SceneManager.Instance().ShowLoadingUI(false);
+
+        m_LoginMainCamera = Utility.CreateGameObjectFromPrefab(s_strLoginMainCameraPreafab);
+
+        //登录界面的背景音乐在创建时就播放
+        AudioMgr.Instance().PlayBackGroundMusic(AudioType.AD_BACKGROUND);
+        
+        //判断是不是动画
+        if (PlayerPrefs.HasKey("ShowAnimationKey"))
+        {
+            CreateLoginUI();
+            //同步时间
+            TimeManager.Instance().StopSync();
+        }
+        else
+        {
+            mShowObj = Utility.CreateGameObjectFromPrefab("UI/Prefabs/Animation");
+            if (mShowObj != null)
+            {
+                MovieController movieController = mShowObj.GetComponent<MovieController>();
+                if (null != movieController)
+                {
+                    movieController.InitData(m_MapObject);
+                }
+            }
+        }
+    }
+
+    void CreateLoginUI()
+    {
+        SceneManager.Instance().ShowWaitingUI(false);
+        GameObject uiGameObject = Utility.CreateGameObjectFromPrefab(s_strUIPreafab);
+        if (uiGameObject != null)
+        {
+            LoginModel loginModel = uiGameObject.transform.FindChild("LoginModel").GetComponent<LoginModel>();
+            if (null != loginModel)
+            {
+                loginModel.InitMapObject(m_MapObject);
+            }
+        }
+    }
+
+	public override void Destroy()
+	{
+        CharacterManager.Instance().DestroyOtherPlayer(10000);
+        CharacterManager.Instance().DestroyOtherPlayer(20000);       
+    }
+}

@@ -1,0 +1,7 @@
+public class StageData
+{
+    public ushort nStageID;
+    public byte nStageState;
+    public byte nStageStars;
+    public byte nStageRank;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class KbossScoreItem : MonoBehaviour
+{
+	public void OnTweenEnd()
+	{
+		gameObject.SetActive(false);
+	}
+}

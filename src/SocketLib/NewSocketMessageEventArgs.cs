@@ -1,0 +1,10 @@
+using System;
+
+public class NewSocketMessageEventArgs : EventArgs
+{
+	public SocketPackage Message
+	{
+		get;
+		set;
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Net.Sockets;
+
+public class SocketErrorEventArgs : EventArgs
+{
+	public SocketError SocketError
+	{
+		get;
+		set;
+	}
+}

@@ -1,0 +1,5 @@
+public class SocketPackage
+{
+	public uint Protocol;
+	public byte[] Data;
+}

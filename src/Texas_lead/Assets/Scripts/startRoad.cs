@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class startRoad : MonoBehaviour {
+	void Awake()
+   {
+        Debug.Log("startRoad");
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class RoadFlyHeight : MonoBehaviour 
+{
+	void OnEnable()
+	{
+		RoadManager.Instance().SetFlyHeight(transform.localPosition.y);
+	}
+}

@@ -1,0 +1,9 @@
+public class Robot : Player
+{
+    public Robot() { }
+
+    public override CharacterType GetCharaterType()
+    {
+        return CharacterType.ROBOT;
+    }
+}
