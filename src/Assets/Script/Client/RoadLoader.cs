@@ -5,7 +5,6 @@ using System.Xml;
 using System.Collections;
 using System.Collections.Generic;
 
-public delegate void ObjectLoaded(string strName,object obj);
 
 public class RoadLoader : MonoBehaviour
 {

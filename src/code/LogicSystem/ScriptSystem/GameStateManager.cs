@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-public delegate void RoadDataEvent<T>(T t);
 
 public class GameStateManager : BaseStateManager 
 {

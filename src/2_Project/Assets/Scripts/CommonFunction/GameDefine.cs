@@ -202,11 +202,6 @@ public enum OpenMallUIType
     OPEN_PACK,
 };
 
-public enum OpenUpgradeUIBeforeUIType
-{
-    OPEN_UPGRADE_HALL = 0,
-    OPEN_UPGRADE_BACK,
-};
 
 [Flags]
 public enum POINT_BUFF

@@ -5,45 +5,6 @@ using System.Xml;
 using System.IO;
 using System;
 
-public delegate void ShopMgrDataEvent<T>(T data);
-
-public class ShopItem
-{
-    public uint mItemID;
-    public uint mImageID;
-    public EItemType mItemType;
-    public bool mUsing;
-    public int mRebeat;
-    public uint mShowType;
-    public byte mSex;
-}
-
-public class CardItem
-{
-    public uint mItemID;
-    public int mImageID;
-    public EItemType mItemType;
-    public byte mCardType;  //1 武器 2 装饰 3 每日
-    public int mRebeat;
-    public uint mShowType;
-    public byte mSex;
-    public bool mUsing;
-};
-public enum ShopItemType
-{
-    SHOP_ITEM_EXPIRE = 1,
-    SHOP_ITEM_SEVEN = SHOP_ITEM_EXPIRE + 1,
-    SHOP_ITEM_FIRTEEN = SHOP_ITEM_SEVEN + 1,
-    SHOP_ITEM_THIRDTY = SHOP_ITEM_FIRTEEN + 1,
-    SHOP_ITEM_FOREVER = SHOP_ITEM_THIRDTY + 1,
-}
-
-public class ShopItemTimeTypeCfg
-{
-    public ShopItemType mType;
-    public int mTime;
-    public int mRebeat;
-};
 
 public class ShopManager : MonoBehaviour
 {
