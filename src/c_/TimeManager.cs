@@ -42,7 +42,7 @@ public class TimeManager : MonoBehaviour
     //同步客户端时间
     public void SendTimeSync()
     {       
-        SocketMessage.SendBegin("login", (int)MSGID.CS_SYNC_TIME);
+        SocketMessage.SendBegin("login", (int)PROTOCOL.CS_REQUEST_SERVER_TIME);
         SocketMessage.SendFloat(Time.realtimeSinceStartup);
         SocketMessage.SendEnd();
     }
@@ -132,7 +132,7 @@ public class TimeManager : MonoBehaviour
         if (!m_isSendError)
         {
             m_isSendError = true;
-            SocketMessage.SendBegin("login", (int)MSGID.CS_SYSERR_REPORT);
+            SocketMessage.SendBegin("login", (int)PROTOCOL.CS_DETECT_GEARBOX);
             SocketMessage.SendByte(reason);
             SocketMessage.SendEnd();
         }
@@ -227,7 +227,7 @@ public class TimeManager : MonoBehaviour
 		if(mMaster == null)	
 			return;
 		
-		SocketMessage.SendBegin("login",(int)MSGID.CS_GET_TIME);
+		SocketMessage.SendBegin("login",(int)PROTOCOL.CS_REQUEST_TIME);
 		SocketMessage.SendUint(mMaster.GetAccountID());
 		SocketMessage.SendEnd();
 

@@ -127,7 +127,7 @@ public class SkillUIMessageBox : MonoBehaviour
 
     private void CS_UPDATE_SKILL(uint accountId, ushort skillid)
     {
-        SocketMessage.SendBegin("login", (ushort)CSOpcode.LGROPC_C2S_UPGRADE_SKILL);
+        SocketMessage.SendBegin("login", (ushort)PROTOCOL.CS_UPDATE_SKILL);
         SocketMessage.SendUint(accountId);
         SocketMessage.SendShort((short)skillid);
         SocketMessage.SendEnd();
@@ -262,14 +262,14 @@ public class SkillUIMessageBox : MonoBehaviour
     }
     private void CS_BUY_MYSTICSTONE(uint accountId, ushort num)
     {
-        SocketMessage.SendBegin("login", (ushort)CSOpcode.LGROPC_C2S_BUY_MYSTICSTONE);
+        SocketMessage.SendBegin("login", (ushort)PROTOCOL.CS_BUY_MYSTICSTONE);
         SocketMessage.SendUint(accountId);
         SocketMessage.SendShort((short)num);
         SocketMessage.SendEnd();
     }
     private void CS_OPEN_MYSTICSTONE2(uint accountId)
     {
-        SocketMessage.SendBegin("login", (ushort)CSOpcode.LGROPC_C2S_OPEN_MYSTICSTONE2);
+        SocketMessage.SendBegin("login", (ushort)PROTOCOL.CS_OPEN_MYSTICSTONE2);
         SocketMessage.SendUint(accountId);
         SocketMessage.SendEnd();
     }

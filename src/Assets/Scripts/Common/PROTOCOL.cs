@@ -234,6 +234,7 @@ public enum PROTOCOL : ushort
 
     SC_CP_CONFIG,                       //副本数据
     SC_ACTIVATION_KEY,                  //兑换码返回结果
+    SC_LOAD_GAME_SCENE,                 //通知客户端加载游戏场景（各玩家跑道与起跑位置）
 
 
     CS_321GO_CDSTAR = 20179,            //第一次321Go之时的体力更新

@@ -159,7 +159,7 @@ public class PVEGameScene : Scene
         {
             result = 1;
         }
-        SocketMessage.SendBegin("login", (uint)MSG.CS_PVEOVER);
+        SocketMessage.SendBegin("login", (uint)PROTOCOL.CS_GAME_OVER_PVE);
         SocketMessage.SendUint(m_master.GetAccountID());
         SocketMessage.SendUint(m_master.GetMasterCurRoomID());
         SocketMessage.SendUint(30);
@@ -223,7 +223,7 @@ public class PVEGameScene : Scene
         uint roomID = CharacterManager.Instance().GetMaster().GetMasterCurRoomID();
         if (roomID > 0)
         {
-            SocketMessage.SendBegin("login", (uint)(MSG.CS_LODING_READY));
+            SocketMessage.SendBegin("login", (uint)(PROTOCOL.CS_LODING_READY));
             SocketMessage.SendUint(CharacterManager.Instance().GetMaster().GetAccountID());
             SocketMessage.SendUint(roomID);
             SocketMessage.SendEnd();
@@ -240,7 +240,7 @@ public class PVEGameScene : Scene
         {
             m_stateManager.m_GameState = GameState.PVECRASH;
 
-            SocketMessage.SendBegin("login", (uint)MSG.CS_PVEOVER);
+            SocketMessage.SendBegin("login", (uint)PROTOCOL.CS_GAME_OVER_PVE);
             SocketMessage.SendUint(CharacterManager.Instance().GetMaster().GetAccountID());
             SocketMessage.SendUint(CharacterManager.Instance().GetMaster().GetMasterCurRoomID());
             SocketMessage.SendUint((uint)m_passTime);
@@ -259,7 +259,7 @@ public class PVEGameScene : Scene
             //获得通关花费的时间
             int spendTime = m_passTime - m_surplusTime;
 
-            SocketMessage.SendBegin("login", (uint)MSG.CS_PVEOVER);
+            SocketMessage.SendBegin("login", (uint)PROTOCOL.CS_GAME_OVER_PVE);
             SocketMessage.SendUint(CharacterManager.Instance().GetMaster().GetAccountID());
             SocketMessage.SendUint(CharacterManager.Instance().GetMaster().GetMasterCurRoomID());
             SocketMessage.SendUint((uint)spendTime);

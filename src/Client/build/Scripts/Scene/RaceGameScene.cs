@@ -239,7 +239,7 @@ public class RaceGameScene : Scene
         uint roomID = CharacterManager.Instance().GetMaster().GetMasterCurRoomID();
         if (roomID > 0)
         {
-            SocketMessage.SendBegin("login", (uint)(MSG.CS_LODING_READY));
+            SocketMessage.SendBegin("login", (uint)(PROTOCOL.CS_LODING_READY));
             SocketMessage.SendUint(CharacterManager.Instance().GetMaster().GetAccountID());
             SocketMessage.SendUint(roomID);
             SocketMessage.SendEnd();

@@ -332,7 +332,7 @@ public class FirstPay : MonoBehaviour
         {            
             if (mTMaster.bFirstRechargeGive == 0)
             {               
-                SocketMessage.SendBegin("login", (uint)NetMsgDefine.CS_GETFIRSTRECHARGEGIVE);
+                SocketMessage.SendBegin("login", (uint)PROTOCOL.CS_FRIST_RECHAGE_REWARD_REQUEST);
                 SocketMessage.SendUint(mTMaster.GetAccountID());
                 SocketMessage.SendEnd();
 

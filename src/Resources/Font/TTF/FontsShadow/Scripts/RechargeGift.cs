@@ -185,7 +185,7 @@ public class RechargeGift : MonoBehaviour
     {
         if (bCanGetRechargeGift)
         {
-            SocketMessage.SendBegin("login", (uint)NetMsgDefine.CS_GET_RECHARGE_AWARD);
+            SocketMessage.SendBegin("login", (uint)PROTOCOL.CS_RECEIVE_FEEDBACK_DATA);
             SocketMessage.SendUint(CharacterManager.Instance().GetMaster().GetAccountID());
             SocketMessage.SendEnd();
             //在实际收到领取返回消息后才做界面刷新,禁用返回按钮

@@ -65,7 +65,7 @@ public class DeleteFriend : MonoBehaviour
         Friend friend = CharacterManager.Instance().GetMaster().GetFriendData(mstrName);
         if (null != friend)
         {
-            SocketMessage.SendBegin("login", (uint)NetMsgDefine.CS_MS_DELFRIEND);
+            SocketMessage.SendBegin("login", (uint)PROTOCOL.CS_DEL_PLAYERFRIEND);
             SocketMessage.SendUint(CharacterManager.Instance().GetMaster().GetAccountID());
             SocketMessage.SendString(mstrName);
             SocketMessage.SendEnd();
