@@ -48,7 +48,7 @@ public class ShowCharm : MonoBehaviour
         int nRandCharacterNum = UnityEngine.Random.Range(0, 100);
         
         int nIndex = nRandCharacterNum % 3;
-        if (bSex == (byte)ENTITY_SEX.SEX_MALE)
+        if (bSex == (byte)SEX.MALE)
         {//男性
             switch(nIndex)
             {

@@ -109,9 +109,9 @@ public class TimeManager : MonoBehaviour
         {
             if (OnTimeErrorFind != null)
             {
-                OnTimeErrorFind((int)DetectErrorState.ERR_STATE_2);
+                OnTimeErrorFind((int)GEARBOX_REASON.REASON_SPEED_UP);
             } 
-            CS_DETECT_GEARBOX((byte)DetectErrorState.ERR_STATE_2);
+            CS_DETECT_GEARBOX((byte)GEARBOX_REASON.REASON_SPEED_UP);
             return true;
         }
             
@@ -119,9 +119,9 @@ public class TimeManager : MonoBehaviour
         {
             if (OnTimeErrorFind != null)
             {
-                OnTimeErrorFind((int)DetectErrorState.ERR_STATE_3);
+                OnTimeErrorFind((int)GEARBOX_REASON.REASON_SPEED_DOWN);
             }
-            CS_DETECT_GEARBOX((byte)DetectErrorState.ERR_STATE_3);
+            CS_DETECT_GEARBOX((byte)GEARBOX_REASON.REASON_SPEED_DOWN);
             return true;
         }
         return false;

@@ -309,7 +309,7 @@ public class SocketMessageDispatcher
         {
             loginModel.OnLoginReturnInfo(ucResult);
         }
-        if (ucResult == (byte)ServerReturnMsg.RETMSG_ACCOUNT_IS_ONLINE)
+        if (ucResult == (byte)INFOTYPE.RETURN_DISPLACE_ACCOUNT)
         {
             MessageBoxUIShowMgr.Instance().ShowAccountReplaced();
         }
@@ -465,7 +465,7 @@ public class SocketMessageDispatcher
                 GuideManager.Instance().SetPrefKey(nAccountID, nLevel);
                 if (nLevel == 1)
                 {
-                    m.nGameMode = (int)GameMode.GMODE_GUIDE;  // 不适用道具和技能
+                    m.nGameMode = (int)GameMode.GAME_MODE_GUIDE;  // 不适用道具和技能
                     GuideManager.Instance().StartGuide();
                 }
                 else
@@ -544,7 +544,7 @@ public class SocketMessageDispatcher
         }
 
         master.SetMaterLayer(strLayer);
-        if (ucGameMode == (int)GameMode.GMODE_SINGLE)    // 单人匹配
+        if (ucGameMode == (int)GameMode.GAME_MODE_SPEED_ONE)    // 单人匹配
         {
             RoadManager.Instance().GenerateSingleMatchRoadIDs();
         }
@@ -565,7 +565,7 @@ public class SocketMessageDispatcher
         {
             pair.Value.UpdatePlayerLoadState(false);
         }
-        if (ucGameMode == (int)GameMode.GMODE_MULTIPLAYER)
+        if (ucGameMode == (int)GameMode.GAME_MODE_SPEED_MULTI || ucGameMode == (int)GameMode.GAME_MODE_ITEM_MULTI)
         {
             if (uiMutiPeopleGameNumber == 0)
             {
@@ -576,7 +576,7 @@ public class SocketMessageDispatcher
                 master.isFristMutiPeopleGame = false;
             }
         }
-        if (ucGameMode == (int)GameMode.GMODE_SINGLE || ucGameMode == (int)GameMode.GMODE_PVE_SINGLE)
+        if (ucGameMode == (int)GameMode.GAME_MODE_SPEED_ONE || ucGameMode == (int)GameMode.GAME_MODE_PVE_ONE)
         {
             SocketMessage.SendBegin("login", 20026u);
             SocketMessage.SendUint(master.GetAccountID());
@@ -1672,7 +1672,7 @@ public class SocketMessageDispatcher
             CharGameController ctrl =CharacterManager.Instance().GetMaster().GetController() as CharGameController;
             if (ctrl != null)
             {
-                if (CharacterManager.Instance().GetMaster().nGameMode == (int)GameMode.GMODE_SINGLE)
+                if (CharacterManager.Instance().GetMaster().nGameMode == (int)GameMode.GAME_MODE_SPEED_ONE)
                 {
                     if (ctrl.m_MainState != MainState.Crash)
                     {
@@ -2988,7 +2988,7 @@ public class SocketMessageDispatcher
 
     public static void OnGetMapIDs(byte[] data, MonoBehaviour script)
     {
-        if (CharacterManager.Instance().GetMaster().nGameMode == (int)GameMode.GMODE_SINGLE)
+        if (CharacterManager.Instance().GetMaster().nGameMode == (int)GameMode.GAME_MODE_SPEED_ONE)
         {
             Debug.LogError("Error - single speed mode should not receive map id!");
             return;

@@ -91,7 +91,7 @@ public class FallMonster : MonoBehaviour
 
 	private bool GuideTest()
 	{
-		if (m_nGameMode == ((byte)GAMEMODE.GAMEMODE_FINALBOSS))
+		if (m_nGameMode == ((byte)GameMode.GAME_MODE_GUIDE))
 		{
 			if (m_rc != null)
 			{

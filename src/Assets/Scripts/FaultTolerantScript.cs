@@ -48,7 +48,7 @@ public class FaultTolerantScript : MonoBehaviour
 				Master master = character as Master;
 				if (master != null)
 				{
-					if (master.nGameMode == (byte)(GAMEMODE.GAMEMODE_FINALBOSS))
+					if (master.nGameMode == (byte)(GameMode.GAME_MODE_GUIDE))
 					{
 						MasterGameController rb = master.gameObject.GetComponent<MasterGameController>();
 						if (rb != null)

@@ -39,7 +39,7 @@ public class GameCamera : BaseCameraManager
     {
         base.onMasterMainStateChange(state);
 
-        if (state == MainState.Run)
+        if (state == MainState.Stop)
         {
             if (m_rc != null && m_rc.m_isWin == false && m_isUseGuideArray == false)
             {

@@ -47,12 +47,12 @@ public class GameScene : Scene
 				RoadManager.Instance().LoadPriseRoad(0);
 				RoadManager.Instance().LoadPriseRoad(1);
         }
-        else if(masterModel.nGameMode == (byte)MasterGameMode.GAME_MODE_GUIDE)
+        else if(masterModel.nGameMode == (byte)GameMode.GAME_MODE_GUIDE)
         {
             string stepName = GuideManager.Instance().m_CurrentStep;
             RoadManager.Instance().SetGuidIDs(stepName);
         }
-        else if(masterModel.nGameMode == (byte)MasterGameMode.GAME_MODE_SINGLE)
+        else if(masterModel.nGameMode == (byte)GameMode.GAME_MODE_SPEED_ONE)
         {
 				RoadManager.Instance().LoadPriseRoad(0);
 				RoadManager.Instance().LoadPriseRoad(1);
@@ -77,7 +77,7 @@ public class GameScene : Scene
 
             setCharacterCamera(master, "Hero0");
             setCharacterCamera(robotModel, "Hero1");
-            master.nGameMode = (byte)MasterGameMode.GAME_MODE_GUIDE;
+            master.nGameMode = (byte)GameMode.GAME_MODE_GUIDE;
             //work out the first team of roads for guidence
             string stepName = GuideManager.Instance().m_CurrentStep;
             RoadManager.Instance().SetGuidIDs(stepName);
@@ -447,8 +447,8 @@ public class GameScene : Scene
 	/// <param name="bGameMode">B game mode.</param>
     public void OnInitGameUI(byte bGameMode)
 	{
-        if (GameMode.GAME_MODE_SINGLE == bGameMode || GameMode.GAME_MODE_10_MULITY == bGameMode ||
-            GameMode.GAME_MODE_RB == bGameMode || GameMode.GAME_MODE_GUIDE == bGameMode || GameMode.GAME_MODE_SINGLE_MATCH == bGameMode)
+        if ((byte)GameMode.GAME_MODE_SPEED_ONE == bGameMode || (byte)GameMode.GAME_MODE_SPEED_MULTI == bGameMode ||
+            (byte)GameMode.GAME_MODE_ITEM_MULTI == bGameMode || (byte)GameMode.GAME_MODE_GUIDE == bGameMode || (byte)GameMode.GAME_MODE_TEST == bGameMode)
         {
             m_GameUI = Utility.CreateGameObjectFromPrefab(s_strGameUIPreafab);
             if (m_GameUI != null)
@@ -464,7 +464,7 @@ public class GameScene : Scene
                 }
 
                 // Guide UI
-                if (GameMode.GAME_MODE_GUIDE == bGameMode)
+                if ((byte)GameMode.GAME_MODE_GUIDE == bGameMode)
                 {
                     m_GameUI.SetActive(false);
                 }
@@ -551,7 +551,7 @@ public class GameScene : Scene
 
         setCharacterCamera(masterModel, "Hero0");
         setCharacterCamera(robotModel, "Hero1");
-        masterModel.nGameMode = (byte)MasterGameMode.GAME_MODE_GUIDE;
+        masterModel.nGameMode = (byte)GameMode.GAME_MODE_GUIDE;
 
         //work out the first team of roads for guidence
         GuideManager.Instance().m_CurrentStep = "0_1";
@@ -605,22 +605,22 @@ public class GameScene : Scene
         Master masterModel = CharacterManager.Instance().GetMaster();
         if (null != masterModel)
         {
-            if (masterModel.nGameMode == (byte)MasterGameMode.GAME_MODE_GUIDE)
+            if (masterModel.nGameMode == (byte)GameMode.GAME_MODE_GUIDE)
             {
                 SetGuidMode(masterModel);
             }
-            else if (masterModel.nGameMode == (byte)MasterGameMode.GAME_MODE_SINGLE)
+            else if (masterModel.nGameMode == (byte)GameMode.GAME_MODE_SPEED_ONE)
             {
                 GetStartPos();
                 SetSingleMode(masterModel);
                 SendLoadReady();
             }
-            else if(masterModel.nGameMode == (byte)MasterGameMode.GAME_MODE_SINGLE_MATCH)
+            else if(masterModel.nGameMode == (byte)GameMode.GAME_MODE_TEST)
             {
                 GetStartPos();
                 CharacterBorn(masterModel, 0);
                 SetPlayerPos(masterModel, 1);
-                BaseStateManager.Instance().DoGameStateStart(GameState.GS_INIT_GAME);
+                BaseStateManager.Instance().DoGameStateStart((byte)GameState.WAIT);
             }
             else
             {

@@ -203,7 +203,7 @@ public class SkillManager : MonoBehaviour
             eventCfg.cfg_EventType = Convert.ToByte(data.SelectSingleNode("cfg_EventType").InnerText);
             eventCfg.cfg_Value = Convert.ToInt32(data.SelectSingleNode("cfg_Value").InnerText);
             EventDic[eventCfg.cfg_EventID] = eventCfg;
-            if (eventCfg.cfg_EventType == (byte)EvenType.SkillUp)
+            if (eventCfg.cfg_EventType == (byte)EvenType.EVENT_ADD_SKILL)
             {
                 SkillConfig scfg = SkillDic[(ushort)eventCfg.cfg_Value];
                 byte type = scfg.cfg_Type;

@@ -87,19 +87,19 @@ public class SkillUIMessageBox : MonoBehaviour
         m_CurrentCfg = config;
         switch (config.cfg_Type)
         {
-            case (byte)SkillType.ClickProDamageType:
+            case (byte)SkillType.SKILL_FUWEN_LINGDONG:
                 value = string.Format(format1, config.cfg_Value / 100.0f);
                 value2 = string.Format(format1, configNext.cfg_Value / 100.0f);
                 break;
-            case (byte)SkillType.ClickProAngerType:
+            case (byte)SkillType.SKILL_FUWEN_TANLAN:
                 value = string.Format(format2, config.cfg_Value);
                 value2 = string.Format(format2, configNext.cfg_Value);
                 break;
-            case (byte)SkillType.ClickCriticalType:
+            case (byte)SkillType.SKILL_FUWEN_ZHIZHE:
                 value = string.Format(format3, config.cfg_Value);
                 value2 = string.Format(format3, configNext.cfg_Value);
                 break;
-            case (byte)SkillType.SkillProDurationType:
+            case (byte)SkillType.SKILL_FUWEN_JIAOHUA:
                 value = string.Format(format4, config.cfg_Value);
                 value2 = string.Format(format4, configNext.cfg_Value);
                 break;

@@ -73,7 +73,7 @@ public class TaskMgr : MonoBehaviour
 	public bool GetMainTaskISCompleted()
 	{
 		bool bCompleted = false;
-		if (this.mMainTaskData != null && this.mMainTaskData.nTaskState == (byte)TASK_STATE.TASK_STATE_COMPLETED )
+		if (this.mMainTaskData != null && this.mMainTaskData.nTaskState == (byte)TaskFinishState.TASK_FINISH )
 		{
 			bCompleted = true;
 		}
@@ -85,7 +85,7 @@ public class TaskMgr : MonoBehaviour
 		bool bCompleted = false;
 		for ( int i = 0; i < this.mRandomTaskList.Count; ++i )
 		{
-			if ( this.mRandomTaskList[i].nTaskState == (byte)TASK_STATE.TASK_STATE_COMPLETED )
+			if ( this.mRandomTaskList[i].nTaskState == (byte)TaskFinishState.TASK_FINISH )
 			{
 				bCompleted = true;
 				break;
@@ -166,7 +166,7 @@ public class TaskMgr : MonoBehaviour
 			TaskData nextRandomTask = new TaskData();
 			nextRandomTask.bMainTask = false;
 			nextRandomTask.nTaskID    = nextID;
-			nextRandomTask.nTaskState = (byte)TASK_STATE.TASK_STATE_DOING;
+			nextRandomTask.nTaskState = (byte)TaskFinishState.TASK_NOT_FINISH;
 			nextRandomTask.nTaskValue = nextVl;
 			nextRandomTask.nTaskReward= nextreward;
 
@@ -208,7 +208,7 @@ public class TaskMgr : MonoBehaviour
 			}
 		}
 
-		if ( bState == (byte)TASK_STATE.TASK_STATE_COMPLETED )
+		if ( bState == (byte)TaskFinishState.TASK_FINISH )
 		{
 			Debug.Log(string.Format("-----RandomTask[{0}] Finish",nTaskID));
 			if ( this.RandomTaskCompleteEvent != null )
@@ -307,7 +307,7 @@ public class TaskMgr : MonoBehaviour
 		{
 			uint unValue = 0;
 			int nFinishValue = this.mRandTaskList[nTaskID].mFinishValue;
-			if ( (TASK_STATE)taskData.nTaskState == TASK_STATE.TASK_STATE_COMPLETED)
+			if ( (TaskFinishState)taskData.nTaskState == TaskFinishState.TASK_FINISH)
 			{
 				if( taskData.nTaskValue > this.mRandTaskList[nTaskID].mFinishValue)
 				{

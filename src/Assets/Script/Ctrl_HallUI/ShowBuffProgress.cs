@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using csv;
 
 public class ShowBuffProgress : MonoBehaviour {
     private CharGameController mCharGameController;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using csv;
 
 public class StageAward : MonoBehaviour 
 {

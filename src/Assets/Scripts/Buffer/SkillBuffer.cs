@@ -13,17 +13,17 @@ public class SkillBuffer : Buffer
         BufferType ret = BufferType.BUF_SKILL_QUMOAOYI;
         switch (cfg.cfg_Type)
         {
-            case ((int)SkillType.ST_QUMOAOYI):
+            case ((int)SkillType.SKILL_QUMOAOYI):
                 {
                     ret = BufferType.BUF_SKILL_QUMOAOYI;
                 }
                 break;
-            case ((int)SkillType.ST_LINGHUNJUEXING):
+            case ((int)SkillType.SKILL_LINGHUNJUEXING):
                 {
                     ret = BufferType.BUF_SKILL_LINGHUNJUEXING;
                 }
                 break;
-            case ((int)SkillType.ST_TANLANZHIXIN):
+            case ((int)SkillType.SKILL_TANLANZHIXIN):
                 {
                     ret = BufferType.BUF_SKILL_TANLANZHIXIN;
                 }

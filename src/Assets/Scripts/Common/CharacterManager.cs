@@ -205,7 +205,7 @@ public class CharacterManager : MonoBehaviour
     {
         if (m_Master)
         {
-            return m_Master.nGameMode == (int)GAME_MODE.SINGLE;
+            return m_Master.nGameMode == (int)GameMode.GAME_MODE_SPEED_ONE;
         }
 
         Debug.LogError("Get Master null");
@@ -217,7 +217,7 @@ public class CharacterManager : MonoBehaviour
     {
         if (m_Master)
         {
-            return m_Master.nGameMode == (int)GAME_MODE.SINGLE_PVE_MODE;
+            return m_Master.nGameMode == (int)GameMode.GAME_MODE_PVE_ONE;
         }
 
         Debug.LogError("Get Master null");
@@ -229,7 +229,7 @@ public class CharacterManager : MonoBehaviour
     {
         if (m_Master)
         {
-            return m_Master.nGameMode == (int)GAME_MODE.MULTI_RACE_MODE;
+            return m_Master.nGameMode == (int)GameMode.GAME_MODE_SPEED_MULTI;
         }
 
         Debug.LogError("Get Master null");

@@ -5,7 +5,7 @@ public class RaceGameCamera : BaseCameraManager
     protected override void onMasterMainStateChange(MainState state)
     {
         base.onMasterMainStateChange(state);
-        if (state == MainState.Idle)
+        if (state == MainState.Stop)
         {
             if (m_rc != null)
             {

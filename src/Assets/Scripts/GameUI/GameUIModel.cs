@@ -139,7 +139,7 @@ public class GameUIModel : MonoBehaviour
     private GameObject m_SkillIncomeDouble;//技能拉风
     private GameObject m_SkillSpeedUp;     //技能加速
     private GameObject m_Zhezhao;          //战鱼跳跃
-    private MainState m_MainState = MainState.Run;
+    private MainState m_MainState = MainState.Normal;
 
     //技能相关
     float m_SkillCDTime = 0;

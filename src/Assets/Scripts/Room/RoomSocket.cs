@@ -1,5 +1,4 @@
 using UnityEngine;
-using protocol.game;
 
 public class RoomSocket : MonoBehaviour
 {

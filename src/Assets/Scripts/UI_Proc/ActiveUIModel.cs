@@ -345,7 +345,7 @@ public class ActiveUIModel : MonoBehaviour
                         string str0bj = null;
                         switch (eObj)
                         {
-                            case EActiveJoinObject.E_AJO_ALL:       // 0所有人
+                            case EActiveJoinObject.ACTIVE_OBJ_ALL:       // 0所有人
                                 {
                                     str0bj = string.Format(StringManager.Instance().Get(148));
                                 }

@@ -422,7 +422,7 @@ public class SpeedGameUI : MonoBehaviour
 				if(TUISprite != null)
 				{
 					byte nSex = mMaster.GetSex();
-					if(nSex == (byte)SEX.SEX_FEMALE)
+					if(nSex == (byte)SEX.FEMALE)
 					{
 						TUISprite.spriteName = "nvtouxiang";
 						TUISprite.MarkAsChanged();

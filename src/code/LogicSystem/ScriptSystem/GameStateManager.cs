@@ -45,7 +45,7 @@ public class GameStateManager : BaseStateManager
     {
         base.DoGameStateStart(gamemode); 
 
-        if (gamemode == (byte)GAMEMODE.GAMEMODE_FINALBOSS)
+        if (gamemode == (byte)GameMode.GAME_MODE_GUIDE)
         {
             m_GameState = GameState.GAMING;
         }

@@ -1071,12 +1071,12 @@ public class RoomUIModel : MonoBehaviour {
     private void OnItemDesc(GameObject obj)
     {
         // 判断房间内模式
-        if (TMaster.nGameMode == GameMode.GAMEMODE_SPEED)
+        if (TMaster.nGameMode == (byte)GameMode.GAME_MODE_SPEED_MULTI)
         {
             mSpeedDescUI.SetActive(true);
             mMasterRoomCon.IsAnswerTouch = false;
         }
-        else if (TMaster.nGameMode == GameMode.GAMEMODE_TOOL)
+        else if (TMaster.nGameMode == (byte)GameMode.GAME_MODE_ITEM_MULTI)
         {
             mItemDescUI.SetActive(true);
             mMasterRoomCon.IsAnswerTouch = false;
@@ -1983,18 +1983,18 @@ public class RoomUIModel : MonoBehaviour {
         byte type = SkillManager.Instance().GetEquipSkill().cfg_Type;
         switch (type)
         {
-            case (byte)SkillType.Combo:
+            case (byte)SkillType.SKILL_QUMOAOYI:
                 m_skillCombo.SetActive(true);
                 m_skillAddSpeed.SetActive(false);
                 m_skillGold.SetActive(false);
                 break;
-            case (byte)SkillType.SpeedUp:
+            case (byte)SkillType.SKILL_LINGHUNJUEXING:
                 m_skillCombo.SetActive(false);
                 m_skillAddSpeed.SetActive(true);
                 m_skillGold.SetActive(false);
                 break;
 
-            case (byte)SkillType.getGold:
+            case (byte)SkillType.SKILL_TANLANZHIXIN:
                 m_skillCombo.SetActive(false);
                 m_skillAddSpeed.SetActive(false);
                 m_skillGold.SetActive(true);
@@ -2011,18 +2011,18 @@ public class RoomUIModel : MonoBehaviour {
         ushort skillID = SkillManager.Instance().GetEquipSkill().cfg_SkillID;
         switch (type)
         {
-            case (byte)SkillType.Combo:
+            case (byte)SkillType.SKILL_QUMOAOYI:
                 m_skillCombo.SetActive(true);
                 m_skillAddSpeed.SetActive(false);
                 m_skillGold.SetActive(false);
                 break;
-            case (byte)SkillType.SpeedUp:
+            case (byte)SkillType.SKILL_LINGHUNJUEXING:
                 m_skillCombo.SetActive(false);
                 m_skillAddSpeed.SetActive(true);
                 m_skillGold.SetActive(false);
                 break;
 
-            case (byte)SkillType.getGold:
+            case (byte)SkillType.SKILL_TANLANZHIXIN:
                 m_skillCombo.SetActive(false);
                 m_skillAddSpeed.SetActive(false);
                 m_skillGold.SetActive(true);
@@ -2062,12 +2062,12 @@ public class RoomUIModel : MonoBehaviour {
     //init callback
     private void InitModelBtn()
     {
-        if (TMaster.nGameMode == GameMode.GAMEMODE_TOOL)
+        if (TMaster.nGameMode == (byte)GameMode.GAME_MODE_ITEM_MULTI)
         {
             m_speedModel.SetActive(false);
             m_toolModel.SetActive(true);
         }
-        else if (TMaster.nGameMode == GameMode.GAMEMODE_SPEED)
+        else if (TMaster.nGameMode == (byte)GameMode.GAME_MODE_SPEED_MULTI)
         {
             m_speedModel.SetActive(true);
             m_toolModel.SetActive(false);
@@ -2096,13 +2096,13 @@ public class RoomUIModel : MonoBehaviour {
     private void OnClickChangeModelBtn(GameObject obj)
     {
         byte newModel = 0;
-        if (TMaster.nGameMode == GameMode.GAMEMODE_TOOL)
+        if (TMaster.nGameMode == (byte)GameMode.GAME_MODE_ITEM_MULTI)
         {
-            newModel = GameMode.GAMEMODE_SPEED;
+            newModel = (byte)GameMode.GAME_MODE_SPEED_MULTI;
         }
-        else if (TMaster.nGameMode == GameMode.GAMEMODE_SPEED)
+        else if (TMaster.nGameMode == (byte)GameMode.GAME_MODE_SPEED_MULTI)
         {
-            newModel = GameMode.GAMEMODE_TOOL;
+            newModel = (byte)GameMode.GAME_MODE_ITEM_MULTI;
         }
         else
         {
@@ -2140,7 +2140,7 @@ public class RoomUIModel : MonoBehaviour {
 
     public void OnServerModelChange(byte newModel)
     {
-        if (newModel == GameMode.GAMEMODE_TOOL)
+        if (newModel == (byte)GameMode.GAME_MODE_ITEM_MULTI)
         {
             m_speedModel.SetActive(false);
             m_toolModel.SetActive(true);
@@ -2148,7 +2148,7 @@ public class RoomUIModel : MonoBehaviour {
             if(textList !=null)
                 textList.Add("[ff0000]当前游戏模式为:道具赛");
         }
-        else if(newModel == GameMode.GAMEMODE_SPEED)
+        else if(newModel == (byte)GameMode.GAME_MODE_SPEED_MULTI)
         {
             m_speedModel.SetActive(true);
             m_toolModel.SetActive(false);

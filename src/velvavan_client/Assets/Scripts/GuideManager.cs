@@ -501,7 +501,7 @@ public class GuideManager : MonoBehaviour
     //clickGo
     public void StartGo()
     {
-        BaseStateManager.Instance().DoGameStateStart((ushort)MainState.Normal);
+        BaseStateManager.Instance().DoGameStateStart((byte)GameMode.GAME_MODE_GUIDE);
     }
 
     private void SetMasterStopState()
@@ -955,7 +955,7 @@ public class GuideManager : MonoBehaviour
         if (m_CurrentStep == "0_3_NPCSayFollow")//real step 2 
         {
             BaseStateManager.Instance().ChangeCameraView(m_master);
-            BaseStateManager.Instance().DoGameStateStart((ushort)MainState.Normal);
+            BaseStateManager.Instance().DoGameStateStart((byte)GameMode.GAME_MODE_GUIDE);
             PauseMaster();
             PauseNPC();
             m_master.Idle();

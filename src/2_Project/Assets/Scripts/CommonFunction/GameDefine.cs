@@ -21,6 +21,9 @@ public enum BufferType : uint
     BUF_RACE_SUPPER_SPEED,
     BUF_TOOL_SPEED_TRIGGER,
     BuFCount,
+    BUF_OBSTACLE_CRASH = 5,
+    BUF_GOLD_FLASH = 21,
+    BUF_ITEM_FLASH = 6,
 };
 
 internal enum EActiveJoinObject

@@ -143,7 +143,7 @@ public class PVEMasterGameController : CharGameController
 	
 	private void OnTriggerEnemy(Collider other)
 	{		
-		if(m_CharYState == CharYState.Normal || m_CharYState == CharYState.SlideDown)
+		if(m_CharYState == CharYState.Run || m_CharYState == CharYState.SlideDown)
 		{
 			StartCoroutine(DoAttack());
 		}

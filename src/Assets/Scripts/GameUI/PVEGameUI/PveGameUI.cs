@@ -56,7 +56,7 @@ public class PveGameUI : MonoBehaviour
     private UISprite mBossBuffBack = null;
 
     private BaseStateManager m_GameStateManager;
-    private GameState m_GameState = GameState.WELCOME;//游戏状态
+    private GameState m_GameState = GameState.WAIT;//游戏状态
     private CharGameController mCharGameController = null;
     // Use this for initialization
     void Start()

@@ -180,7 +180,7 @@ public class RobotGameController : CharGameController
     {
         MonsterEffect.Instance().NewEffect(2, other.gameObject.transform);
 
-        if ((CharYState.RUN == m_CharYState) || (CharYState.SlideDown == m_CharYState))
+        if ((CharYState.Run == m_CharYState) || (CharYState.SlideDown == m_CharYState))
         {
             StartCoroutine(DoAttack());
         }

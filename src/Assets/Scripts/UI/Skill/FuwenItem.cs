@@ -10,8 +10,8 @@ public class FuwenItem : MonoBehaviour {
 	private GameObject Lock;
 
 	//数据
-	private SkillConfig 	m_CurrentCfg = null;
-	private SkillConfig 	m_CurrentCfgNext = null;
+	private SkillConfig 	m_CurrentCfg = new SkillConfig();
+	private SkillConfig 	m_CurrentCfgNext = new SkillConfig();
 	private uint nAccountID = 0;
 
 	//表里的文字对应及替换

@@ -26,7 +26,7 @@ public class SkillItem : MonoBehaviour {
 	private UILabel			LevelFullText;
 	
 	//护符数据的相关配置
-	private SkillConfig 	m_CurrentCfg  = null;
+	private SkillConfig 	m_CurrentCfg  = new SkillConfig();
 	private uint 			nAccountID = 0;
 	private	bool 			m_IsSelected = false;
 

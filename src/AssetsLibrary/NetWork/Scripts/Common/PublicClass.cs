@@ -53,6 +53,7 @@ public enum SkillType : byte
     SKILL_QUMOAOYI=1,
     SKILL_LINGHUNJUEXING=2,
     SKILL_TANLANZHIXIN=3,
+    WangluoType=3,
     SKILL_FUWEN_LINGDONG=100,//灵动豆符文
     SKILL_FUWEN_TANLAN=101,//贪婪符文
     SKILL_FUWEN_ZHIZHE=102,//执着符文
@@ -234,6 +235,16 @@ public enum TaskFinishState
     TASK_NOT_FINISH = 0,    //没完成
     TASK_FINISH = 1,    //完成，未领取
     TASK_RECEIVE = 2,   //已领取
+}
+
+public enum MAIN_TASK : uint
+{
+    MAIN_TASK_PLUNDER = 1,
+    MAIN_TASK_PROTECT,
+    MAIN_TASK_PVP,
+    MAIN_TASK_DIE,
+    MAIN_TASK_ASSIST,
+    MAIN_TASK_KILL,
 }
 
 //随机任务难度

@@ -217,7 +217,7 @@ public class PowerDisplay : MonoBehaviour
         Master master = CharacterManager.Instance().GetMaster();
         if (master != null)
         {
-            SocketMessage.SendBegin("login", (ushort)PROTOCOL.CS_REQUEST_PHYSICAL_POWER);
+            SocketMessage.SendBegin("login", (ushort)PROTOCOL.CS_PHYSICAL_POWER);
             SocketMessage.SendUint(master.GetAccountID());
             SocketMessage.SendEnd();
         }

@@ -190,8 +190,8 @@ public class MasterGameController : CharGameController
         Master master = m_Character as Master;
         if (master != null)
         {
-            if (master.nGameMode == (byte)EnGameMode.GM_SINGLEROAD ||
-                master.nGameMode == (byte)EnGameMode.GM_GUIDE)
+            if (master.nGameMode == (byte)GameMode.GAME_MODE_SPEED_ONE ||
+                master.nGameMode == (byte)GameMode.GAME_MODE_GUIDE)
             {
                 float nDelayTime = ((float)master.nSoulRatio);
                 if (nDelayTime < 0.0f)
@@ -326,7 +326,7 @@ public class MasterGameController : CharGameController
         m_nGameMode = CharacterManager.Instance().GetMaster().nGameMode;
 
         // single room no send
-        if (nRoomID == 0 && m_nGameMode != (byte)EnGameMode.GM_GUIDE)
+        if (nRoomID == 0 && m_nGameMode != (byte)GameMode.GAME_MODE_GUIDE)
         {
             Debug.LogError("RoomID = [" + nRoomID + "]");
             return;
@@ -352,7 +352,7 @@ public class MasterGameController : CharGameController
         m_ComboSpeedup = ItemTemplateMgr.Instance().GetComboSpeedupData();
 
         // guide born
-        if (m_nGameMode == (byte)EnGameMode.GM_GUIDE)
+        if (m_nGameMode == (byte)GameMode.GAME_MODE_GUIDE)
         {
             m_currentBorn = transform;
         }
@@ -633,9 +633,9 @@ public class MasterGameController : CharGameController
                     {
                         m_RoadData.nWudiSkillmst++;
                         int nScore = m_ScoreConfig.cfg_WudiMonster * nSkillScoreRatiomst + FuwenTanlan;
-                        if (m_nGameMode == (byte)EnGameMode.GM_SINGLEROAD)
+                        if (m_nGameMode == (byte)GameMode.GAME_MODE_SPEED_ONE)
                         {
-                            nScore += m_Character.nSpeedOneKillScore;
+                            nScore += (int)m_Character.nSpeedOneKillScore;
                         }
                         nTotalScore += nScore;
                         UpdateTotalKillMonster(1);
@@ -712,7 +712,7 @@ public class MasterGameController : CharGameController
         TaskMgr.Instance().UpdateRandTask(TaskFinish.TASK_FINISH_DIE_LESS_EQUAL, 1);
 
 
-        if (m_nGameMode == (byte)EnGameMode.GM_SINGLEROAD)
+        if (m_nGameMode == (byte)GameMode.GAME_MODE_SPEED_ONE)
         {
             if (m_Effect != null)
             {
@@ -727,7 +727,7 @@ public class MasterGameController : CharGameController
                 m_GameCamera.SingleCrashShake();
             }
         }
-        else if (m_nGameMode == (byte)EnGameMode.GM_GUIDE)
+        else if (m_nGameMode == (byte)GameMode.GAME_MODE_GUIDE)
         {
             if (m_Effect)
             {
@@ -740,7 +740,7 @@ public class MasterGameController : CharGameController
                 m_GameCamera.CrashBackShake();
             }
         }
-        else if (m_nGameMode == (byte)EnGameMode.GM_FIRSTBLOOD)
+        else if (m_nGameMode == (byte)GameMode.GAME_MODE_ITEM_MULTI)
         {
             if (m_Effect)
             {
@@ -1033,9 +1033,9 @@ public class MasterGameController : CharGameController
 
     private void OnTriggerEnemy(Collider other, int score, bool bMovemst = false)
     {
-        if (m_nGameMode == (byte)EnGameMode.GM_SINGLEROAD)
+        if (m_nGameMode == (byte)GameMode.GAME_MODE_SPEED_ONE)
         {
-            score += m_Character.nSpeedOneKillScore;
+            score += (int)m_Character.nSpeedOneKillScore;
         }
 
         UpdateScoreTips(score, other.transform.position);
@@ -1091,7 +1091,7 @@ public class MasterGameController : CharGameController
     protected override void GetOneDistanceTip(int distance)
     {
         base.GetOneDistanceTip(distance);
-        if (m_nGameMode == (byte)EnGameMode.GM_SINGLEROAD && onDistanceTips != null)
+        if (m_nGameMode == (byte)GameMode.GAME_MODE_SPEED_ONE && onDistanceTips != null)
         {
             onDistanceTips(distance);
         }
@@ -1102,7 +1102,7 @@ public class MasterGameController : CharGameController
     {
         base.OnPassRoadEnd();
 
-        if (m_nGameMode == (byte)EnGameMode.GM_SINGLEROAD)
+        if (m_nGameMode == (byte)GameMode.GAME_MODE_SPEED_ONE)
         {
             if (nMasterID > 0)
             {
@@ -1110,7 +1110,7 @@ public class MasterGameController : CharGameController
             }
             nSingleRoadSpeedUp = RoadManager.Instance().m_SingleRoadSpeedUp;
         }
-        else  if (m_nGameMode != (byte)EnGameMode.GM_GUIDE)
+        else  if (m_nGameMode != (byte)GameMode.GAME_MODE_GUIDE)
         {
             if (nMasterID > 0)
             {
@@ -1146,7 +1146,7 @@ public class MasterGameController : CharGameController
         TimeManager.Instance().StopSync();
 
         // single road local game lose do
-        if (m_nGameMode == (byte)EnGameMode.GM_SINGLEROAD)
+        if (m_nGameMode == (byte)GameMode.GAME_MODE_SPEED_ONE)
         {
             StartCoroutine(SingleStopStandLater());
         }
@@ -1171,7 +1171,7 @@ public class MasterGameController : CharGameController
         TimeManager.Instance().StopSync();
         FinalSend();
 
-        if (m_nGameMode == (byte)EnGameMode.GM_FIRSTBLOOD)
+        if (m_nGameMode == (byte)GameMode.GAME_MODE_ITEM_MULTI)
         {
             BaseStateManager.Instance().OnFirstPlayerGameWin(m_Character.GetAccountID());
         }
@@ -1195,7 +1195,7 @@ public class MasterGameController : CharGameController
         }
 
         if (nRoomID > 0 && nMasterID > 0 &&
-            m_RoadData.nMapIndex > 0 && m_nGameMode != (byte)EnGameMode.GM_GUIDE)
+            m_RoadData.nMapIndex > 0 && m_nGameMode != (byte)GameMode.GAME_MODE_GUIDE)
         {
             SocketMessage.SendBegin("login", 20019);
             SocketMessage.SendUint(nMasterID);
@@ -1233,7 +1233,7 @@ public class MasterGameController : CharGameController
     //server message
     void SendArriveEnd()
     {
-        if (nRoomID > 0 && m_nGameMode != (byte)EnGameMode.GM_GUIDE)
+        if (nRoomID > 0 && m_nGameMode != (byte)GameMode.GAME_MODE_GUIDE)
         {
             uint nScore = (uint)Mathf.RoundToInt(transform.position.z);
 
@@ -1341,7 +1341,7 @@ public class MasterGameController : CharGameController
         else if (move.x <= -minVectorLength)
             direction |= FingerGestures.SwipeDirection.Left;
 
-        if (m_nGameMode == (byte)EnGameMode.GM_GUIDE)
+        if (m_nGameMode == (byte)GameMode.GAME_MODE_GUIDE)
         {
             if ((m_ToleranceDirection & direction) == direction && m_GuideAllowMoveInput)
             {
@@ -1577,8 +1577,8 @@ public class MasterGameController : CharGameController
         float nPosZ = transform.position.z;
         uint nTime = TimeManager.Instance().LocalTime2ServerTime();
 
-        if (nRoomID > 0 && m_nGameMode != (byte)EnGameMode.GM_GUIDE &&
-            m_nGameMode != (byte)EnGameMode.GM_SINGLEROAD)
+        if (nRoomID > 0 && m_nGameMode != (byte)GameMode.GAME_MODE_GUIDE &&
+            m_nGameMode != (byte)GameMode.GAME_MODE_SPEED_ONE)
         {
             SocketMessage.SendBegin("login", 20015);
             SocketMessage.SendUint(nMasterID);
@@ -1598,7 +1598,7 @@ public class MasterGameController : CharGameController
         float nPosY = StartPos.y;
         float nPosZ = StartPos.z;
         uint nTime = TimeManager.Instance().LocalTime2ServerTime();
-        if (nRoomID > 0 && m_nGameMode != (byte)EnGameMode.GM_GUIDE)
+        if (nRoomID > 0 && m_nGameMode != (byte)GameMode.GAME_MODE_GUIDE)
         {
             SocketMessage.SendBegin("login", 20017);
             SocketMessage.SendUint(nMasterID);
@@ -1622,7 +1622,7 @@ public class MasterGameController : CharGameController
 
         uint nTime = TimeManager.Instance().LocalTime2ServerTime();
 
-        if (nRoomID > 0 && m_nGameMode != (byte)EnGameMode.GM_GUIDE)
+        if (nRoomID > 0 && m_nGameMode != (byte)GameMode.GAME_MODE_GUIDE)
         {
             SocketMessage.SendBegin("login", 20023);
             SocketMessage.SendUint(nMasterID);
@@ -1640,7 +1640,7 @@ public class MasterGameController : CharGameController
     #region 引导
     public void GuideLevelRest()
     {
-        if (m_nGameMode == (byte)EnGameMode.GM_GUIDE)
+        if (m_nGameMode == (byte)GameMode.GAME_MODE_GUIDE)
         {
             if (GuideManager.Instance().m_CurrentStep == "7_1")
             {
@@ -1690,7 +1690,7 @@ public class MasterGameController : CharGameController
     //发送结束撞墙协议
     private void SendCrashOver()
     {
-        if (nRoomID > 0 && m_nGameMode != (byte)EnGameMode.GM_GUIDE)
+        if (nRoomID > 0 && m_nGameMode != (byte)GameMode.GAME_MODE_GUIDE)
         {
             SocketMessage.SendBegin("login", 20038);
             SocketMessage.SendUint(nMasterID);
@@ -1746,7 +1746,7 @@ public class MasterGameController : CharGameController
     protected override int GetAddRatio()
     {
         int nAddratio;
-        if (m_nGameMode == (byte)EnGameMode.GM_SINGLEROAD)
+        if (m_nGameMode == (byte)GameMode.GAME_MODE_SPEED_ONE)
         {
             nAddratio = nSingleRoadSpeedUp + nSkillSpeedUp + m_iSpeedDown + m_iMotoAddSpeed + nTriggerChangeSpeed + nFlySpeedUP;
         }
@@ -1761,7 +1761,7 @@ public class MasterGameController : CharGameController
     #region
     public void GuideAddCombo(short nCombo)
     {
-        if (m_nGameMode == (byte)EnGameMode.GM_GUIDE)
+        if (m_nGameMode == (byte)GameMode.GAME_MODE_GUIDE)
         {
             ComboSpeedupData data = ItemTemplateMgr.Instance().GetComboSpeedupData();
             byte nIncress = (byte)((nCombo / data.cfg_OnceCombo) * data.cfg_AddSpeed);
@@ -1775,7 +1775,7 @@ public class MasterGameController : CharGameController
     public void GuideGetItem()
     {
         // get holy
-        if (m_nGameMode == (byte)EnGameMode.GM_GUIDE)
+        if (m_nGameMode == (byte)GameMode.GAME_MODE_GUIDE)
         {
             AddOneRandomItem(3);
         }
