@@ -138,7 +138,7 @@ namespace UnityEngine.StandIn
             return child.m_Transform;
         }
 
-        // Adds the scripts that attached.txt lists for a prefab (on its copy) or a scene object.
+        // Adds the scripts that attached.txt lists for a prefab (on its copy) or a scene object, with their tags (tag=), starting activity (active=false) and array fields.
         static void Apply(GameObject root, string prefix)
         {
             foreach (Line line in Lines)
@@ -158,6 +158,8 @@ namespace UnityEngine.StandIn
                 {
                     if (array.Key == "tag")
                         node.m_GameObject.tag = array.Value[0];
+                    else if (array.Key == "active")
+                        node.m_GameObject.m_ActiveSelf = array.Value[0] != "false";
                     else
                         FillArray(node.m_GameObject, array.Key, array.Value);
                 }
@@ -167,6 +169,16 @@ namespace UnityEngine.StandIn
         internal static void Attach(GameObject clone, string prefabPath)
         {
             Apply(clone, prefabPath);
+            WireTree(clone.m_Transform);
+        }
+
+        // A script's field of a project script type points at the child named after it that carries that script (declared in attached.txt).
+        static void WireTree(Transform t)
+        {
+            foreach (Component c in t.m_GameObject.m_Components.ToArray())
+                WireFields(c);
+            foreach (Transform child in t.m_Children.ToArray())
+                WireTree(child);
         }
 
         internal static void CreateScene(string level)
@@ -184,6 +196,7 @@ namespace UnityEngine.StandIn
                 root.m_Placeholder = true;
                 roots.Add(root);
                 Apply(root, prefix + rootName);
+                WireTree(root.m_Transform);
             }
             foreach (GameObject root in roots)
                 Lifecycle.AwakenTree(root);
@@ -209,7 +222,8 @@ namespace UnityEngine.StandIn
             Debug.LogError("attached.txt: no array field " + fieldName + " on " + go.name);
         }
 
-        // The inspector's wiring: each public GameObject, Transform or engine/plug-in component field still null gets a child named after it.
+        // The inspector's wiring: each public GameObject, Transform or engine/plug-in component field still null gets a child named after it;
+        // a field of a project script type gets that script on the child of its name, where attached.txt puts one.
         internal static void WireFields(Component c)
         {
             if (!(c is MonoBehaviour) || IsOutsideType(c.GetType()))
@@ -217,12 +231,19 @@ namespace UnityEngine.StandIn
             foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
             {
                 Type t = f.FieldType;
-                if (t != typeof(GameObject) && t != typeof(Transform) && Addable(t) == null)
+                if (Object.Alive(f.GetValue(c) as Object) || !typeof(Object).IsAssignableFrom(t))
                     continue;
-                if (Object.Alive(f.GetValue(c) as Object))
-                    continue;
-                Transform child = c.transform.Find(f.Name);
-                f.SetValue(c, t == typeof(GameObject) ? child.m_GameObject : (object)child.m_GameObject.GetComponent(t));
+                if (t == typeof(GameObject) || t == typeof(Transform) || Addable(t) != null)
+                {
+                    Transform child = c.transform.Find(f.Name);
+                    f.SetValue(c, t == typeof(GameObject) ? child.m_GameObject : (object)child.m_GameObject.GetComponent(t));
+                }
+                else if (typeof(Component).IsAssignableFrom(t))
+                {
+                    Transform child = c.transform.ChildNamed(f.Name, false);
+                    if (child != null)
+                        f.SetValue(c, child.m_GameObject.GetComponent(t));
+                }
             }
         }
     }
