@@ -1182,14 +1182,13 @@ public class AudioMgr : MonoBehaviour
     #endregion
     
 
-    void Start()
+    void Awake()
     {
         StartCoroutine(InitBackGroundAudioSource());
     }
 
     public IEnumerator InitBackGroundAudioSource()
     {
-        yield return 0;
         string filePath = Utility.GetFilePath(s_strMusicIDCfg);
         string result = string.Empty;
         XmlDocument xmlDoc = new XmlDocument();

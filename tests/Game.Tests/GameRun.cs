@@ -1,0 +1,116 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using StandInServer;
+using UnityEngine;
+using UnityEngine.StandIn;
+
+// One run of the game as the program makes it: a new world, the player's boot, the console's commands,
+// and, when a reply script is given, the server stand-in on free loopback ports that the settings point at.
+public sealed class GameRun : IDisposable
+{
+    public readonly StringWriter Log = new StringWriter();
+    public readonly Server Server;
+    readonly string m_DataDir;
+
+    public GameRun(string script = null, string dataDir = null, bool boot = true)
+    {
+        m_DataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", m_DataDir);
+        Engine.Reset();
+        GameConsole.Out = Log;
+        if (script != null)
+        {
+            Server = new Server(script) { Log = TextWriter.Null };
+            Server.Start(0, 0);
+        }
+        if (boot)
+            Boot();
+    }
+
+    public string DataDir
+    {
+        get { return m_DataDir; }
+    }
+
+    public void Boot()
+    {
+        UnityPlayer.Boot();
+        if (Server != null)
+        {
+            BaseCfgMgr.Instance().mSocketServerPort = Server.GamePort;
+            BaseCfgMgr.Instance().mHttpPort = Server.HttpPort.ToString();
+        }
+        Engine.Step();
+    }
+
+    // Runs console commands, one frame after each, as the program does.
+    public string Do(params string[] commands)
+    {
+        int start = Log.GetStringBuilder().Length;
+        foreach (string command in commands)
+        {
+            GameConsole.Execute(command);
+            Engine.Step();
+        }
+        return Log.ToString().Substring(start);
+    }
+
+    public string Tree(string path = "")
+    {
+        return Do("tree " + path);
+    }
+
+    public GameObject Find(string path)
+    {
+        return GameConsole.FindPath(path);
+    }
+
+    public T Get<T>(string path) where T : Component
+    {
+        GameObject go = Find(path);
+        Assert(go != null, "no active object at " + path);
+        return go.GetComponent<T>();
+    }
+
+    // Runs frames paced by real time until the condition holds (or fails after the time-out).
+    public void WaitUntil(Func<bool> condition, float seconds = 10f, string what = "the condition")
+    {
+        Stopwatch watch = Stopwatch.StartNew();
+        while (!condition())
+        {
+            Assert(watch.Elapsed.TotalSeconds < seconds, "timed out waiting for " + what + "\n" + Log);
+            Engine.Run(Engine.FrameTime, true);
+        }
+    }
+
+    public void WaitFor(string path, float seconds = 10f)
+    {
+        WaitUntil(() => Find(path) != null, seconds, path);
+    }
+
+    public void WaitForPackage(PROTOCOL protocol, float seconds = 10f)
+    {
+        WaitUntil(() => Server.ReceivedSnapshot().Any(p => p.Protocol == (uint)protocol), seconds, protocol.ToString());
+    }
+
+    public byte[][] Sent(PROTOCOL protocol)
+    {
+        return Server.ReceivedSnapshot().Where(p => p.Protocol == (uint)protocol).Select(p => p.Payload).ToArray();
+    }
+
+    static void Assert(bool condition, string message)
+    {
+        if (!condition)
+            throw new Xunit.Sdk.XunitException(message);
+    }
+
+    public void Dispose()
+    {
+        Engine.Reset();
+        if (Server != null)
+            Server.Stop();
+        GameConsole.Out = Console.Out;
+    }
+}
