@@ -57,6 +57,26 @@ public sealed class GameRun : IDisposable
         return Log.ToString().Substring(start);
     }
 
+    // The login reply of runs/login.reply: the account server's answer and a level-5 role (account 1001, male).
+    public const string LoginScript =
+        "http /Login/ {\"res\":0,\"UID\":\"1001\"}\n" +
+        "on CS_HEARTBEAT send SC_HEARTBEAT\n" +
+        "on CS_LOGIN send SC_RETURN_INFO u8:0 send SC_LOGIN u32:1001 str:player1 u8:1 u8:5 u32:1001 u32:1011 u32:1021 u32:1031 u32:0 u32:0 u32:0 u32:0 u32:0 u32:5000 u32:120 u32:200 i32:0 i32:0 i16:0 u8:0 i16:0 i16:0 u8:0 u32:0 u32:0 u8:0\n";
+
+    // Logs in through the login screen as a user does (the intro already seen) and waits for the hall.
+    public void LoginToHall(string account = "player1", string password = "secret1")
+    {
+        PlayerPrefs.SetInt("ShowAnimationKey", 1);
+        Engine.Reset();
+        Boot();
+        Do("click LoginUI(Clone)/LoginModel/Panelback/ButtonStart",
+           "type LoginUI(Clone)/LoginModel/UILogin/InputAccount " + account,
+           "type LoginUI(Clone)/LoginModel/UILogin/InputPassWord " + password,
+           "click LoginUI(Clone)/LoginModel/UILogin/ButtonLogin");
+        WaitUntil(() => Application.loadedLevelName == "Hall" && Find("HallUI(Clone)") != null, 10f, "the hall");
+        Do("wait 0.5");
+    }
+
     public string Tree(string path = "")
     {
         return Do("tree " + path);

@@ -35,6 +35,8 @@ public class LoginScene : Scene
 
         //登录界面的背景音乐在创建时就播放
         AudioMgr.Instance().PlayBackGroundMusic(AudioType.AD_BACKGROUND);
+        //登录期间加载道具配置, 收到角色数据时要用
+        ItemTemplateMgr.Instance();
         
         //判断是不是动画
         if (PlayerPrefs.HasKey("ShowAnimationKey"))
