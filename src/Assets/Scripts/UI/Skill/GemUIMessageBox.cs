@@ -17,6 +17,7 @@ public class GemUIMessageBox : MonoBehaviour {
 	{
 		UIEventListener.Get(mOK).onClick += OnOkButton;
 		UIEventListener.Get(mNO).onClick += OnNoButton;
+		EventDelegate.Add(mCheck.onChange, OnActivate);
 	}
 
 	//点击确定时
