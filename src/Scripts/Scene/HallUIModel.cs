@@ -516,16 +516,14 @@ public class HallUIModel : MonoBehaviour
             leaderboard.OnOkPressed += OnLeaderboardOk;
         }
 
-        //0:好友排行 1:全服排行, 返回SC_RANK_DATA
-        CS_RANK_DATA(0);
-        CS_RANK_DATA(1);
+        //返回两个SC_RANK_DATA, 各带自己的类型 0:好友排行 1:全服排行
+        CS_RANK_DATA();
     }
 
-    private void CS_RANK_DATA(byte nType)
+    private void CS_RANK_DATA()
     {
         SocketMessage.SendBegin("login", (uint)PROTOCOL.CS_RANK_DATA);
         SocketMessage.SendUint(mTMaster.GetAccountID());
-        SocketMessage.SendByte(nType);
         SocketMessage.SendEnd();
     }
 
