@@ -108,12 +108,12 @@ namespace UnityEngine
             return c;
         }
 
-        internal Component AddComponentNoAwake(Type type)
+        internal Component AddComponentNoAwake(Type type, bool wire = true)
         {
             Component c = (Component)Activator.CreateInstance(type, true);
             c.m_GameObject = this;
             m_Components.Add(c);
-            if (m_Placeholder)
+            if (m_Placeholder && wire)
                 Placeholders.WireFields(c);
             return c;
         }

@@ -36,6 +36,17 @@ public class UIToggle : MonoBehaviour
             foreach (UIToggle mate in GroupMates())
                 mate.Set(false);
         m_Value = state;
+        Notify();
+    }
+
+    // NGUI applies a toggle's starting state at Start, which runs its onChange once.
+    void Start()
+    {
+        Notify();
+    }
+
+    void Notify()
+    {
         UIToggle previous = current;
         current = this;
         try

@@ -68,34 +68,28 @@ namespace UnityEngine.StandIn
             handler(rest);
         }
 
-        // The active object at that slash path from a root object, or null.
+        // The active object at that slash path from a root object, or null. A name taken by several active
+        // siblings is told apart as tree prints it: name, name#2, name#3, ...
         public static GameObject FindPath(string path)
         {
-            path = path.Trim().Trim('/');
-            if (path.Length == 0)
-                return null;
-            foreach (GameObject root in World.Roots())
-            {
-                if (!root.m_ActiveSelf || !path.StartsWith(root.name) || (path.Length > root.name.Length && path[root.name.Length] != '/'))
-                    continue;
-                GameObject found = Descend(root.m_Transform, path.Substring(root.name.Length).TrimStart('/'));
-                if (found != null)
-                    return found;
-            }
-            return null;
+            string[] parts = path.Trim().Trim('/').Split('/');
+            return parts[0].Length == 0 ? null : Descend(World.Roots().ConvertAll(go => go.m_Transform), parts, 0);
         }
 
-        static GameObject Descend(Transform t, string rest)
+        // Without an index, the first sibling of that name under which the rest of the path is found.
+        static GameObject Descend(List<Transform> siblings, string[] parts, int at)
         {
-            if (rest.Length == 0)
-                return t.m_GameObject;
-            foreach (Transform child in t.m_Children)
+            string name = parts[at];
+            int index = 0, hash = name.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out index))
+                name = name.Substring(0, hash);
+            int n = 0;
+            foreach (Transform t in siblings.ToArray())
             {
-                string name = child.m_GameObject.name;
-                if (!child.m_GameObject.m_ActiveSelf || !rest.StartsWith(name) || (rest.Length > name.Length && rest[name.Length] != '/'))
+                if (!t.m_GameObject.m_ActiveSelf || t.m_GameObject.name != name || (index > 0 && ++n != index))
                     continue;
-                GameObject found = Descend(child, rest.Substring(name.Length).TrimStart('/'));
-                if (found != null)
+                GameObject found = at + 1 == parts.Length ? t.m_GameObject : Descend(t.m_Children, parts, at + 1);
+                if (found != null || index > 0)
                     return found;
             }
             return null;
@@ -105,22 +99,34 @@ namespace UnityEngine.StandIn
         {
             if (path.Length == 0)
             {
-                foreach (GameObject root in World.Roots())
-                    if (root.m_ActiveSelf)
-                        Print(root.m_Transform, 0);
+                PrintAll(World.Roots().ConvertAll(go => go.m_Transform), 0);
                 return;
             }
-            GameObject go = FindPath(path);
-            if (go == null)
+            GameObject found = FindPath(path);
+            if (found == null)
                 Error("no active object at " + path);
             else
-                Print(go.m_Transform, 0);
+                Print(found.m_Transform, found.name, 0);
         }
 
-        static void Print(Transform t, int depth)
+        static void PrintAll(List<Transform> siblings, int depth)
+        {
+            Dictionary<string, int> seen = new Dictionary<string, int>();
+            foreach (Transform t in siblings.ToArray())
+            {
+                if (!t.m_GameObject.m_ActiveSelf)
+                    continue;
+                string name = t.m_GameObject.name;
+                int n;
+                seen[name] = n = seen.TryGetValue(name, out n) ? n + 1 : 1;
+                Print(t, n == 1 ? name : name + "#" + n, depth);
+            }
+        }
+
+        static void Print(Transform t, string label, int depth)
         {
             StringBuilder sb = new StringBuilder();
-            sb.Append(' ', depth * 2).Append(t.m_GameObject.name);
+            sb.Append(' ', depth * 2).Append(label);
             foreach (Component c in t.m_GameObject.m_Components)
             {
                 foreach (Func<Component, string> describe in Describers)
@@ -131,9 +137,7 @@ namespace UnityEngine.StandIn
                 }
             }
             Out.WriteLine(sb.ToString());
-            foreach (Transform child in t.m_Children.ToArray())
-                if (child.m_GameObject.m_ActiveSelf)
-                    Print(child, depth + 1);
+            PrintAll(t.m_Children, depth + 1);
         }
 
         static void Click(string path)

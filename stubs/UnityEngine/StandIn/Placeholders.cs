@@ -138,7 +138,8 @@ namespace UnityEngine.StandIn
             return child.m_Transform;
         }
 
-        // Adds the scripts that attached.txt lists for a prefab (on its copy) or a scene object, with their tags (tag=), starting activity (active=false) and array fields.
+        // Adds the scripts that attached.txt lists for a prefab (on its copy) or a scene object, with their tags (tag=), starting activity (active=false)
+        // and the fields it sets (field=); the other fields are wired as the inspector would.
         static void Apply(GameObject root, string prefix)
         {
             foreach (Line line in Lines)
@@ -152,7 +153,7 @@ namespace UnityEngine.StandIn
                     if (t == null)
                         Debug.LogError("attached.txt: no script " + script + " for " + line.Path);
                     else if (node.m_GameObject.GetComponent(t) == null)
-                        node.m_GameObject.AddComponentNoAwake(t);
+                        node.m_GameObject.AddComponentNoAwake(t, false);
                 }
                 foreach (KeyValuePair<string, string[]> array in line.Arrays)
                 {
@@ -161,8 +162,10 @@ namespace UnityEngine.StandIn
                     else if (array.Key == "active")
                         node.m_GameObject.m_ActiveSelf = array.Value[0] != "false";
                     else
-                        FillArray(node.m_GameObject, array.Key, array.Value);
+                        FillField(root, node.m_GameObject, array.Key, array.Value);
                 }
+                foreach (Component c in node.m_GameObject.m_Components.ToArray())
+                    WireFields(c);
             }
         }
 
@@ -202,24 +205,27 @@ namespace UnityEngine.StandIn
                 Lifecycle.AwakenTree(root);
         }
 
-        static void FillArray(GameObject go, string fieldName, string[] children)
+        // field=child[,child...]: an array field gets those children in order, another field the one object;
+        // a path is relative to the object, or to the prefab's root when it starts with '/' ('/' alone: the root).
+        static void FillField(GameObject root, GameObject go, string fieldName, string[] paths)
         {
             foreach (Component c in go.m_Components)
             {
                 FieldInfo f = c.GetType().GetField(fieldName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                if (f == null || !f.FieldType.IsArray)
+                if (f == null)
                     continue;
-                Type element = f.FieldType.GetElementType();
-                Array array = Array.CreateInstance(element, children.Length);
-                for (int i = 0; i < children.Length; i++)
+                Type element = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
+                Array array = Array.CreateInstance(element, paths.Length);
+                for (int i = 0; i < paths.Length; i++)
                 {
-                    Transform child = go.m_Transform.Find(children[i].Trim());
-                    array.SetValue(element == typeof(GameObject) ? child.m_GameObject : element == typeof(Transform) ? child : (object)child.m_GameObject.GetComponent(element), i);
+                    string path = paths[i].Trim();
+                    Transform target = path.StartsWith("/") ? root.m_Transform.Find(path.Substring(1)) : go.m_Transform.Find(path);
+                    array.SetValue(element == typeof(GameObject) ? target.m_GameObject : element == typeof(Transform) ? target : (object)target.m_GameObject.GetComponent(element), i);
                 }
-                f.SetValue(c, array);
+                f.SetValue(c, f.FieldType.IsArray ? array : array.GetValue(0));
                 return;
             }
-            Debug.LogError("attached.txt: no array field " + fieldName + " on " + go.name);
+            Debug.LogError("attached.txt: no field " + fieldName + " on " + go.name);
         }
 
         // The inspector's wiring: each public GameObject, Transform or engine/plug-in component field still null gets a child named after it;
