@@ -26,8 +26,6 @@ public class HallUIModel : MonoBehaviour
     private string s_strRechargeGiftPreafab = "UI/Prefabs/RechargeGift";
     private string s_strLevelGiftPreafab = "UI/Prefabs/LevelGiftUI";
     private string s_strAllRewardsPreafab = "UI/Prefabs/AllRewardsUI";
-    private string s_strUIMessagePrefabs = "UI/Prefabs/MessageBoxUI2";
-    private string s_strUIMessagePrefabs1 = "UI/Prefabs/MessageBoxUI1";
 
     private GameObject m_MapObject;
 
@@ -305,11 +303,6 @@ public class HallUIModel : MonoBehaviour
         {
             return;
         }
-        if (mTMaster.nPower == 0)
-        {
-            OpenBuyPowerMessageBox();
-            return;
-        }
         if (mModePanel != null)
         {
             mModePanel.SetActive(false);
@@ -319,48 +312,6 @@ public class HallUIModel : MonoBehaviour
         SocketMessage.SendUint(mTMaster.GetAccountID());
         SocketMessage.SendByte(nGameMode);
         SocketMessage.SendEnd();
-    }
-
-    //体力不足, 购买体力
-    private void OpenBuyPowerMessageBox()
-    {
-        GameObject msgBox = Utility.CreateGameObjectFromPrefab(s_strUIMessagePrefabs);
-        if (msgBox != null)
-        {
-            MessageBoxUI messageboxUI = msgBox.GetComponent<MessageBoxUI>();
-            if (messageboxUI != null)
-            {
-                string strMessage = string.Format(StringManager.Instance().Get(72), ItemTemplateMgr.Instance().cfg_EnergyPrice);
-                messageboxUI.SetMessageBox(strMessage);
-                messageboxUI.OnOkPressed += OnBuyPowerOk;
-            }
-        }
-    }
-
-    private void OnBuyPowerOk()
-    {
-        if (ItemTemplateMgr.Instance().cfg_EnergyPrice > mTMaster.GetMasterGold())
-        {
-            GameObject msgBox = Utility.CreateGameObjectFromPrefab(s_strUIMessagePrefabs1);
-            if (msgBox != null)
-            {
-                MessageBoxUI messageboxUI = msgBox.GetComponent<MessageBoxUI>();
-                if (messageboxUI != null)
-                {
-                    messageboxUI.SetMessageBox(StringManager.Instance().Get(115));
-                    messageboxUI.OnOkPressed += OnGoldNotEnoughOk;
-                }
-            }
-            return;
-        }
-        SocketMessage.SendBegin("login", (uint)PROTOCOL.CS_BUY_ENERGY);
-        SocketMessage.SendUint(mTMaster.GetAccountID());
-        SocketMessage.SendEnd();
-    }
-
-    private void OnGoldNotEnoughOk()
-    {
-        PayMgr.Instance().OpenGoldExchangeUI();
     }
     #endregion
 

@@ -37,6 +37,8 @@ public class LoginScene : Scene
         AudioMgr.Instance().PlayBackGroundMusic(AudioType.AD_BACKGROUND);
         //登录期间加载道具配置, 收到角色数据时要用
         ItemTemplateMgr.Instance();
+        //经验配置, 大厅的等级条要用
+        SkillManager.Instance();
         
         //判断是不是动画
         if (PlayerPrefs.HasKey("ShowAnimationKey"))
