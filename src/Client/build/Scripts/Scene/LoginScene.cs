@@ -37,8 +37,9 @@ public class LoginScene : Scene
         AudioMgr.Instance().PlayBackGroundMusic(AudioType.AD_BACKGROUND);
         //登录期间加载道具配置, 收到角色数据时要用
         ItemTemplateMgr.Instance();
-        //经验配置, 大厅的等级条要用
+        //经验配置和每日奖励配置, 大厅的等级条和每日礼物要用
         SkillManager.Instance();
+        RandomRewardMgr.Instance();
         
         //判断是不是动画
         if (PlayerPrefs.HasKey("ShowAnimationKey"))

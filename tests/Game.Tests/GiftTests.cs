@@ -1,0 +1,101 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+// J8: the daily gift; J9: the level gift.
+public class GiftTests
+{
+    // Day 3 of the daily gift, with the card rewards of days 1-3 (300 gold, 20 diamonds, 500 gold).
+    const string Day3 = "u8:3 i16:0 i16:3 u32:0 u32:300 u32:0 u32:2 u32:20 u32:0 u32:0 u32:500 u32:0";
+    const string Claim = "on CS_RECEIVE_DAYGITF send SC_RECEIVE_DAYGITF\n";
+
+    static string Text(GameRun run, string path)
+    {
+        return run.Get<UILabel>(path).text;
+    }
+
+    static string Sprite(GameRun run, string path)
+    {
+        return run.Get<UISprite>(path).spriteName;
+    }
+
+    static void OpenDailyFromTheRewards(GameRun run)
+    {
+        run.Do("click HallUI(Clone)/ButtonReward", "click AllRewardsUI(Clone)/mDailyAward/Button");
+        Assert.Null(run.Find("AllRewardsUI(Clone)"));
+    }
+
+    [Fact]
+    public void TheDailyGiftShowsTheWeekClaimsTodayAndThenShowsItReceived()
+    {
+        using (GameRun run = new GameRun(HallTests.Login(Day3) + Claim))
+        {
+            run.LoginToHall();
+
+            const string grid = "DailyGift(Clone)/mGridObj/";
+            Assert.Equal("MRJL-lingqu", Sprite(run, "DailyGift(Clone)/mBtnBack"));
+            Assert.Equal(new[] { "500", "800", "1000", "1500", "2000", "2500", "5000" },
+                Enumerable.Range(0, 7).Select(d => Text(run, grid + d + "/mGoldNum")).ToArray());
+            Assert.Equal("x20", Text(run, grid + "1/mRewardNum"));
+            Assert.NotNull(run.Find(grid + "1/mReceive"));
+            Assert.Null(run.Find(grid + "2/mReceive"));
+            Assert.NotNull(run.Find(grid + "2/mChange"));
+            Assert.Equal("disantian", Sprite(run, grid + "2/mDay"));
+
+            run.Do("click DailyGift(Clone)/mBtnOK");
+            Engine.Run(10f, false);
+            Assert.Equal("x500", Text(run, "DailyGift_Result(Clone)/mRewardText"));
+            Assert.Equal("jbi", Sprite(run, "DailyGift_Result(Clone)/mReward"));
+            Assert.Equal("1000", Text(run, "DailyGift_Result(Clone)/mGoldText"));
+            Assert.Equal("5", Text(run, "DailyGift_Result(Clone)/mRmbText"));
+            Assert.Empty(run.Sent(PROTOCOL.CS_RECEIVE_DAYGITF));
+
+            run.Do("click DailyGift_Result(Clone)/mBtnGet");
+            Assert.Null(run.Find("DailyGift(Clone)"));
+            Assert.Null(run.Find("DailyGift_Result(Clone)"));
+            run.WaitUntil(() => !RandomRewardMgr.Instance().mCanGetDialyReward, 10f, "SC_RECEIVE_DAYGITF");
+            Assert.Equal(new byte[] { 0xe9, 0x03, 0, 0 }, run.Sent(PROTOCOL.CS_RECEIVE_DAYGITF).Single());
+
+            OpenDailyFromTheRewards(run);
+            Assert.Equal("MRJL-guanbi", Sprite(run, "DailyGift(Clone)/mBtnBack"));
+            Assert.NotNull(run.Find(grid + "2/mReceive"));
+            Assert.Equal("x500", Text(run, grid + "2/mRewardNum"));
+            Assert.Null(run.Find(grid + "2/mDay"));
+        }
+    }
+
+    [Fact]
+    public void AClaimedOrTooLowDailyGiftDoesNotComeOnEntryAndItsButtonOnlyCloses()
+    {
+        // Already claimed today (day 0 = none to claim; today is the last day of the list).
+        const string claimed = "u8:0 i16:0 i16:2 u32:0 u32:300 u32:0 u32:2 u32:20 u32:0";
+        using (GameRun run = new GameRun(HallTests.Login(claimed)))
+        {
+            run.LoginToHall();
+            Assert.Null(run.Find("DailyGift(Clone)"));
+
+            run.Do("click HallUI(Clone)/ButtonReward");
+            Assert.Equal("Day 2 reward", Text(run, "AllRewardsUI(Clone)/mDailyAward/Label"));
+            Assert.Equal("800", Text(run, "AllRewardsUI(Clone)/mDailyAward/Goldtext"));
+            Assert.Null(run.Find("AllRewardsUI(Clone)/mDailyAward/SpriteTag"));
+            run.Do("click AllRewardsUI(Clone)/mDailyAward/Button");
+
+            Assert.Equal("MRJL-guanbi", Sprite(run, "DailyGift(Clone)/mBtnBack"));
+            Assert.NotNull(run.Find("DailyGift(Clone)/mGridObj/1/mReceive"));
+            run.Do("click DailyGift(Clone)/mBtnOK");
+            Assert.Null(run.Find("DailyGift(Clone)"));
+            Assert.Null(run.Find("DailyGift_Result(Clone)"));
+            Assert.Empty(run.Sent(PROTOCOL.CS_RECEIVE_DAYGITF));
+        }
+        // Below level 3 the gift neither comes on entry nor has its button among the rewards.
+        using (GameRun run = new GameRun(HallTests.Login(Day3, level: 2)))
+        {
+            run.LoginToHall();
+            Assert.Null(run.Find("DailyGift(Clone)"));
+            run.Do("click HallUI(Clone)/ButtonReward");
+            Assert.NotNull(run.Find("AllRewardsUI(Clone)/mDailyAward"));
+            Assert.Null(run.Find("AllRewardsUI(Clone)/mDailyAward/Button"));
+        }
+    }
+}
