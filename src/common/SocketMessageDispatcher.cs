@@ -3761,6 +3761,11 @@ public class SocketMessageDispatcher
         {
             item.OnReciveLevelGift(gifts, lv);
         }
+        LeveLGiftUIScript lvGiftUI = script as LeveLGiftUIScript;
+        if (lvGiftUI != null)
+        {
+            lvGiftUI.OnReciveLevelGift(gifts, lv);
+        }
 
         HallScene hallScene = SceneManager.Instance().GetCurScene() as HallScene;
         if (hallScene != null)

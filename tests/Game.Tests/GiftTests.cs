@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
-// J8: the daily gift; J9: the level gift.
+// J8: the daily gift; J9: the level gift (LeveLGiftUIScript, opened by the hall).
 public class GiftTests
 {
     // Day 3 of the daily gift, with the card rewards of days 1-3 (300 gold, 20 diamonds, 500 gold).
@@ -96,6 +96,64 @@ public class GiftTests
             run.Do("click HallUI(Clone)/ButtonReward");
             Assert.NotNull(run.Find("AllRewardsUI(Clone)/mDailyAward"));
             Assert.Null(run.Find("AllRewardsUI(Clone)/mDailyAward/Button"));
+        }
+    }
+
+    const string LvGift5 = "on CS_REQUEST_LV_GIFT send SC_REQUEST_LV_GIFT u8:5 str:{\"gold\":1000,\"rmb\":20}\n";
+    const string Panel = "LevelGiftUI(Clone)/Camera/Anchor/Panel/";
+
+    static bool CanClaim(GameRun run)
+    {
+        return run.Get<UIButton>(Panel + "okButton").isEnabled;
+    }
+
+    [Fact]
+    public void TheLevelGiftShowsItsGoldAndDiamondsAndIsClaimedOnceTheLevelIsReached()
+    {
+        string achieve = "on CS_ACHIEVE_LV_GIFT send SC_UPDATE_GOLD u32:6000 send SC_REQUEST_LV_GIFT u8:10 str:{\"gold\":3000,\"rmb\":50}\n";
+        using (GameRun run = new GameRun(HallTests.Login() + LvGift5 + achieve))
+        {
+            run.LoginToHall();
+            Assert.NotNull(run.Find("HallUI(Clone)/ButtonLvGift/Ani"));
+
+            run.Do("click HallUI(Clone)/ButtonLvGift");
+            run.WaitUntil(() => Text(run, Panel + "Item1/NumText") != "", 10f, "the level gift");
+            Assert.Equal("1000", Text(run, Panel + "Item1/NumText"));
+            Assert.Equal("20", Text(run, Panel + "Item2/NumText"));
+            Assert.Equal("Level 5 gift: reach level 5 to claim it.", Text(run, Panel + "Label"));
+            Assert.True(CanClaim(run));
+            Assert.False(SceneManager.Instance().GetWaitingUIShow());
+
+            run.Do("click " + Panel + "okButton");
+            run.WaitUntil(() => Text(run, Panel + "Item1/NumText") == "3000", 10f, "the next level gift");
+            Assert.Single(run.Sent(PROTOCOL.CS_ACHIEVE_LV_GIFT));
+            Assert.Equal("1000", Text(run, Panel + "Ani/NumTextGold"));
+            Assert.Equal("Level 10 gift: reach level 10 to claim it.", Text(run, Panel + "Label"));
+            Engine.Run(2f, false);
+            Assert.Null(run.Find(Panel + "Ani"));
+            Assert.False(CanClaim(run));
+            Assert.Equal("6000", Text(run, "HallUI(Clone)/TopPanel/LabelGold"));
+
+            run.Do("click " + Panel + "Button");
+            Assert.Null(run.Find("LevelGiftUI(Clone)"));
+            Assert.Null(run.Find("HallUI(Clone)/ButtonLvGift/Ani"));
+        }
+    }
+
+    [Fact]
+    public void WhenEveryLevelGiftIsClaimedTheScreenShowsDashesAndCannotClaim()
+    {
+        using (GameRun run = new GameRun(HallTests.Login() + "on CS_REQUEST_LV_GIFT send SC_REQUEST_LV_GIFT u8:0 str:\"\"\n"))
+        {
+            run.LoginToHall();
+            run.Do("click HallUI(Clone)/ButtonLvGift");
+            run.WaitUntil(() => Text(run, Panel + "Item1/NumText") != "", 10f, "the level gift");
+            Assert.Equal("--", Text(run, Panel + "Item1/NumText"));
+            Assert.Equal("--", Text(run, Panel + "Item2/NumText"));
+            Assert.Equal("All level gifts claimed.", Text(run, Panel + "Label"));
+            Assert.False(CanClaim(run));
+            Assert.Equal(-1, CharacterManager.Instance().GetMaster().getGiftNeedLevel);
+            Assert.Null(run.Find("HallUI(Clone)/ButtonLvGift/Ani"));
         }
     }
 }
