@@ -116,7 +116,7 @@ public class MessageBoxUIShowMgr : MonoBehaviour
         ChatManager.Instance().DestoryAllData();
         
         AudioMgr.Instance().StopAllEffectMusic();     
-        SceneManager.Instance().SwitchScene("Start");  
+        SceneManager.Instance().SwitchScene("Login");  
                
         //停止时间同步
         TimeManager.Instance().StopSync();
