@@ -91,7 +91,7 @@ public class ActiveTests
         }
     }
 
-    [Fact(Skip = "the item templates mActiveItem/mUpdateLogItem are prefab references tagged ActivitiesItem in the game; a placeholder can only make them children of the screen, where the tag would get the template itself destroyed")]
+    [Fact]
     public void SwitchingTabsClearsTheOtherTabsItems()
     {
         using (GameRun run = new GameRun(HallTests.Login() + News))

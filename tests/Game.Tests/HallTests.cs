@@ -152,7 +152,7 @@ public class HallTests
                 run.Do("click HallUI(Clone)/" + s[0]);
                 Assert.True(run.Find(s[1]) != null, s[0] + " opens " + s[1]);
             }
-            Assert.Equal(2, run.Sent(PROTOCOL.CS_RANK_DATA).Length);
+            Assert.Single(run.Sent(PROTOCOL.CS_RANK_DATA));
 
             run.Do("click HallUI(Clone)/ButtonShop");
             run.WaitForPackage(PROTOCOL.CS_SHOP_ITEMINFO);

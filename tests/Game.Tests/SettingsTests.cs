@@ -56,7 +56,7 @@ public class SettingsTests
         }
     }
 
-    [Fact(Skip = "the NGUI stand-in's UIToggle does not run onChange once at its Start as NGUI 3.0 does, so SystemSetting's skip of that first call eats the first click")]
+    [Fact]
     public void TogglingMusicAndEffectsMutesThemAndKeepsTheChoiceForTheNextStart()
     {
         using (GameRun run = new GameRun(HallTests.Login()))

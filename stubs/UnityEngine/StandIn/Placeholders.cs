@@ -206,7 +206,8 @@ namespace UnityEngine.StandIn
         }
 
         // field=child[,child...]: an array field gets those children in order, another field the one object;
-        // a path is relative to the object, or to the prefab's root when it starts with '/' ('/' alone: the root).
+        // a path is relative to the object, or to the prefab's root when it starts with '/' ('/' alone: the root);
+        // '@' and a Resources path name another prefab.
         static void FillField(GameObject root, GameObject go, string fieldName, string[] paths)
         {
             foreach (Component c in go.m_Components)
@@ -219,7 +220,8 @@ namespace UnityEngine.StandIn
                 for (int i = 0; i < paths.Length; i++)
                 {
                     string path = paths[i].Trim();
-                    Transform target = path.StartsWith("/") ? root.m_Transform.Find(path.Substring(1)) : go.m_Transform.Find(path);
+                    Transform target = path.StartsWith("@") ? ((GameObject)Load(path.Substring(1), typeof(GameObject))).m_Transform
+                        : path.StartsWith("/") ? root.m_Transform.Find(path.Substring(1)) : go.m_Transform.Find(path);
                     array.SetValue(element == typeof(GameObject) ? target.m_GameObject : element == typeof(Transform) ? target : (object)target.m_GameObject.GetComponent(element), i);
                 }
                 f.SetValue(c, f.FieldType.IsArray ? array : array.GetValue(0));
