@@ -53,9 +53,9 @@ public class SocketClient : IDisposable
 
 	public void Connect()
 	{
-		if( !m_Socket.Connected)
+		if( !m_Socket.Connected && !m_Socket.ConnectAsync(m_ConnectArgs))
 		{
-			m_Socket.ConnectAsync(m_ConnectArgs);
+			ConnectArg_Completed(this, m_ConnectArgs);
 		}
 	}
 	
@@ -161,9 +161,9 @@ public class SocketClient : IDisposable
 					}
 				}
 
-				if (m_Socket.Connected)
+				if (m_Socket.Connected && !m_Socket.ReceiveAsync(m_ReceiveArgs))
 				{
-					m_Socket.ReceiveAsync(m_ReceiveArgs);
+					ReceiveArg_Completed(this, m_ReceiveArgs);
 				}
 			}
 		}
@@ -186,7 +186,10 @@ public class SocketClient : IDisposable
 	
 	private void StartListen()
 	{
-		m_Socket.ReceiveAsync(m_ReceiveArgs);
+		if (!m_Socket.ReceiveAsync(m_ReceiveArgs))
+		{
+			ReceiveArg_Completed(this, m_ReceiveArgs);
+		}
 	}
 	
 	private void RaiseSocketError(SocketError error)
