@@ -165,7 +165,7 @@ public class SearchFriendUI : MonoBehaviour
             }
             else
             {
-                int allLength = SearchFriendMgr.Instance().GetListLength() - 1;
+                int allLength = SearchFriendMgr.Instance().GetListLength();
                 if(m_oriIndex >= allLength)
                 {
                     m_oriIndex = 0;
@@ -269,7 +269,7 @@ public class SearchFriendUI : MonoBehaviour
             return;
         }      
 
-        int listLength = oriIndex + SearchFriendMgr.s_nUserInfoNumberPerPackage;
+        int listLength = oriIndex + SearchFriendMgr.s_nUserInfoNumberPerPackage - 1;
         if (listLength > list.Count - 1)
         {
             listLength = list.Count - 1;
@@ -468,7 +468,7 @@ public class SearchFriendUI : MonoBehaviour
             SocketMessage.SendByte(SearchFriendMgr.s_nUserInfoNumberPerPackage);
             SocketMessage.SendEnd();
             m_isRequestingData = true;
-            m_oriIndex = SearchFriendMgr.Instance().GetListLength() - 1;
+            m_oriIndex = System.Math.Min(m_oriIndex + SearchFriendMgr.s_nUserInfoNumberPerPackage, SearchFriendMgr.Instance().GetListLength());
             m_waiting.SetActive(true);
         }
         else
@@ -544,8 +544,12 @@ public class SearchFriendUI : MonoBehaviour
                 if (beforeCount == afterCount)
                 {
                     m_isServerDataEnd = true;
+                    if (m_oriIndex >= SearchFriendMgr.Instance().GetListLength())
+                    {
+                        m_oriIndex = 0;
+                    }
                     ShowSearchList(m_oriIndex);
-                    int allLength = SearchFriendMgr.Instance().GetListLength() - 1;
+                    int allLength = SearchFriendMgr.Instance().GetListLength();
                     m_oriIndex = m_oriIndex + SearchFriendMgr.s_nUserInfoNumberPerPackage;
                     if (m_oriIndex >= allLength)
                     {
@@ -560,8 +564,12 @@ public class SearchFriendUI : MonoBehaviour
             else
             {
                 m_isServerDataEnd = true;
+                if (m_oriIndex >= SearchFriendMgr.Instance().GetListLength())
+                {
+                    m_oriIndex = 0;
+                }
                 ShowSearchList(m_oriIndex);
-                int allLength = SearchFriendMgr.Instance().GetListLength() - 1;
+                int allLength = SearchFriendMgr.Instance().GetListLength();
                 m_oriIndex = m_oriIndex + SearchFriendMgr.s_nUserInfoNumberPerPackage;
                 if (m_oriIndex >= allLength)
                 {
