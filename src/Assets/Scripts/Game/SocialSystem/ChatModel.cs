@@ -257,7 +257,7 @@ public class ChatModel : MonoBehaviour
             if (TCurPrivateData != null && TCurPrivateData.Count >0)
             {
                int index = TCurPrivateData.Count - 1;
-               if (index > 0 )
+               if (index >= 0 )
                {
                    for ( ;index>=0;index--)
                    {
