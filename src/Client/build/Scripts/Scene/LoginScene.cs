@@ -37,6 +37,7 @@ public class LoginScene : Scene
         AudioMgr.Instance().PlayBackGroundMusic(AudioType.AD_BACKGROUND);
         //登录期间加载道具配置, 收到角色数据时要用
         ItemTemplateMgr.Instance();
+        MessageBoxUIShowMgr.Instance(); // the socket-error box is made before a socket can fail
         
         //判断是不是动画
         if (PlayerPrefs.HasKey("ShowAnimationKey"))
