@@ -710,7 +710,7 @@ public class LoginModel : MonoBehaviour
 	}
 	private void OnAccountFreezeClick()
 	{
-		SceneManager.Instance().SwitchScene("login");
+		SceneManager.Instance().SwitchScene("Login");
 	}
 	private void OnAccountReplaced()
 	{
@@ -727,7 +727,7 @@ public class LoginModel : MonoBehaviour
 	}
 	private void OnAccountReplacedClick()
 	{
-		SceneManager.Instance().SwitchScene("login");
+		SceneManager.Instance().SwitchScene("Login");
 	}
 	private void OnReturnForbidLogin()
 	{
@@ -744,7 +744,7 @@ public class LoginModel : MonoBehaviour
 	}
 	private void OnResetGame()
 	{
-		SceneManager.Instance().SwitchScene("login");
+		SceneManager.Instance().SwitchScene("Login");
 	}
 	private void OnCreateRoleFail()
 	{

@@ -40,6 +40,8 @@ public class LoginScene : Scene
         //技能(经验)配置和每日奖励配置, 进入大厅时的技能信息、等级条和每日礼物要用
         SkillManager.Instance();
         RandomRewardMgr.Instance();
+        //网络错误提示框要在连接可能出错前建好
+        MessageBoxUIShowMgr.Instance();
         
         //判断是不是动画
         if (PlayerPrefs.HasKey("ShowAnimationKey"))
