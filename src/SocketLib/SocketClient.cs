@@ -161,9 +161,9 @@ public class SocketClient : IDisposable
 					}
 				}
 
-				if (m_Socket.Connected)
+				if (m_Socket.Connected && !m_Socket.ReceiveAsync(m_ReceiveArgs))
 				{
-					m_Socket.ReceiveAsync(m_ReceiveArgs);
+					ReceiveArg_Completed(m_Socket, m_ReceiveArgs);
 				}
 			}
 		}
@@ -186,7 +186,10 @@ public class SocketClient : IDisposable
 	
 	private void StartListen()
 	{
-		m_Socket.ReceiveAsync(m_ReceiveArgs);
+		if (!m_Socket.ReceiveAsync(m_ReceiveArgs))
+		{
+			ReceiveArg_Completed(m_Socket, m_ReceiveArgs);
+		}
 	}
 	
 	private void RaiseSocketError(SocketError error)

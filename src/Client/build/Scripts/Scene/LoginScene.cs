@@ -37,6 +37,8 @@ public class LoginScene : Scene
         AudioMgr.Instance().PlayBackGroundMusic(AudioType.AD_BACKGROUND);
         //登录期间加载道具配置, 收到角色数据时要用
         ItemTemplateMgr.Instance();
+        //技能配置也在登录期间加载, 大厅收到技能数据(SC_SKILL_INFO)时要用
+        SkillManager.Instance();
         
         //判断是不是动画
         if (PlayerPrefs.HasKey("ShowAnimationKey"))
