@@ -342,7 +342,7 @@ public class RoomForFriendMgr : MonoBehaviour {
 		}
 		for (int i = 0; i < ls.Count; i++)
 		{
-			RefuseInvited(ls[i], ls[i]);
+			RefuseInvited(ls[i], mBeInviteList[ls[i]].nRoomID);
 		}
 	}
 	//--------------------------------------------------------------------------------------------
