@@ -1172,7 +1172,7 @@ public class SocketMessageDispatcher
 
             SocketMessage.ReceiveEnd();
 
-            int maxNum = cpValue[0];
+            int maxNum = count > 0 ? cpValue[0] : 0;
             for (int i = 1; i < count; i++)
             {
                 if (cpValue[i] > maxNum) maxNum = cpValue[i];
