@@ -53,9 +53,9 @@ public class SocketClient : IDisposable
 
 	public void Connect()
 	{
-		if( !m_Socket.Connected)
+		if( !m_Socket.Connected && !m_Socket.ConnectAsync(m_ConnectArgs))
 		{
-			m_Socket.ConnectAsync(m_ConnectArgs);
+			ConnectArg_Completed(m_Socket, m_ConnectArgs);
 		}
 	}
 	
