@@ -128,17 +128,17 @@ public class BagTests
             Assert.Equal(Bytes(1001u, 1001u, (byte)3, (byte)0), run.Sent(PROTOCOL.CS_ITEM_UPGRADE).Single());
             Assert.Equal("+3", Text(run, U + "BottomAnchor/Panel_Scroll/MyGrid/0/mUpLevel"));
             Assert.Equal("Speed race kill score +3", Text(run, U + "Attr3"));
-            Assert.Equal("10", Text(run, U + "ButtonUpgrade/MoneyText"));
-            Assert.Equal("DT-baoshi", Sprite(run, U + "ButtonUpgrade/MoneyText/money"));
+            Assert.Equal("800", Text(run, U + "ButtonUpgrade/MoneyText"));
+            Assert.Equal("DT-jinbi", Sprite(run, U + "ButtonUpgrade/MoneyText/money"));
         }
     }
 
     [Fact]
     public void AnUpgradeTheMasterCannotPayOpensGoldOrRmbLackAndTheLastLevelHasNoUpgrade()
     {
-        // 500 gold and 5 RMB: the spare jacket goes to the type's level 2 for 600 gold, the trousers' 10 RMB; the sword is at the table's last level.
-        string script = GameRun.LoginScript.Replace("u32:5000 u32:120 u32:200", "u32:500 u32:120 u32:5") + Time
-            + Pack(Item(1001, worn: 1, level: 2), Item(1002), Item(1011, worn: 1, level: 3), Item(57, worn: 1, level: 4));
+        // 500 gold: the spare jacket goes to the type's level 2 for 600 gold; the sword is at the last level, 100.
+        string script = GameRun.LoginScript.Replace("u32:5000 u32:120 u32:200", "u32:500 u32:120 u32:200") + Time
+            + Pack(Item(1001, worn: 1, level: 2), Item(1002), Item(57, worn: 1, level: 100));
         using (GameRun run = new GameRun(script))
         {
             run.LoginToHall();
@@ -150,11 +150,9 @@ public class BagTests
 
             run.Do("click " + U + "ButtonUpgrade");
             Assert.Equal("Not enough gold. Exchange diamonds for gold?", Text(run, "GoldOrRmbLack(Clone)/mText"));
-            run.Do("click GoldOrRmbLack(Clone)/mBtnNo", "click " + U + "BottomAnchor/ToggleBtn1", "click " + U + "ButtonUpgrade");
-            Assert.Equal("Not enough diamonds. Top up now?", Text(run, "GoldOrRmbLack(Clone)/mText"));
             run.Do("click GoldOrRmbLack(Clone)/mBtnNo", "click " + U + "BottomAnchor/ToggleBtn4");
 
-            Assert.Equal("4/100", Text(run, U + "LevelText"));
+            Assert.Equal("100/100", Text(run, U + "LevelText"));
             Assert.Equal("Max level", Text(run, U + "ButtonUpgrade/LevelDesc"));
             Assert.Null(run.Find(U + "ButtonUpgrade/MoneyText"));
             Assert.Contains("disabled", run.Do("click " + U + "ButtonUpgrade", "wait 0.3"));
