@@ -387,7 +387,7 @@ public class MallComfirmBuyModel : MonoBehaviour
 			mShopItemsUI.Add(kvp.Value);
 		}
 		uint	nAccountID = CharacterManager.Instance().GetMaster().GetAccountID();
-		ShopManager.Instance().CS_SHOP_SHOPPING(nAccountID,string.Empty,(byte)mCurShopItemType,0,mShopItemsUI, (uint)nAllRmb,(uint)nAllGold);
+		ShopManager.Instance().CS_SHOP_SHOPPING(nAccountID,string.Empty,(byte)mCurShopItemType,0,mShopItemsUI, (uint)nAllRmb,(uint)nAllRmbSaveVal);
 		
 		if (!mBSaveImage)
 		{

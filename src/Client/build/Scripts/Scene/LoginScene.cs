@@ -37,6 +37,8 @@ public class LoginScene : Scene
         AudioMgr.Instance().PlayBackGroundMusic(AudioType.AD_BACKGROUND);
         //登录期间加载道具配置, 收到角色数据时要用
         ItemTemplateMgr.Instance();
+        //商城配置也在登录期间加载, 大厅的商城信息和过期道具消息要用
+        ShopManager.Instance();
         
         //判断是不是动画
         if (PlayerPrefs.HasKey("ShowAnimationKey"))
