@@ -129,7 +129,7 @@ public class ConvertGold : MonoBehaviour
 	
     public void  UpdateResult(byte bResult)
     {
-        if (bResult == 0)
+        if (bResult == 1)
         {
             GameObject tMsgObj = Utility.CreateGameObjectFromPrefab("UI/Prefabs/MessageBoxUI2");
             if (tMsgObj != null)
