@@ -39,6 +39,8 @@ public class LoginScene : Scene
         ItemTemplateMgr.Instance();
         //商城配置也在登录期间加载, 大厅的商城信息和过期道具消息要用
         ShopManager.Instance();
+        //技能配置也在登录期间加载, 大厅收到技能数据(SC_SKILL_INFO)时要用
+        SkillManager.Instance();
         
         //判断是不是动画
         if (PlayerPrefs.HasKey("ShowAnimationKey"))
