@@ -82,7 +82,7 @@ public class BagTests
     }
 
     [Fact]
-    public void AnItemOfTheOtherSexIsNotPutOnAndTheCardsCountDownTheirTimeOrUses()
+    public void AnItemOfTheOtherSexIsNotPutOnTheCardsCountDownAndTheAttributesAddUpTheWornItems()
     {
         string script = GameRun.LoginScript + Time
             + Pack(Item(1001, worn: 1), Item(1003), Item(1091, expiry: 1700000100, uses: -1), Item(1094, uses: 8));
@@ -103,6 +103,12 @@ public class BagTests
             Assert.Equal("BB-jingyanka", Sprite(run, P + "Anchor_Left/Card2/Sprite"));
             Assert.Equal("8 use(s) left", Text(run, P + "Anchor_Left/Card2/Label"));
             Assert.Null(run.Find(P + "Anchor_Left/Card3"));
+
+            // the attributes box adds up what the worn jacket (gold 2), trousers (EXP 2) and face (soul 1) give
+            run.Do("click " + P + "Anchor_BottomLeft/Button");
+            Assert.Equal("Gold +0.02%", Text(run, "DetailAttribute(Clone)/mGoldText"));
+            Assert.Equal("EXP +0.02%", Text(run, "DetailAttribute(Clone)/mExpText"));
+            Assert.Equal("Soul +0.01%", Text(run, "DetailAttribute(Clone)/mSoulText"));
         }
     }
 

@@ -55,6 +55,7 @@ public class GiftTests
         {
             OpenLilysChat(run);
             run.Do("click " + Bubble, "click GoldOrRmbLack(Clone)/mBtnNo");
+            run.WaitForPackage(PROTOCOL.CS_SHOP_ASKFOR_OP, 5f);
 
             Assert.Equal(BagTests.Bytes(1001u, 7u, (byte)0, 5000u, 60u), run.Sent(PROTOCOL.CS_SHOP_ASKFOR_OP).Single());
             Assert.Equal("yijujue", run.Get<UISprite>("ChatUI(Clone)/mChatTable/lily/mAgree").spriteName);
