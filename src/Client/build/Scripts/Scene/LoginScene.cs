@@ -42,6 +42,8 @@ public class LoginScene : Scene
         RandomRewardMgr.Instance();
         //网络错误提示框要在连接可能出错前建好
         MessageBoxUIShowMgr.Instance();
+        //商城配置也在登录期间加载, 大厅的商城信息和过期道具消息要用
+        ShopManager.Instance();
         
         //判断是不是动画
         if (PlayerPrefs.HasKey("ShowAnimationKey"))
