@@ -186,6 +186,11 @@ namespace UnityEngine
             BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
         }
 
+        public void BroadcastMessage(string methodName, SendMessageOptions options)
+        {
+            BroadcastMessage(methodName, null, options);
+        }
+
         public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
         {
             bool received = Broadcast(m_Transform, methodName, parameter);

@@ -57,10 +57,13 @@ public sealed class GameRun : IDisposable
         return Log.ToString().Substring(start);
     }
 
-    // The login reply of runs/login.reply: the account server's answer and a level-5 role (account 1001, male).
+    // The login reply of runs/login.reply: the account server's answer, a level-5 role (account 1001, male)
+    // and the five diamond packs that the hall asks for (the top-up screen shows only with them).
     public const string LoginScript =
         "http /Login/ {\"res\":0,\"UID\":\"1001\"}\n" +
         "on CS_HEARTBEAT send SC_HEARTBEAT\n" +
+        "on CS_DIAMON_SELL_INFO send SC_DIAMON_SELL_INFO u8:5 f32:6 u32:60 u32:0 str:app.d60 str:Pack60 f32:30 u32:300 u32:30 str:app.d300 str:Pack300" +
+        " f32:68 u32:680 u32:80 str:app.d680 str:Pack680 f32:128 u32:1280 u32:200 str:app.d1280 str:Pack1280 f32:328 u32:3280 u32:600 str:app.d3280 str:Pack3280\n" +
         "on CS_LOGIN send SC_RETURN_INFO u8:0 send SC_LOGIN u32:1001 str:player1 u8:1 u8:5 u32:1001 u32:1011 u32:1021 u32:1031 u32:0 u32:0 u32:0 u32:0 u32:0 u32:5000 u32:120 u32:200 i32:0 i32:0 i16:0 u8:0 i16:0 i16:0 u8:0 u32:0 u32:0 u8:0\n";
 
     // Logs in through the login screen as a user does (the intro already seen) and waits for the hall.

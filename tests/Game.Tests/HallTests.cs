@@ -12,10 +12,8 @@ public class HallTests
     // the first-recharge flag and the level of the role's answer (SC_LOGIN) given.
     public static string Login(string daily = "u8:0 i16:0 i16:0", string firstPay = "u8:0", int level = 5)
     {
-        return "http /Login/ {\"res\":0,\"UID\":\"1001\"}\n" +
-            "on CS_HEARTBEAT send SC_HEARTBEAT\n" +
-            "on CS_LOGIN send SC_RETURN_INFO u8:0 send SC_LOGIN u32:1001 str:player1 u8:1 u8:" + level + " u32:1001 u32:1011 u32:1021 u32:1031 " +
-            "u32:0 u32:0 u32:0 u32:0 u32:0 u32:5000 u32:120 u32:200 i32:0 i32:0 i16:0 " + daily + " " + firstPay + " u32:0 u32:0 u8:0\n";
+        return GameRun.LoginScript.Replace(" u8:1 u8:5 ", " u8:1 u8:" + level + " ")
+            .Replace("i16:0 u8:0 i16:0 i16:0 u8:0 u32:0 u32:0 u8:0", "i16:0 " + daily + " " + firstPay + " u32:0 u32:0 u8:0");
     }
 
     const string Power = "on CS_PHYSICAL_POWER send SC_PHYSICAL_POWER u32:300 u8:3 i16:0\n";

@@ -26,6 +26,7 @@ public class MallTests
         run.LoginToHall();
         run.Do("click HallUI(Clone)/ButtonShop");
         run.WaitFor(M + "mChkUpper", 5f);
+        run.Do("wait 0.1");
     }
 
     static string Text(GameRun run, string path)

@@ -10,13 +10,11 @@ public class PayTests
     const string OK = "/Camera/Anchor/Panel/okButton";
 
     // A male role with 500 gold and 200 RMB, nothing topped up, the jacket at level 2 (next level 600 gold),
-    // the five diamond packs, the first-recharge gift, three exchange offers and the recharge gift (target 100).
+    // the five diamond packs (GameRun.LoginScript), the first-recharge gift, three exchange offers and the recharge gift (target 100).
     static string Script()
     {
         return GameRun.LoginScript.Replace("u32:5000 u32:120 u32:200", "u32:500 u32:120 u32:200") + BagTests.Time
             + BagTests.Pack(BagTests.Item(1001, worn: 1, level: 2))
-            + "on CS_DIAMON_SELL_INFO send SC_DIAMON_SELL_INFO u8:5 f32:6 u32:60 u32:0 str:app.d60 str:Pack60 f32:30 u32:300 u32:30 str:app.d300 str:Pack300"
-            + " f32:68 u32:680 u32:80 str:app.d680 str:Pack680 f32:128 u32:1280 u32:200 str:app.d1280 str:Pack1280 f32:328 u32:3280 u32:600 str:app.d3280 str:Pack3280\n"
             + "on CS_FRIST_RECHAGE_REWARD send SC_FRIST_RECHAGE_REWARD i16:3 u8:1 u32:20000 u32:0 u8:0 str:gold u8:3 u32:100 u32:0 u8:0 str:diamonds u8:7 u32:1041 u32:604800 u8:0 str:wings u8:0\n"
             + "on CS_RMB_EXCHAGE_GOLD_CONFIG send SC_RMB_EXCHAGE_GOLD_CONFIG i16:3 u8:1 u32:10 u32:1000 u32:0 u8:2 u32:50 u32:5500 u32:100 u8:3 u32:300 u32:36000 u32:200\n"
             + "on CS_REQUEST_FEEDBACK_DATA send SC_REQUEST_FEEDBACK_DATA u32:0 u32:100 u32:20\n"

@@ -11,6 +11,7 @@ public class UIToggle : MonoBehaviour
     public List<EventDelegate> onChange = new List<EventDelegate>();
 
     bool m_Value;
+    bool m_Started;
 
     public bool value
     {
@@ -28,8 +29,14 @@ public class UIToggle : MonoBehaviour
         Set(!m_Value);
     }
 
+    // Before Start a value is only the starting state; Start applies it.
     void Set(bool state)
     {
+        if (!m_Started)
+        {
+            m_Value = state;
+            return;
+        }
         if (m_Value == state)
             return;
         if (state)
@@ -42,6 +49,7 @@ public class UIToggle : MonoBehaviour
     // NGUI applies a toggle's starting state at Start, which runs its onChange once.
     void Start()
     {
+        m_Started = true;
         Notify();
     }
 

@@ -138,7 +138,8 @@ namespace UnityEngine.StandIn
             return child.m_Transform;
         }
 
-        // Adds the scripts that attached.txt lists for a prefab (on its copy) or a scene object, with their tags (tag=), starting activity (active=false)
+        // Adds the scripts that attached.txt lists for a prefab (on its copy) or a scene object, with their tags (tag=), starting activity (active=false),
+        // colliders that are triggers (isTrigger=true)
         // and the fields it sets (field=); the other fields are wired as the inspector would.
         static void Apply(GameObject root, string prefix)
         {
@@ -161,6 +162,9 @@ namespace UnityEngine.StandIn
                         node.m_GameObject.tag = array.Value[0];
                     else if (array.Key == "active")
                         node.m_GameObject.m_ActiveSelf = array.Value[0] != "false";
+                    else if (array.Key == "isTrigger")
+                        foreach (Collider c in node.m_GameObject.GetComponents<Collider>())
+                            c.isTrigger = array.Value[0] == "true";
                     else
                         FillField(root, node.m_GameObject, array.Key, array.Value);
                 }
