@@ -6,10 +6,12 @@ using Xunit;
 // J33: the PVE stage list from the hall, the stage info, buffs, the start and the star award.
 public class PveStageTests
 {
-    // The hall's CS_CHECK_POINT answered with 3 stages (1 passed, 3 stars, world first; 2 passed, 2 stars; 3 the current one),
+    // The hall's CS_CHECK_POINT answered with 3 stages (1 passed, 3 stars, world first; 2 passed, 2 stars; 3 the current one)
+    // and the bosses' config (boss 1: 3000 life, moves after 4 s / 3 s, attacks every 6 s, throws an Ink Cloud every 15 s),
     // a stage's info (best 50 s, world top 3), stamina 5 and the star award (5 stars for 50 diamonds, then 10 for 80).
     public const string StageScript = GameRun.LoginScript +
-        "on CS_CHECK_POINT send SC_CHECK_POINT u16:3 u16:1 u8:2 u8:3 u8:1 u16:2 u8:2 u8:2 u8:0 u16:3 u8:1 u8:0 u8:0\n" +
+        "on CS_CHECK_POINT send SC_CHECK_POINT u16:3 u16:1 u8:2 u8:3 u8:1 u16:2 u8:2 u8:2 u8:0 u16:3 u8:1 u8:0 u8:0" +
+        " send SC_CP_CONFIG u16:1 u16:1 u32:3000 u32:4000 u32:3000 u32:6000 u32:2 u32:1000 u32:15000 u32:66 u32:0 u32:0\n" +
         "on CS_CHECKPOINT_INFO send SC_CHECKPOINT_INFO u16:1 u32:50000 str:Alice u32:41000 str:Bob u32:45000 str:player1 u32:50000\n" +
         "on CS_PHYSICAL_POWER send SC_PHYSICAL_POWER u32:0 u8:5 u16:0\n" +
         "on CS_CHECK_POINT_AWARD_INFO send SC_CHECK_POINT_AWARD_INFO u16:5 u32:50\n" +
@@ -63,6 +65,7 @@ public class PveStageTests
             Assert.Equal("45s", Text(run, Info + "mWorldInfo/Player2Time"));
             Assert.Equal("player1", Text(run, Info + "mWorldInfo/Player3Nme"));
             Assert.Equal("Time limit: 120s", Text(run, Info + "mBoosInfo/TimeLimitText"));
+            Assert.Equal("3000", Text(run, Info + "mBoosInfo/BossLifeText"));
             run.WaitFor(Info + "mStarInfo/Star4/FullStar");
             Assert.Null(run.Find(Info + "mStarInfo/Star5/FullStar"));
 

@@ -37,6 +37,10 @@ public class LoginScene : Scene
         AudioMgr.Instance().PlayBackGroundMusic(AudioType.AD_BACKGROUND);
         //登录期间加载道具配置, 收到角色数据时要用
         ItemTemplateMgr.Instance();
+        //登录期间加载跑道资源包, 进入游戏场景时要用
+        RoadLoaderManager.Instance();
+        //登录期间加载关卡配置, 收到服务器的关卡和Boss数据时要用
+        StageMgr.Instance();
         
         //判断是不是动画
         if (PlayerPrefs.HasKey("ShowAnimationKey"))
