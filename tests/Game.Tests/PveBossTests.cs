@@ -101,4 +101,62 @@ public class PveBossTests
             Assert.Equal(new byte[] { 0xe9, 0x03, 0, 0, 2, 0 }, run.Sent(PROTOCOL.CS_CHECKPOINT_INFO)[1]);
         }
     }
+
+    [Fact]
+    public void TheBossesInkCoversTheScreenAndACrashLosesTheStage()
+    {
+        using (GameRun run = new GameRun(BossScript.Replace("u32:38500 u8:5 u8:1 u16:1 u32:1 u32:300 u8:1 u8:3 u32:0", "u32:120000 u8:0 u8:0 u16:1 u32:0 u32:0 u8:0 u8:3 u32:3000")))
+        {
+            StartStage(run);
+            const string ink = "PVEGameUI(Clone)/Camera/AnimPanel/CenterAnchor/zhanyu";
+            Assert.Null(run.Find(ink));
+
+            // 15 s after the start the boss throws its item (the Ink Cloud, shown counting down), 2 s later it lands
+            Engine.Run(3f, false);
+            Assert.Equal("item_66", run.Get<UISprite>(Ui + "ProgressBarBossSkill/Background").spriteName);
+            Engine.Run(14.5f, false);
+            run.WaitForPackage(PROTOCOL.CS_USE_ITEM);
+            Assert.Equal(66u, BitConverter.ToUInt32(run.Sent(PROTOCOL.CS_USE_ITEM).Single(), 8));
+            run.WaitFor(ink);
+
+            // into the left lane, where the next 1104 road has its barrier: the player crashes and the stage is lost
+            run.Do("swipe left");
+            Engine.Run(12f, false);
+            run.WaitForPackage(PROTOCOL.CS_GAME_OVER_PVE);
+            byte[] over = run.Sent(PROTOCOL.CS_GAME_OVER_PVE).Single();
+            Assert.Equal(120000u, BitConverter.ToUInt32(over, 8));
+            Assert.Equal(0, over[12]);
+            Assert.Equal(GameState.PVECRASH, BaseStateManager.Instance().m_GameState);
+
+            run.WaitFor("Win(Clone)/mLose", 10f);
+            Assert.Null(run.Find("Win(Clone)/mWin"));
+            Assert.Null(run.Find("Win(Clone)/mBtnNext"));
+            Assert.Equal("3000", Text(run, "Win(Clone)/mBloodText"));
+        }
+    }
+
+    [Fact]
+    public void ASilencedBossThrowsNothingAndTheTimeLimitStopsTheFight()
+    {
+        using (GameRun run = new GameRun(BossScript.Replace("SC_GAME_START_PVE u32:0 u16:1 u32:1", "SC_GAME_START_PVE u32:0 u16:1 u32:16")))
+        {
+            StartStage(run, 5);
+            Assert.Equal("Buff-Silence", run.Get<UISprite>(Ui + "Buff1/Icon").spriteName);
+            Engine.Run(20f, false);
+            run.Do("wait 0.5");
+            Assert.Empty(run.Sent(PROTOCOL.CS_USE_ITEM));
+            Assert.Null(run.Find(Ui + "ProgressBarBossSkill"));
+
+            // 120 s: the time is out, the cannon no longer fires
+            for (int i = 0; i < 20; i++)
+            {
+                Engine.Run(5f, false);
+                run.Do("wait 0.1");
+            }
+            Assert.Equal(GameState.PVETIMEOUT, BaseStateManager.Instance().m_GameState);
+            Assert.Equal("120/120", Text(run, Ui + "Time"));
+            run.Do("key P", "wait 1");
+            Assert.Equal(3000, Boss().m_BossLife);
+        }
+    }
 }
