@@ -44,6 +44,10 @@ public class LoginScene : Scene
         MessageBoxUIShowMgr.Instance();
         //商城配置也在登录期间加载, 大厅的商城信息和过期道具消息要用
         ShopManager.Instance();
+        //登录期间加载跑道资源包, 进入游戏场景时要用
+        RoadLoaderManager.Instance();
+        //登录期间加载关卡配置, 收到服务器的关卡和Boss数据时要用
+        StageMgr.Instance();
         
         //判断是不是动画
         if (PlayerPrefs.HasKey("ShowAnimationKey"))
