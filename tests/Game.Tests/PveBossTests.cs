@@ -20,6 +20,13 @@ public class PveBossTests
 
     const string Ui = "PVEGameUI(Clone)/mPveInfo/";
 
+    // The boss script with roads that hold no item box (no cannon to pick up).
+    static string NoItems(string script)
+    {
+        return script.Replace("u32:1101 u32:85 u32:1104 u32:86 u32:1101 u32:87", "u32:1101 u32:0 u32:1104 u32:0 u32:1101 u32:0")
+            .Replace("u32:1104 u32:85 u32:1101 u32:86 u32:1104 u32:87", "u32:1104 u32:0 u32:1101 u32:0 u32:1104 u32:0");
+    }
+
     // From the hall to the fight: stage 1 with the buffs clicked, started, until the boss fight runs.
     static void StartStage(GameRun run, params int[] buffs)
     {
@@ -105,7 +112,7 @@ public class PveBossTests
     [Fact]
     public void TheBossesInkCoversTheScreenAndACrashLosesTheStage()
     {
-        using (GameRun run = new GameRun(BossScript.Replace("u32:38500 u8:5 u8:1 u16:1 u32:1 u32:300 u8:1 u8:3 u32:0", "u32:120000 u8:0 u8:0 u16:1 u32:0 u32:0 u8:0 u8:3 u32:3000")))
+        using (GameRun run = new GameRun(NoItems(BossScript).Replace("u32:38500 u8:5 u8:1 u16:1 u32:1 u32:300 u8:1 u8:3 u32:0", "u32:120000 u8:0 u8:0 u16:1 u32:0 u32:0 u8:0 u8:3 u32:3000")))
         {
             StartStage(run);
             const string ink = "PVEGameUI(Clone)/Camera/AnimPanel/CenterAnchor/zhanyu";
@@ -138,7 +145,7 @@ public class PveBossTests
     [Fact]
     public void ASilencedBossThrowsNothingAndTheTimeLimitStopsTheFight()
     {
-        using (GameRun run = new GameRun(BossScript.Replace("SC_GAME_START_PVE u32:0 u16:1 u32:1", "SC_GAME_START_PVE u32:0 u16:1 u32:16")))
+        using (GameRun run = new GameRun(NoItems(BossScript).Replace("SC_GAME_START_PVE u32:0 u16:1 u32:1", "SC_GAME_START_PVE u32:0 u16:1 u32:16")))
         {
             StartStage(run, 5);
             Assert.Equal("Buff-Silence", run.Get<UISprite>(Ui + "Buff1/Icon").spriteName);

@@ -24,6 +24,7 @@ public class PVEFallDownEnemy : MonoBehaviour
             Debug.LogError("PVEFallDownEnemy GetComponent<Animator>() return is null");
         }
         mDisplacement = new Vector3(0f, 0f, 0f);
+        base.enabled = false;
         gameObject.SetActive(false);
     }
 
