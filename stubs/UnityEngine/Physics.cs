@@ -182,13 +182,19 @@ namespace UnityEngine
             s_Touching.Clear();
         }
 
+        // The colliders of the game's world. An NGUI widget's box (an object with a plug-in component) takes the
+        // UI camera's clicks on its own layer and place, away from the world, so bodies and rays do not meet it.
         static List<Collider> All()
         {
             List<Collider> list = new List<Collider>();
             foreach (GameObject go in World.Snapshot())
+            {
+                if (go.m_Components.Exists(c => Placeholders.IsOutsideType(c.GetType()) && c.GetType().Assembly != typeof(Collider).Assembly))
+                    continue;
                 foreach (Component c in go.m_Components)
                     if (c is Collider && ((Collider)c).Live)
                         list.Add((Collider)c);
+            }
             return list;
         }
 

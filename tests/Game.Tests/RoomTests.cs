@@ -126,7 +126,7 @@ public class RoomTests
     {
         using (GameRun run = EnterRoom())
         {
-            UIButton button = run.Get<UIButton>("RoomUI(Clone)/m_ChangeSkillBtn");
+            UIButton button = run.Get<UIButton>("RoomUI(Clone)/m_ChangeSkillObj");
             Assert.True(Shown(run, "RoomUI(Clone)/m_skillCombo") && !Shown(run, "RoomUI(Clone)/m_skillAddSpeed"));
 
             run.Do("click RoomUI(Clone)/m_ChangeSkillObj");
@@ -154,7 +154,7 @@ public class RoomTests
     {
         using (GameRun run = EnterRoom())
         {
-            UIButton mode = run.Get<UIButton>("RoomUI(Clone)/m_changeModelBtn");
+            UIButton mode = run.Get<UIButton>("RoomUI(Clone)/m_changeModelObj");
             Assert.True(mode.isEnabled);
             Assert.True(Shown(run, "RoomUI(Clone)/m_toolModel") && !Shown(run, "RoomUI(Clone)/m_speedModel"));
             run.Do("click RoomUI(Clone)/m_changeModelObj");
@@ -180,7 +180,7 @@ public class RoomTests
             run.Server.Send("SC_ENTER_ROOM u8:4 u32:78 u8:0 u32:100 u32:100 u8:0 u32:1100 u32:1 u32:0 u32:0 u32:0 u32:0 u32:0");
             run.WaitFor("RoomUI(Clone)/mPlay3/BackgroundWithIcon");
             run.Do("wait 0.2");
-            Assert.False(run.Get<UIButton>("RoomUI(Clone)/m_changeModelBtn").isEnabled);
+            Assert.False(run.Get<UIButton>("RoomUI(Clone)/m_changeModelObj").isEnabled);
             Assert.False(Shown(run, "RoomUI(Clone)/mBtnKick2") || Shown(run, "RoomUI(Clone)/mBtnKick3") || Shown(run, "RoomUI(Clone)/mBtnKick4"));
             Assert.True(Shown(run, "RoomUI(Clone)/mPlay4/BackgroundWithNoIcon/Matching"));
             Assert.False(Shown(run, "RoomUI(Clone)/mPlay4/BackgroundWithNoIcon/Invite"));
@@ -195,7 +195,7 @@ public class RoomTests
             run.Server.Send("SC_READYSTART");
             run.WaitFor("RoomUI(Clone)/mRoomCountDown/m_CountDown", 5f);
             Assert.Equal("5", run.Get<UILabel>("RoomUI(Clone)/mRoomCountDown/m_UILabel").text);
-            Assert.False(run.Get<UIButton>("RoomUI(Clone)/m_changeModelBtn").isEnabled);
+            Assert.False(run.Get<UIButton>("RoomUI(Clone)/m_changeModelObj").isEnabled);
             run.Do("click RoomUI(Clone)/mBtnReady");
             Assert.Equal("The game starts soon!", run.Get<UILabel>("RoomUI(Clone)/mReadyNotice").text);
             run.Do("wait 1.2");
@@ -203,7 +203,7 @@ public class RoomTests
 
             run.Server.Send("SC_CANCEL_READYSTART");
             run.WaitUntil(() => !Shown(run, "RoomUI(Clone)/mRoomCountDown/m_CountDown"), 5f, "the countdown stopped");
-            Assert.True(run.Get<UIButton>("RoomUI(Clone)/m_changeModelBtn").isEnabled);
+            Assert.True(run.Get<UIButton>("RoomUI(Clone)/m_changeModelObj").isEnabled);
             Assert.Empty(run.Sent(PROTOCOL.CS_READY_GAME));
             run.Do("click RoomUI(Clone)/mBtnReady");
             run.WaitForPackage(PROTOCOL.CS_READY_GAME);
@@ -223,12 +223,11 @@ public class RoomTests
         using (GameRun run = EnterRoom())
         {
             // the room scene's layout, which placeholders cannot give: a wide floor below the role's feet, off to one side, the camera
-            // behind the role, the screen's UI away from the room (else its buttons' boxes, all at the origin, stop the role)
+            // behind the role
             Transform floor = run.Find("Scene/room(Clone)/Floor").transform;
             floor.position = new Vector3(3f, -3f, 4f);
             floor.localScale = new Vector3(20f, 2f, 20f);
             run.Find("RoomCamera").transform.position = new Vector3(0f, 0.5f, -8f);
-            run.Find("RoomUI(Clone)").transform.position = new Vector3(0f, 100f, 0f);
             Transform role = CharacterManager.Instance().GetMaster().transform;
 
             // the ray from the camera to the floor's middle meets its top (y -2) at 5/7 of the way
