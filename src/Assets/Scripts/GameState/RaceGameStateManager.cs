@@ -129,7 +129,7 @@ public class RaceGameStateManager : BaseStateManager
                 if ((m_rankList[0].fDistance - m_master.transform.position.z) < m_beforeDistance)
                 {
                     m_isCountdown = false;
-                    m_countdownTime = 10f;
+                    m_countdownTime = (float)GameInfoCfgMgr.Instance().m_eliminationtimeout;
                     m_gameScene.OnShowEliminationCountDown(false, m_isUsedSkill);
                 }
                 else
@@ -149,7 +149,7 @@ public class RaceGameStateManager : BaseStateManager
                 if ((m_rankList[0].fDistance - m_master.transform.position.z) >= m_beforeDistance)
                 {
                     m_isCountdown = true;
-                    m_countdownTime = 10f;
+                    m_countdownTime = (float)GameInfoCfgMgr.Instance().m_eliminationtimeout;
                     //显示淘汰倒计时
                     m_gameScene.OnShowEliminationCountDown(true, m_isUsedSkill);
                 }
