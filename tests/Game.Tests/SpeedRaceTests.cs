@@ -12,7 +12,7 @@ public class SpeedRaceTests
     // runs/J32-speed.reply: 3 mystic stones used (super speed allowed); beads add 10% each up to 30% for 8 s,
     // elimination 15 s after falling 50 m behind, a race of 180 s, super speed item 90; the role (+10%) on the
     // left track, the robot 500 (+0%) in the middle, the player 2000001 (+60%) on the right.
-    internal static readonly string Script = "http /Login/ {\"res\":0,\"UID\":\"1001\"}\n" +
+    static readonly string Script = "http /Login/ {\"res\":0,\"UID\":\"1001\"}\n" +
         "on CS_HEARTBEAT send SC_HEARTBEAT\n" +
         "on CS_LOGIN send SC_RETURN_INFO u8:0 send SC_LOGIN u32:1001 str:player1 u8:1 u8:5 u32:1001 u32:1011 u32:1021 u32:1031 u32:0 u32:0 u32:0 u32:0 u32:0 u32:5000 u32:120 u32:200 i32:0 i32:0 i16:3 u8:0 i16:0 i16:0 u8:0 u32:0 u32:0 u8:0 send SC_SEND_CONFIG u32:1000 u32:3000 u32:8 u32:15 u32:50 u32:0 u32:180 u32:90\n" +
         "on CS_AUTO_MATCH send SC_ENTER_ROOM u8:2 u32:77 u8:0 u32:1000 u32:0 u8:0 u32:1100 u32:0 u32:1 u32:0 u32:0 u32:0 u32:0 send SC_SEND_MAP i16:12" + string.Concat(Enumerable.Repeat(" u32:1101 u32:0", 12)) + "\n" +
@@ -90,7 +90,9 @@ public class SpeedRaceTests
             Assert.True(y("Player2") > y("Player0") && y("Player0") > y("Player1"));
             Assert.Equal("YX-2nd-1", run.Get<UISprite>(UI + "mPlayers/Player0/Rank1").spriteName);
             Assert.Equal("[00FF00]rival", Label(run, UI + "mPlayers/Player2/Name"));
-            Assert.Equal(Mathf.CeilToInt(Gap(race)) + "M", Label(run, UI + "mPlayers/Player2/Distance"));
+            string ahead = Label(run, UI + "mPlayers/Player2/Distance");   // the rival's lead, refreshed each second
+            Assert.EndsWith("M", ahead);
+            Assert.InRange(int.Parse(ahead.TrimEnd('M')), Gap(race) - 4f, Gap(race) + 1f);
             Assert.Matches(@"^\d+(\.\d)?m/50m$", Label(run, UI + "mTime/Distance"));
             Assert.Equal("02:56", Label(run, UI + "mTime/Time"));
 
@@ -201,12 +203,12 @@ public class SpeedRaceTests
             Sim(run, 10f, () => me.GetCurrentSpeedTrigerSpeed() > 0);
             Assert.Equal(new uint[] { 1001, 77, 135 }, Uints(WaitSent(run, PROTOCOL.CS_ITEM_ADDSPEED, 1).Single(), 3));
             Assert.Equal(4, run.Sent(PROTOCOL.CS_CROSSED_ADD_SPEED).Length);
-            Sim(run, 10f, () => me.transform.position.z > 340f);
+            Sim(run, 10f, () => me.transform.position.z > 350f);
             run.Do("swipe left");
             Sim(run, 15f, () => chain() == "1");
             Assert.Equal("10", Label(run, UI + "mSpeedObj/SpeedupNum"));
             Assert.Equal(1, BitConverter.ToInt16(WaitSent(run, PROTOCOL.CS_CROSSED_ADD_SPEED, 5)[4], 8));
-            Assert.Equal(2, run.Sent(PROTOCOL.CS_ITEM_ADDSPEED).Length);   // one an arrow passed in the middle lane
+            Assert.Equal(3, run.Sent(PROTOCOL.CS_ITEM_ADDSPEED).Length);   // one an arrow passed in the middle lane (z 245, 295, 345)
 
             run.Server.Send("SC_CROSSED_ADD_SPEED u32:2000001 i16:9");
             run.WaitUntil(() => Controller(2000001).GetCurrentCrossAddSpeed() == 30, 5f, "the rival's speed-up");
