@@ -48,6 +48,8 @@ public class LoginScene : Scene
         RoadLoaderManager.Instance();
         //登录期间加载关卡配置, 收到服务器的关卡和Boss数据时要用
         StageMgr.Instance();
+        //地图生成表也在登录期间加载, 进入房间时要用
+        RoadManager.Instance();
         
         //判断是不是动画
         if (PlayerPrefs.HasKey("ShowAnimationKey"))
