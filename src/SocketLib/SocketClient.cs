@@ -55,7 +55,10 @@ public class SocketClient : IDisposable
 	{
 		if( !m_Socket.Connected)
 		{
-			m_Socket.ConnectAsync(m_ConnectArgs);
+			if (!m_Socket.ConnectAsync(m_ConnectArgs))
+			{
+				ConnectArg_Completed(m_Socket, m_ConnectArgs);
+			}
 		}
 	}
 	
@@ -163,7 +166,11 @@ public class SocketClient : IDisposable
 
 				if (m_Socket.Connected)
 				{
-					m_Socket.ReceiveAsync(m_ReceiveArgs);
+					// 同步完成时不会触发Completed事件, 直接处理
+					if (!m_Socket.ReceiveAsync(m_ReceiveArgs))
+					{
+						ReceiveArg_Completed(sender, m_ReceiveArgs);
+					}
 				}
 			}
 		}
@@ -186,7 +193,10 @@ public class SocketClient : IDisposable
 	
 	private void StartListen()
 	{
-		m_Socket.ReceiveAsync(m_ReceiveArgs);
+		if (!m_Socket.ReceiveAsync(m_ReceiveArgs))
+		{
+			ReceiveArg_Completed(m_Socket, m_ReceiveArgs);
+		}
 	}
 	
 	private void RaiseSocketError(SocketError error)
