@@ -37,6 +37,9 @@ public class LoginScene : Scene
         AudioMgr.Instance().PlayBackGroundMusic(AudioType.AD_BACKGROUND);
         //登录期间加载道具配置, 收到角色数据时要用
         ItemTemplateMgr.Instance();
+        //地图生成表和场景资源包也在登录期间加载, 进入房间时要用
+        RoadManager.Instance();
+        RoadLoaderManager.Instance();
         
         //判断是不是动画
         if (PlayerPrefs.HasKey("ShowAnimationKey"))
