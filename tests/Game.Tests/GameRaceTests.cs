@@ -63,6 +63,12 @@ public class GameRaceTests
         Assert.True(until == null || until(), "not reached in " + seconds + " game seconds\n" + run.Log);
     }
 
+    internal static byte[][] WaitSent(GameRun run, PROTOCOL protocol, int count)
+    {
+        run.WaitUntil(() => run.Sent(protocol).Length >= count, 5f, count + " " + protocol);
+        return run.Sent(protocol);
+    }
+
     internal static string Label(GameRun run, string path)
     {
         return run.Get<UILabel>(path).text;
@@ -123,6 +129,156 @@ public class GameRaceTests
             Assert.Equal(7u, BitConverter.ToUInt32(arrive, 4));
             Assert.Equal((uint)Mathf.RoundToInt(me.position.z), BitConverter.ToUInt32(arrive, 9));
             Assert.NotEmpty(run.Sent(PROTOCOL.CS_COLLECT_DATA));
+        }
+    }
+
+    [Fact]
+    public void ItemRaceFromTheRoomBornsEveryoneSyncsActionsUsesTheItemButtonAndEndsWithTheBossKnife()
+    {
+        using (GameRun run = new GameRun(Race))
+        {
+            MasterGameController master = StartRace(run);
+            Transform me = master.transform;
+            Player robot = CharacterManager.Instance().GetCharacter(500) as Player;
+            Player rival = CharacterManager.Instance().GetCharacter(2000001) as Player;
+            Assert.IsType<RobotGameController>(robot.GetController());
+            Assert.IsType<PlayerGameController>(rival.GetController());
+            Assert.Equal(new[] { -1.6f, 0f, 1.6f }, new[] { robot, (Player)CharacterManager.Instance().GetMaster(), rival }.Select(p => (float)Math.Round(p.transform.position.x, 1)));
+            Assert.Equal("rival", Label(run, Panel + "Players/Player2/Name"));
+
+            // Each move of one's own goes to the server (CS_ACTION: 4 right, 1 jump), and the position every second.
+            run.Do("swipe right", "swipe up");
+            byte[][] actions = WaitSent(run, PROTOCOL.CS_ACTION, 2);
+            Assert.Equal(new byte[] { 4, 1 }, actions.Select(a => a[20]));
+            Assert.Equal(7u, BitConverter.ToUInt32(actions[0], 4));
+            int syncs = run.Sent(PROTOCOL.CS_COORD_SYNC).Length;
+            run.Do("wait 2.1");
+            byte[] sync = run.Sent(PROTOCOL.CS_COORD_SYNC).Last();
+            Assert.True(run.Sent(PROTOCOL.CS_COORD_SYNC).Length >= syncs + 2);
+            Assert.InRange(BitConverter.ToSingle(sync, 16), me.position.z - 9f, me.position.z);
+
+            // Another player's move comes from the server.
+            run.Server.Send("SC_ACTION_BROAD u32:2000001 f32:1.6 f32:0 f32:" + rival.transform.position.z.ToString(System.Globalization.CultureInfo.InvariantCulture) + " u8:3 i16:0 u32:0");
+            run.Do("wait 0.5");
+            Assert.Equal(0f, rival.transform.position.x, 1);
+
+            // An item from the server waits on the item button; the button uses it on oneself and the server's word
+            // starts its buffer; a charm thrown by the server acts until the server's end message.
+            run.Do("key I");
+            run.WaitFor(Panel + "ItemIcon");
+            Assert.Equal("item_68", run.Get<UISprite>(Panel + "ItemIcon/Icon").spriteName);
+            Assert.Empty(run.Sent(PROTOCOL.CS_USE_ITEM));
+            run.Do("click " + Panel + "ItemIcon");
+            run.WaitFor(Panel + "BuffProgress/ItemProgress0");
+            byte[] use = run.Sent(PROTOCOL.CS_USE_ITEM).Single();
+            Assert.Equal(new uint[] { 1001, 7, 68, 1001 }, Enumerable.Range(0, 4).Select(i => BitConverter.ToUInt32(use, i * 4)));
+            Assert.Null(run.Find(Panel + "ItemIcon"));
+            Assert.True(master.m_bXiJin);
+            run.Server.Send("SC_USE_ITEM u32:1001 u32:3 u32:1001 u8:0 u32:0");
+            run.WaitFor(Panel + "BuffProgress/ItemProgress1");
+            Assert.Equal("item_3", run.Get<UISprite>(Panel + "BuffProgress/ItemProgress1/mIcon").spriteName);
+            run.Server.Send("SC_ITEM_OVER u32:1001 u32:3");
+            run.WaitUntil(() => run.Find(Panel + "BuffProgress/ItemProgress1") == null, 2f, "the charm's end");
+            Assert.NotNull(run.Find(Panel + "BuffProgress/ItemProgress0"));
+            Sim(run, 6f, () => !master.m_bXiJin);
+            Assert.Null(run.Find(Panel + "BuffProgress/ItemProgress0"));
+
+            // The last road: one's arrival, first, turns the swipes into knife cuts on the boss until the boss gate.
+            Sim(run, 30f, () => run.Sent(PROTOCOL.CS_ARRIVE_END).Any(a => BitConverter.ToUInt32(a, 0) == 1001));
+            Assert.Equal(MainState.KillBoss, master.m_MainState);
+            Assert.True(run.Sent(PROTOCOL.CS_COLLECT_DATA).Length > 0);
+            run.Do("wait 0.3");
+            int timeSyncs = run.Sent(PROTOCOL.CS_REQUEST_SERVER_TIME).Length;
+            int score = master.nTotalScore;
+            for (int i = 0; i < 80 && master.m_MainState == MainState.KillBoss; i++)
+            {
+                run.Do(i % 2 == 0 ? "swipe left" : "swipe right");
+                Sim(run, 0.1f);
+            }
+            Assert.Equal(MainState.InBoss, master.m_MainState);
+            int hits = (master.nTotalScore - score) / 5;
+            Assert.True(hits > 0);
+            Assert.NotNull(run.Find("GameUI(Clone)/Camera/AnimPanel/CenterAnchor/KbossScore/KbossScoreItem(Clone)"));
+            run.WaitForPackage(PROTOCOL.CS_BOSS_SCORE);
+            byte[] boss = run.Sent(PROTOCOL.CS_BOSS_SCORE)[0];
+            Assert.Equal(new uint[] { 1001, (uint)(master.nTotalScore - score), 7 }, Enumerable.Range(0, 3).Select(i => BitConverter.ToUInt32(boss, i * 4)));
+            Assert.Equal(timeSyncs, run.Sent(PROTOCOL.CS_REQUEST_SERVER_TIME).Length);
+        }
+    }
+
+    // A relive refused by the server, and one the diamonds do not pay for, end the run; so does a relive declined.
+    [Fact]
+    public void AReliveTheServerRefusesOrTheDiamondsCannotPayEndsTheRun()
+    {
+        using (GameRun run = new GameRun(Single + "on CS_SINGLE_GAME_RELIVE send SC_SINGLE_GAME_RELIVE u8:2\n"))
+        {
+            StartSingle(run);
+            Sim(run, 60f, () => run.Find("ReliveUI(Clone)") != null);
+            run.Do("click ReliveUI(Clone)/Camera/Anchor/Panel/okButton");
+            run.WaitFor("MessageBoxUI1(Clone)");
+            Assert.Equal(StringManager.Instance().Get(199), Label(run, "MessageBoxUI1(Clone)/Camera/Anchor/Panel/Message1"));
+            Assert.Empty(run.Sent(PROTOCOL.CS_ARRIVE_END));
+            run.Do("click MessageBoxUI1(Clone)/Camera/Anchor/Panel/okButton");
+            WaitSent(run, PROTOCOL.CS_ARRIVE_END, 1);
+            Assert.Equal(0, CharacterManager.Instance().GetMaster().nSingleRelive);
+        }
+        using (GameRun run = new GameRun(Single.Replace("u32:5000 u32:120 u32:200", "u32:5000 u32:120 u32:4")))
+        {
+            StartSingle(run);
+            Sim(run, 60f, () => run.Find("ReliveUI(Clone)") != null);
+            run.Do("click ReliveUI(Clone)/Camera/Anchor/Panel/okButton");
+            Assert.Equal(StringManager.Instance().Get(28), Label(run, "MessageBoxUI2(Clone)/Camera/Anchor/Panel/Message1"));
+            run.Do("click ReliveUI(Clone)/Camera/Anchor/Panel/noButton", "wait 0.3");
+            Assert.Empty(run.Sent(PROTOCOL.CS_SINGLE_GAME_RELIVE));
+            Assert.Null(run.Find("ReliveUI(Clone)"));
+            Assert.Single(run.Sent(PROTOCOL.CS_ARRIVE_END));
+        }
+    }
+
+    static void ServerTime(GameRun run, float sentAgo, uint serverMs)
+    {
+        string sent = (Time.realtimeSinceStartup - sentAgo).ToString(System.Globalization.CultureInfo.InvariantCulture);
+        run.Server.Send("SC_SEND_SERVER_TIME f32:" + sent + " u32:" + serverMs);
+        run.Do("wait 0.3");
+    }
+
+    // The speed check of the client clock against the server's time answers while a race syncs, in force once the
+    // server's function list turns it on: a clock running fast or slow is reported once (CS_DETECT_GEARBOX 2 or 3).
+    [Fact]
+    public void TheSpeedCheckReportsAClockRunningFastOrSlowOnceWhenTheServerTurnsItOn()
+    {
+        using (GameRun run = new GameRun(Single))
+        {
+            StartSingle(run);
+            ServerTime(run, 1f, 100000);
+            Sim(run, 10f);
+            ServerTime(run, 1.5f, 100500);
+            Assert.Empty(run.Sent(PROTOCOL.CS_DETECT_GEARBOX));
+
+            run.Server.Send("SC_FUNCTION_LIST u32:1");
+            run.Do("wait 0.3");
+            Sim(run, 10f);
+            ServerTime(run, 1.5f, 100600);
+            Assert.Equal(new byte[] { 2 }, WaitSent(run, PROTOCOL.CS_DETECT_GEARBOX, 1)[0]);
+            Sim(run, 10f);
+            ServerTime(run, 1.5f, 100700);
+            run.Do("wait 0.3");
+            Assert.Single(run.Sent(PROTOCOL.CS_DETECT_GEARBOX));
+        }
+        using (GameRun run = new GameRun(Single))
+        {
+            StartSingle(run);
+            run.Server.Send("SC_FUNCTION_LIST u32:1");
+            ServerTime(run, 1f, 100000);
+            Sim(run, 10f);
+            ServerTime(run, 1.5f, 110500);
+            Sim(run, 10f);
+            ServerTime(run, 1.5f, 121000);
+            run.Do("wait 0.3");
+            Assert.Empty(run.Sent(PROTOCOL.CS_DETECT_GEARBOX));
+            Sim(run, 10f);
+            ServerTime(run, 1.5f, 190000);
+            Assert.Equal(new byte[] { 3 }, WaitSent(run, PROTOCOL.CS_DETECT_GEARBOX, 1)[0]);
         }
     }
 }
