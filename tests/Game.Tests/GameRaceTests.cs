@@ -206,6 +206,40 @@ public class GameRaceTests
         }
     }
 
+    // The coins, monsters and item boxes are triggers in their prefabs; attached.txt has no way to say so yet, so the
+    // test sets the flag on the scene bundle's placeholders as the prefabs would carry it.
+    [Fact]
+    public void TouchingCoinsMonstersAndAnItemBoxAddsGoldKillsAndAsksForTheItem()
+    {
+        using (GameRun run = new GameRun(Single))
+        {
+            run.LoginToHall();
+            foreach (string name in new[] { "coin", "ItemBox", "MonsterUp01" })
+                ((GameObject)RoadLoaderManager.Instance().RoadAssetBundle.LoadAsync(name, typeof(GameObject)).asset).GetComponent<BoxCollider>().isTrigger = true;
+            run.Do("click HallUI(Clone)/ButtonStart", "click HallUI(Clone)/ModePanel/ButtonMode1");
+            MasterGameController master = WaitForGaming(run);
+
+            Sim(run, 6f, () => master.transform.position.z > 30f);
+            Assert.Equal(5, master.nTotalGold);
+            Assert.Equal("5", Label(run, Panel + "Gold/GoldNum"));
+            Assert.Equal("25", Label(run, Panel + "Score/ScoreNum"));
+            Assert.Empty(run.Sent(PROTOCOL.CS_GET_ITEM));
+
+            Sim(run, 5f, () => master.transform.position.z > 50f);
+            run.Do("swipe right");
+            Sim(run, 3f, () => master.transform.position.z > 66f);
+            byte[] get = WaitSent(run, PROTOCOL.CS_GET_ITEM, 1)[0];
+            Assert.Equal(new uint[] { 1001, 7, 1 }, Enumerable.Range(0, 3).Select(i => BitConverter.ToUInt32(get, i * 4)));
+            Assert.Equal(1u, BitConverter.ToUInt32(WaitSent(run, PROTOCOL.CS_USE_ITEM, 1)[0], 8));
+            Assert.Null(run.Find("Scene/1101/Map/Item/ItemBox(Clone)"));
+
+            Sim(run, 4f, () => master.transform.position.z > 91f);
+            Assert.Equal(1, master.GetTotalKillMonster());
+            Assert.Null(run.Find("Scene/1101/Map/Enermy/MonsterUp01(Clone)"));
+            Assert.Equal((5 * master.nTotalGold + 15).ToString(), Label(run, Panel + "Score/ScoreNum"));
+        }
+    }
+
     // A relive refused by the server, and one the diamonds do not pay for, end the run; so does a relive declined.
     [Fact]
     public void AReliveTheServerRefusesOrTheDiamondsCannotPayEndsTheRun()
