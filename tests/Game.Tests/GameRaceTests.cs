@@ -50,16 +50,20 @@ public class GameRaceTests
 
     static MasterGameController WaitForGaming(GameRun run)
     {
-        run.WaitUntil(() => Application.loadedLevelName == "Game" && BaseStateManager.Instance() != null
-            && BaseStateManager.Instance().m_GameState == GameState.GAMING, 20f, "the race to start");
+        Sim(run, 20f, () => Application.loadedLevelName == "Game" && BaseStateManager.Instance() != null
+            && BaseStateManager.Instance().m_GameState == GameState.GAMING);
         return CharacterManager.Instance().GetMaster().GetComponent<MasterGameController>();
     }
 
-    // Runs frames at once (no waiting for real time) until the condition holds, for at most that many game seconds.
+    // Runs frames without waiting out real time (a millisecond each, for the server's answers) until the condition
+    // holds, for at most that many game seconds.
     internal static void Sim(GameRun run, float seconds, Func<bool> until = null)
     {
         for (float t = 0f; t < seconds && (until == null || !until()); t += Engine.FrameTime)
+        {
             Engine.Run(Engine.FrameTime, false);
+            System.Threading.Thread.Sleep(1);
+        }
         Assert.True(until == null || until(), "not reached in " + seconds + " game seconds\n" + run.Log);
     }
 

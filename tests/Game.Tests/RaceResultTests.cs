@@ -15,6 +15,11 @@ public class RaceResultTests
         run.Server.Send("SC_SETTLE_ACCOUNT " + ranks + " u32:" + score + " u32:" + gold + " u32:" + exp + " u32:" + best + " u32:" + firstWinGold + " u32:" + firstWinExp);
     }
 
+    static void Sim(GameRun run, float seconds, Func<bool> until = null)
+    {
+        GameRaceTests.Sim(run, seconds, until);
+    }
+
     static string Label(GameRun run, string path)
     {
         return GameRaceTests.Label(run, path);
@@ -98,7 +103,7 @@ public class RaceResultTests
             GameRaceTests.StartRace(run);
             run.Server.Send("SC_CARDREWARD_INFO i16:3 u32:1001 u32:0 u32:120 u32:0 u32:1001 u32:1 u32:80 u32:0 u32:500 u32:2 u32:6 u32:0");
             Settle(run, "u32:500 u32:0 u32:1001 u32:0 u32:2000001 u32:0 u32:0 u32:0", 900, 45, 30, 0);
-            run.WaitFor(Race + "Score", 5f);
+            Sim(run, 5f, () => run.Find(Race + "Score") != null);
             Assert.Equal(new[] { "robot", "player1", "rival" }, new[] { 1, 2, 3 }.Select(i => Label(run, Race + "Player" + i + "/PlayerName")));
             Assert.Equal("YX-2nd-1", run.Get<UISprite>(Race + "Player2/Rank").spriteName);
             Assert.Null(run.Find(Race + "Player4"));
@@ -107,9 +112,10 @@ public class RaceResultTests
             Assert.Equal(new[] { "900", "+45", "+30" }, new[] { "Score", "Gold/GoldNum", "Exp/ExpNum" }.Select(p => Label(run, Race + p)));
             Assert.Null(run.Find(Race + "Gold/FirstWinText"));
 
-            run.WaitFor("Card(Clone)/mCard1/Back1", 6f);
+            Sim(run, 6f, () => run.Find("Card(Clone)/mCard1/Back1") != null);
             Assert.Null(run.Find("GameStatistics(Clone)/m_mainObj"));
-            run.Do("click Card(Clone)/mCard2/Back1", "click Card(Clone)/mCard5/Back1", "click Card(Clone)/mCard1/Back1", "wait 3");
+            run.Do("click Card(Clone)/mCard2/Back1", "click Card(Clone)/mCard5/Back1", "click Card(Clone)/mCard1/Back1");
+            Sim(run, 3f);
             Assert.Equal(new[] { "x120", "x80" }, new[] { 2, 5 }.Select(i => Label(run, "Card(Clone)/mCard" + i + "/Back2/Name")));
             Assert.Equal("jbi", run.Get<UISprite>("Card(Clone)/mCard2/Back2/Icon").spriteName);
             Assert.NotNull(run.Find("Card(Clone)/mCard2/Get"));
@@ -117,12 +123,12 @@ public class RaceResultTests
             Assert.Equal("YX-1st-1", run.Get<UISprite>("Card(Clone)/mPlayer1/Rank").spriteName);
             Assert.Empty(run.Sent(PROTOCOL.CS_RECEIVE_CARDREWARD));
 
-            run.WaitFor("Card(Clone)/mCard1/Back2", 6f);
+            Sim(run, 6f, () => run.Find("Card(Clone)/mCard1/Back2") != null);
             Assert.Null(run.Find("Card(Clone)/mCard1/Get"));
             Assert.Equal(new[] { 2, 5 }, Enumerable.Range(1, 6).Where(i => run.Find("Card(Clone)/mCard" + i + "/Get") != null));
             Assert.Equal(1001u, BitConverter.ToUInt32(GameRaceTests.WaitSent(run, PROTOCOL.CS_RECEIVE_CARDREWARD, 1)[0], 0));
             Assert.Equal(7u, BitConverter.ToUInt32(run.Sent(PROTOCOL.CS_COMEBACK_ROOM).Single(), 4));
-            run.WaitUntil(() => run.Find("Card(Clone)") == null, 2f, "the card screen to close");
+            Sim(run, 2f, () => run.Find("Card(Clone)") == null);
         }
     }
 
@@ -135,7 +141,7 @@ public class RaceResultTests
             GameRaceTests.StartRace(run);
             run.Server.Send("SC_CARDREWARD_INFO i16:1 u32:1001 u32:0 u32:50 u32:0");
             Settle(run, "u32:1001 u32:0 u32:500 u32:0 u32:0 u32:0 u32:0 u32:0", 1500, 80, 40, 0, 20, 15);
-            run.WaitFor(Race + "Score", 5f);
+            Sim(run, 5f, () => run.Find(Race + "Score") != null);
             Assert.NotNull(run.Find(Race + "Result/Win"));
             Assert.Null(run.Find(Race + "Result/Lose"));
             Assert.Equal(new[] { "20", "15" }, new[] { "Gold/FirstWinText", "Exp/FirstWinText" }.Select(p => Label(run, Race + p)));
