@@ -115,6 +115,7 @@ public class GameRaceTests
             Sim(run, 3f, () => master.nTotalGold > 0);
             Sim(run, 7f, () => run.Find(Panel + "BuffProgress/ItemProgress0") == null);
             Assert.Equal(master.nTotalGold.ToString(), Label(run, Panel + "Gold/GoldNum"));
+            Assert.InRange(int.Parse(Label(run, Panel + "Players/Self/Distance").TrimEnd('m')), me.position.z - 2f, me.position.z + 1f);
             int gold = master.nTotalGold;
             Sim(run, 2f);
             Assert.Equal(gold, master.nTotalGold);
@@ -149,6 +150,7 @@ public class GameRaceTests
             Assert.IsType<PlayerGameController>(rival.GetController());
             Assert.Equal(new[] { -1.6f, 0f, 1.6f }, new[] { robot, (Player)CharacterManager.Instance().GetMaster(), rival }.Select(p => (float)Math.Round(p.transform.position.x, 1)));
             Assert.Equal("rival", Label(run, Panel + "Players/Player2/Name"));
+            Assert.InRange(int.Parse(Label(run, Panel + "Players/Self/Distance").TrimEnd('m')), 99f - me.position.z, 101f - me.position.z);
 
             // Each move of one's own goes to the server (CS_ACTION: 4 right, 1 jump), and the position every second.
             run.Do("swipe right", "swipe up");
@@ -190,6 +192,8 @@ public class GameRaceTests
             // The last road: one's arrival, first, turns the swipes into knife cuts on the boss until the boss gate.
             Sim(run, 30f, () => run.Sent(PROTOCOL.CS_ARRIVE_END).Any(a => BitConverter.ToUInt32(a, 0) == 1001));
             Assert.Equal(MainState.KillBoss, master.m_MainState);
+            run.Do("wait 0.2");
+            Assert.Equal("0m", Label(run, Panel + "Players/Self/Distance"));
             Assert.True(run.Sent(PROTOCOL.CS_COLLECT_DATA).Length > 0);
             run.Do("wait 0.3");
             int timeSyncs = run.Sent(PROTOCOL.CS_REQUEST_SERVER_TIME).Length;
