@@ -33,13 +33,13 @@ public class LoginScene : Scene
 
         m_LoginMainCamera = Utility.CreateGameObjectFromPrefab(s_strLoginMainCameraPreafab);
 
+        //地图生成表和场景资源包在登录期间加载, 进入房间时要用
+        RoadManager.Instance();
+        RoadLoaderManager.Instance();
         //登录界面的背景音乐在创建时就播放
         AudioMgr.Instance().PlayBackGroundMusic(AudioType.AD_BACKGROUND);
         //登录期间加载道具配置, 收到角色数据时要用
         ItemTemplateMgr.Instance();
-        //地图生成表和场景资源包也在登录期间加载, 进入房间时要用
-        RoadManager.Instance();
-        RoadLoaderManager.Instance();
         
         //判断是不是动画
         if (PlayerPrefs.HasKey("ShowAnimationKey"))
