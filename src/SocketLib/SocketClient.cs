@@ -56,9 +56,7 @@ public class SocketClient : IDisposable
 		if( !m_Socket.Connected)
 		{
 			if (!m_Socket.ConnectAsync(m_ConnectArgs))
-			{
-				ConnectArg_Completed(m_Socket, m_ConnectArgs);
-			}
+				ConnectArg_Completed(this, m_ConnectArgs);
 		}
 	}
 	
@@ -166,11 +164,8 @@ public class SocketClient : IDisposable
 
 				if (m_Socket.Connected)
 				{
-					// 同步完成时不会触发Completed事件, 直接处理
 					if (!m_Socket.ReceiveAsync(m_ReceiveArgs))
-					{
-						ReceiveArg_Completed(sender, m_ReceiveArgs);
-					}
+						ReceiveArg_Completed(this, m_ReceiveArgs);
 				}
 			}
 		}
@@ -194,9 +189,7 @@ public class SocketClient : IDisposable
 	private void StartListen()
 	{
 		if (!m_Socket.ReceiveAsync(m_ReceiveArgs))
-		{
-			ReceiveArg_Completed(m_Socket, m_ReceiveArgs);
-		}
+			ReceiveArg_Completed(this, m_ReceiveArgs);
 	}
 	
 	private void RaiseSocketError(SocketError error)
