@@ -116,9 +116,7 @@ public class GameRaceTests
             Sim(run, 7f, () => run.Find(Panel + "BuffProgress/ItemProgress0") == null);
             Assert.Equal(master.nTotalGold.ToString(), Label(run, Panel + "Gold/GoldNum"));
             Assert.InRange(int.Parse(Label(run, Panel + "Players/Self/Distance").TrimEnd('m')), me.position.z - 2f, me.position.z + 1f);
-            int gold = master.nTotalGold;
-            Sim(run, 2f);
-            Assert.Equal(gold, master.nTotalGold);
+            Assert.False(master.m_bXiJin);
 
             // A trap crashes the runner: one relive for 5 diamonds, the second crash ends the run.
             Sim(run, 60f, () => run.Find("ReliveUI(Clone)") != null);
