@@ -202,12 +202,18 @@ public class GameRaceTests
                 Sim(run, 0.1f);
             }
             Assert.Equal(MainState.InBoss, master.m_MainState);
-            int hits = (master.nTotalScore - score) / 5;
-            Assert.True(hits > 0);
+            Assert.True(master.nTotalScore > score);
             Assert.NotNull(run.Find("GameUI(Clone)/Camera/AnimPanel/CenterAnchor/KbossScore/KbossScoreItem(Clone)"));
             run.WaitForPackage(PROTOCOL.CS_BOSS_SCORE);
             byte[] boss = run.Sent(PROTOCOL.CS_BOSS_SCORE)[0];
-            Assert.Equal(new uint[] { 1001, (uint)(master.nTotalScore - score), 7 }, Enumerable.Range(0, 3).Select(i => BitConverter.ToUInt32(boss, i * 4)));
+            Assert.Equal(new uint[] { 1001, 7 }, new[] { BitConverter.ToUInt32(boss, 0), BitConverter.ToUInt32(boss, 8) });
+            // The n-th cut scores 5n: the boss score is 5(1+...+h) for the h cuts, all of them in the run's score.
+            uint bossScore = BitConverter.ToUInt32(boss, 4);
+            int hits = 1;
+            while (5 * hits * (hits + 1) / 2 < bossScore)
+                hits++;
+            Assert.Equal(bossScore, (uint)(5 * hits * (hits + 1) / 2));
+            Assert.True(master.nTotalScore - score >= bossScore);
             Assert.Equal(timeSyncs, run.Sent(PROTOCOL.CS_REQUEST_SERVER_TIME).Length);
         }
     }
