@@ -20,11 +20,11 @@ public class PveBossTests
 
     const string Ui = "PVEGameUI(Clone)/mPveInfo/";
 
-    // The boss script with roads that hold no item box (no cannon to pick up).
-    static string NoItems(string script)
+    // The boss script with plain roads (the start road's: no item box to pick a cannon from, no monster to crash into).
+    static string PlainRoads(string script)
     {
-        return script.Replace("u32:1101 u32:85 u32:1104 u32:86 u32:1101 u32:87", "u32:1101 u32:0 u32:1104 u32:0 u32:1101 u32:0")
-            .Replace("u32:1104 u32:85 u32:1101 u32:86 u32:1104 u32:87", "u32:1104 u32:0 u32:1101 u32:0 u32:1104 u32:0");
+        return script.Replace("u32:1101 u32:85 u32:1104 u32:86 u32:1101 u32:87", "u32:1100 u32:0 u32:1100 u32:0 u32:1100 u32:0")
+            .Replace("u32:1104 u32:85 u32:1101 u32:86 u32:1104 u32:87", "u32:1100 u32:0 u32:1100 u32:0 u32:1100 u32:0");
     }
 
     // From the hall to the fight: stage 1 with the buffs clicked, started, until the boss fight runs.
@@ -112,7 +112,8 @@ public class PveBossTests
     [Fact]
     public void TheBossesInkCoversTheScreenAndACrashLosesTheStage()
     {
-        using (GameRun run = new GameRun(NoItems(BossScript).Replace("u32:38500 u8:5 u8:1 u16:1 u32:1 u32:300 u8:1 u8:3 u32:0", "u32:120000 u8:0 u8:0 u16:1 u32:0 u32:0 u8:0 u8:3 u32:3000")))
+        using (GameRun run = new GameRun(PlainRoads(BossScript).Replace("u32:38500 u8:5 u8:1 u16:1 u32:1 u32:300 u8:1 u8:3 u32:0", "u32:120000 u8:0 u8:0 u16:1 u32:0 u32:0 u8:0 u8:3 u32:3000")
+            .Replace("on CS_SINGLE_MAP send SC_SEND_MAP i16:3 u32:1100 u32:0 u32:1100 u32:0 u32:1100 u32:0", "on CS_SINGLE_MAP send SC_SEND_MAP i16:3 u32:1104 u32:0 u32:1100 u32:0 u32:1100 u32:0")))
         {
             StartStage(run);
             const string ink = "PVEGameUI(Clone)/Camera/AnimPanel/CenterAnchor/zhanyu";
@@ -126,7 +127,7 @@ public class PveBossTests
             Assert.Equal(66u, BitConverter.ToUInt32(run.Sent(PROTOCOL.CS_USE_ITEM).Single(), 8));
             run.WaitFor(ink);
 
-            // into the left lane, where the next 1104 road has its barrier: the player crashes and the stage is lost
+            // into the left lane, where the 1104 road that the server sends later has its barrier: the player crashes and the stage is lost
             run.Do("swipe left");
             Engine.Run(12f, false);
             run.WaitForPackage(PROTOCOL.CS_GAME_OVER_PVE);
@@ -145,7 +146,7 @@ public class PveBossTests
     [Fact]
     public void ASilencedBossThrowsNothingAndTheTimeLimitStopsTheFight()
     {
-        using (GameRun run = new GameRun(NoItems(BossScript).Replace("SC_GAME_START_PVE u32:0 u16:1 u32:1", "SC_GAME_START_PVE u32:0 u16:1 u32:16")))
+        using (GameRun run = new GameRun(PlainRoads(BossScript).Replace("SC_GAME_START_PVE u32:0 u16:1 u32:1", "SC_GAME_START_PVE u32:0 u16:1 u32:16")))
         {
             StartStage(run, 5);
             Assert.Equal("Buff-Silence", run.Get<UISprite>(Ui + "Buff1/Icon").spriteName);
