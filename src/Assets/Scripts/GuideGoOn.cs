@@ -51,6 +51,12 @@ public class GuideGoOn : MonoBehaviour
         }
     }
 
+    //the panel's collider sends its touch here (NGUI's button message in the prefab)
+    void OnClick()
+    {
+        OnTouchCollider();
+    }
+
     IEnumerator ShowNPCSay()
     {
         if (m_NPCSay == null)

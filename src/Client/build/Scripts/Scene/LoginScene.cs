@@ -40,6 +40,9 @@ public class LoginScene : Scene
         //技能(经验)配置和每日奖励配置, 进入大厅时的技能信息、等级条和每日礼物要用
         SkillManager.Instance();
         RandomRewardMgr.Instance();
+        //地图生成表和场景资源包也在登录期间加载, 进入房间时要用
+        RoadManager.Instance();
+        RoadLoaderManager.Instance();
         
         //判断是不是动画
         if (PlayerPrefs.HasKey("ShowAnimationKey"))

@@ -1,0 +1,202 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+using Dir = FingerGestures.SwipeDirection;
+
+// J35: the tutorial: a level-1 account's first login plays the guide game (GuideManager, GuideUIModel on TutorialUI),
+// takes its reward and goes to the hall, whose guide steps show their masks (GuideUIModelAfter, GuideMaskStep, GuideMask).
+public class GuideTests
+{
+    // The login of account 1001 at that level and sex (runs/J35-guide.reply), with that daily-gift part.
+    internal static string Login(int level = 1, int sex = 1, string daily = "u8:0 i16:0 i16:0")
+    {
+        return "http /Login/ {\"res\":0,\"UID\":\"1001\"}\n" +
+            "on CS_HEARTBEAT send SC_HEARTBEAT\n" +
+            "on CS_LOGIN send SC_RETURN_INFO u8:0 send SC_LOGIN u32:1001 str:player1 u8:" + sex + " u8:" + level +
+            " u32:1001 u32:1011 u32:1021 u32:1031 u32:0 u32:0 u32:0 u32:0 u32:0 u32:5000 u32:120 u32:200 i32:0 i32:0 i16:0 " +
+            daily + " u8:0 u32:0 u32:0 u8:0\n";
+    }
+
+    // The server's part of the reward: the reward is granted, and the guide's upgrade brings gold, RMB and level 2.
+    const string Reward = "on CS_GET_GUIDEREWARD send SC_GET_GUIDEREWARD\n" +
+        "on CS_GUIDE_UPGRADE send SC_UPDATE_GOLD u32:7000 send SC_UPDATE_RMB u32:220 u32:0 send SC_UPDATE_LEVEL u8:2\n";
+
+    const string Panels = "TutorialUI(Clone)/GuidePanel/";
+    const string Gift = "TutorialUI(Clone)/TutorialGiftPanel/";
+    const string Masks = "KernelManager/TutorialUIAfter(Clone)/";
+
+    static string Step()
+    {
+        return GuideManager.Instance().m_CurrentStep;
+    }
+
+    static string Saved()
+    {
+        return PlayerPrefs.GetString("GuideStep1001");
+    }
+
+    static string[] Shown(GameRun run)
+    {
+        return run.Find("TutorialUI(Clone)/GuidePanel").transform.Cast<Transform>()
+            .Where(t => t.gameObject.activeSelf).Select(t => t.name).ToArray();
+    }
+
+    // Runs frames at once until the condition holds, for at most that many game seconds.
+    static void Sim(GameRun run, float seconds, Func<bool> until = null)
+    {
+        for (float t = 0f; t < seconds && (until == null || !until()); t += Engine.FrameTime)
+            Engine.Run(Engine.FrameTime, false);
+        Assert.True(until == null || until(), "step " + Step() + " after " + seconds + " game seconds\n" + run.Log);
+    }
+
+    static void LoginToGuide(GameRun run)
+    {
+        PlayerPrefs.SetInt("ShowAnimationKey", 1);
+        Engine.Reset();
+        run.Boot();
+        run.Do("click LoginUI(Clone)/LoginModel/Panelback/ButtonStart",
+           "type LoginUI(Clone)/LoginModel/UILogin/InputAccount player1",
+           "type LoginUI(Clone)/LoginModel/UILogin/InputPassWord secret1",
+           "click LoginUI(Clone)/LoginModel/UILogin/ButtonLogin");
+        run.WaitUntil(() => Application.loadedLevelName == "Game" && run.Find("TutorialUI(Clone)") != null, 10f, "the guide game");
+    }
+
+    static Robot Npc()
+    {
+        return CharacterManager.Instance().GetCharacter(GuideManager.Instance().PlayerID) as Robot;
+    }
+
+    static MasterGameController Master()
+    {
+        return CharacterManager.Instance().GetMaster().GetComponent<MasterGameController>();
+    }
+
+    // The touch that starts the guide, once its "go on" shows, and the NPC's run on the car: a root-motion animation
+    // (the stand-in's Animator plays none) that ends on StepEventPoint2_5, whose trigger calls NPCTouchStep5.
+    static void StartTheGuide(GameRun run)
+    {
+        Sim(run, 4f, () => run.Find(Panels + "Step0_1/m_GoOn") != null);
+        run.Do("click " + Panels + "Step0_1");
+        Sim(run, 5f, () => Step() == "0_2_NPCGuideOp");
+        Npc().transform.parent.position = run.Find("Scene/9901/Map/Trigger/StepEventPoint2_5(Clone)").transform.position;
+        GuideManager.Instance().NPCTouchStep5();
+        Sim(run, 10f, () => Step() == "0_5_MasterGuideOp" && Master().m_MainState == MainState.Normal);
+    }
+
+    // The road's step points are trigger boxes of the scene bundle, which attached.txt cannot make triggers:
+    // the master's OnTriggerEnter hands the point's name to the guide, as here.
+    static void Reach(GameRun run, string point)
+    {
+        GuideManager.Instance().OnTouchEventPoint("StepEventPoint" + point + "(Clone)");
+        Sim(run, 0.1f);
+    }
+
+    // A swipe where the road's FaultTolerantScript trigger has set that direction (an inspector value attached.txt cannot set).
+    static void Swipe(GameRun run, Dir allowed, string swipe)
+    {
+        Master().SetTolerant(allowed);
+        run.Do("swipe " + swipe);
+        Sim(run, 0.1f);
+    }
+
+    [Fact]
+    public void ALevelOneLoginPlaysTheGuideGameAndTakesItsRewardToTheHall()
+    {
+        using (GameRun run = new GameRun(Login() + Reward))
+        {
+            LoginToGuide(run);
+            Assert.Equal(new[] { "Step0_1" }, Shown(run));
+            Assert.Equal("0_1", Saved());
+            Assert.Null(run.Find("GameUI(Clone)"));
+            Vector3 born = run.Find("Scene/9900/Map/Node/StepBornPoint1(Clone)").transform.position;
+            Assert.Equal(born.z, CharacterManager.Instance().GetMaster().transform.position.z, 1);
+            Assert.Equal(born.z, Npc().transform.position.z, 1);
+
+            // The touch is taken once "go on" shows; the NPC talks, shows the way, then the master follows on the road.
+            run.Do("click " + Panels + "Step0_1");
+            Assert.Equal("0_1", Step());
+            StartTheGuide(run);
+            Assert.Equal(new[] { "Step0_5_MasterGuideOp" }, Shown(run));
+            Assert.Equal(GameState.GAMING, BaseStateManager.Instance().m_GameState);
+
+            // Each step point stops the master until the swipe it teaches; another swipe does not count.
+            Reach(run, "2_1");
+            Assert.Equal(new[] { "Step2_1" }, Shown(run));
+            Swipe(run, Dir.Right, "left");
+            Assert.Equal(MainState.GuideMasterStop, Master().m_MainState);
+            Swipe(run, Dir.Right, "right");
+            Assert.Equal(MainState.Normal, Master().m_MainState);
+            Assert.Empty(Shown(run));
+            Reach(run, "2_2");
+            Swipe(run, Dir.Left, "left");
+            Reach(run, "2_3");
+            Swipe(run, Dir.Up, "up");
+            Reach(run, "2_4");
+            Swipe(run, Dir.Down, "down");
+            Assert.Equal("2_4", Saved());
+
+            // The robot runs beside the master from the third born point.
+            Reach(run, "2_5");
+            Sim(run, 10f, () => Step() == "3_0_NPCRunSay");
+            Assert.Equal(new[] { "Step3_0_NPCRunSay" }, Shown(run));
+            Sim(run, 4f, () => Npc().GetComponent<RobotGameController>().m_MainState == MainState.Normal);
+            Transform me = Master().transform;
+            Assert.Equal(run.Find("Scene/9903/Map/Node/StepBornPoint3(Clone)").transform.position.z, me.position.z, 1);
+            Assert.Equal(-1.6f, Npc().transform.position.x - me.position.x, 2);
+            Assert.Equal(6f, Npc().transform.position.z - me.position.z, 0);
+            float npcZ = Npc().transform.position.z, myZ = me.position.z;
+            Sim(run, 0.5f);
+            Assert.True(Npc().transform.position.z > npcZ && me.position.z > myZ);
+
+            // A "go on" step waits for its touch before any swipe; a timed step shows for its time, then its description.
+            Reach(run, "3_1");
+            Swipe(run, Dir.Left, "left");
+            Assert.Equal(MainState.GuideMasterStop, Master().m_MainState);
+            Sim(run, 3.1f);
+            run.Do("click " + Panels + "Step3_1");
+            Assert.NotNull(run.Find(Panels + "Step3_1/m_Operation"));
+            Sim(run, 0.4f);
+            Swipe(run, Dir.Left, "left");
+            Assert.Equal(MainState.Normal, Master().m_MainState);
+            Reach(run, "3_2T2");
+            Assert.Equal(new[] { "Step3_2" }, Shown(run));
+            Sim(run, 2.1f);
+            Assert.Equal(new[] { "Step3_2_Description" }, Shown(run));
+            Swipe(run, Dir.Right, "right");
+            Reach(run, "3_3");
+            Sim(run, 3.1f);
+            run.Do("click " + Panels + "Step3_3");
+            Sim(run, 0.4f);
+            Swipe(run, Dir.Up, "up");
+
+            // The boss reveal: the guide camera at the boss, the master at the fourth born point; then the reward.
+            Reach(run, "4");
+            Sim(run, 2f, () => run.Find("GameStateManager/GuideCamera") != null);
+            Assert.Equal("4_0_showBoss", Step());
+            Assert.Null(run.Find("GameCamera/Main Camera"));
+            Assert.Equal(run.Find("Scene/9904/Map/Enermy/Diablo1-3(Clone)").transform.position, run.Find("GameStateManager/GuideCamera").transform.position);
+            Assert.Equal(run.Find("Scene/9904/Map/Node/StepBornPoint4(Clone)").transform.position, me.position);
+            Sim(run, 12f, () => run.Find(Gift + "okButton") != null);
+            Assert.Equal("9_1", Saved());
+            Assert.Equal("Knight Armor", run.Get<UILabel>(Gift + "Item1/Name").text);
+            Assert.Equal("Male-Suit-1", run.Get<UISprite>(Gift + "Item1/Icon").spriteName);
+            Assert.Equal("2000", run.Get<UILabel>(Gift + "Item2/Name").text);
+            Assert.Equal("20", run.Get<UILabel>(Gift + "Item3/Name").text);
+
+            // OK asks for the reward and goes to the hall; the granted reward dresses the male gift.
+            run.Do("click " + Gift + "okButton");
+            run.WaitUntil(() => run.Find("HallUI(Clone)") != null, 10f, "the hall");
+            run.WaitForPackage(PROTOCOL.CS_SWAP_DRESS);
+            Assert.Equal(new byte[] { 0xe9, 3, 0, 0 }, run.Sent(PROTOCOL.CS_GET_GUIDEREWARD).Single());
+            Assert.Equal(new byte[] { 0xe9, 3, 0, 0 }, run.Sent(PROTOCOL.CS_GUIDE_UPGRADE).Single());
+            Assert.Equal(new byte[] { 0xe9, 3, 0, 0, 0x39, 4, 0, 0 }, run.Sent(PROTOCOL.CS_SWAP_DRESS).Single());
+            run.WaitUntil(() => run.Find("LevelupUI(Clone)") != null, 10f, "level 2");
+            Assert.Equal("2", run.Get<UILabel>("HallUI(Clone)/Level/LevelNum").text);
+            Assert.Equal("7000", run.Get<UILabel>("HallUI(Clone)/TopPanel/LabelGold").text);
+            Assert.Null(Npc());
+            Assert.Null(run.Find(Masks + "GuideMask/m_Center"));
+        }
+    }
+}
