@@ -199,4 +199,123 @@ public class GuideTests
             Assert.Null(run.Find(Masks + "GuideMask/m_Center"));
         }
     }
+
+    [Fact]
+    public void EachStepIsSavedForTheAccountAndASecondStartResumesFromIt()
+    {
+        string data;
+        using (GameRun run = new GameRun(Login()))
+        {
+            data = run.DataDir;
+            LoginToGuide(run);
+            Assert.Equal("0_1", Saved());
+            Sim(run, 4f, () => run.Find(Panels + "Step0_1/m_GoOn") != null);
+            run.Do("click " + Panels + "Step0_1");
+            Sim(run, 5f, () => Step() == "0_2_NPCGuideOp");
+            Assert.Equal("0_2_NPCGuideOp", Saved());
+        }
+        // Still at level 1, the guide game starts again from its first step.
+        using (GameRun run = new GameRun(Login(), data))
+        {
+            LoginToGuide(run);
+            Assert.Equal("0_1", Saved());
+            Assert.Equal(new[] { "Step0_1" }, Shown(run));
+        }
+        // At level 2 the hall takes up the saved step's sequence at its first part, and the hall's button goes on with it.
+        using (GameRun run = new GameRun(Login(2), data))
+        {
+            PlayerPrefs.SetString("GuideStep1001", "13_4_UpgradeClothDo");
+            run.LoginToHall();
+            Assert.Equal("13_1_UpgradeClothDo", Step());
+            run.Do("click HallUI(Clone)/ButtonUpgrade");
+            Assert.Equal("13_3_UpgradeClothZhuangshi", Saved());
+            Assert.NotNull(run.Find("AvatarUpgrade(Clone)"));
+        }
+        // With nothing saved, a level-2 role starts at the one-player mode step and a level-3 one has finished the guide.
+        using (GameRun run = new GameRun(Login(2)))
+        {
+            run.LoginToHall();
+            Assert.Equal("10_1_OnePMode", Step());
+            Assert.NotNull(run.Find(Masks + "GuidePanel/Step10_1_OnePMode/Tip"));
+        }
+        using (GameRun run = new GameRun(Login(3)))
+        {
+            run.LoginToHall();
+            Assert.Equal("22_1_GuideEnd", Step());
+            Assert.Null(run.Find(Masks));
+        }
+    }
+
+    [Fact]
+    public void TheRewardShowsTheGiftForTheRolesSexAndDressesItOnceTheServerGrantsIt()
+    {
+        using (GameRun run = new GameRun(Login(sex: 2)))
+        {
+            LoginToGuide(run);
+            // The step the boss run ends with.
+            GuideManager.Instance().m_CurrentStep = "9_1";
+            Assert.Equal("Princess Dress", run.Get<UILabel>(Gift + "Item1/Name").text);
+            Assert.Equal(ItemTemplateMgr.Instance().GetIconImageName(1083), run.Get<UISprite>(Gift + "Item1/Icon").spriteName);
+            Assert.Equal("2000", run.Get<UILabel>(Gift + "Item2/Name").text);
+            run.Do("wait 0.3");
+            Assert.Empty(run.Sent(PROTOCOL.CS_SWAP_DRESS));
+
+            run.Server.Send("SC_GET_GUIDEREWARD");
+            run.WaitForPackage(PROTOCOL.CS_SWAP_DRESS);
+            Assert.Equal(new byte[] { 0xe9, 3, 0, 0, 0x3b, 4, 0, 0 }, run.Sent(PROTOCOL.CS_SWAP_DRESS).Single());
+        }
+    }
+
+    [Fact]
+    public void TheHallsButtonsAndScreensAdvanceOnlyTheirOwnGuideSequence()
+    {
+        using (GameRun run = new GameRun(Login(2)))
+        {
+            run.LoginToHall();
+            Assert.NotNull(run.Find(Masks + "GuideMask/m_Center"));
+            run.Do("click HallUI(Clone)/ButtonStart", "click HallUI(Clone)/ModePanel/ButtonMode2");
+            Assert.Equal("10_1_OnePMode", Step());
+            run.Do("click HallUI(Clone)/ButtonStart", "click HallUI(Clone)/ModePanel/ButtonMode1");
+            Assert.Equal("10_2_OnePModeShow", Saved());
+            Assert.Null(run.Find(Masks + "GuideMask/m_Center"));
+            Assert.Null(run.Find(Masks + "GuidePanel/Step10_1_OnePMode/Tip"));
+
+            // The one-to-one mode's step as a second start leaves it, and the item race's button.
+            GuideManager.Instance().m_CurrentStep = "11_1_OneVOnePrepare";
+            run.Do("click HallUI(Clone)/ButtonStart", "click HallUI(Clone)/ModePanel/ButtonMode2");
+            Assert.Equal("11_2_OneVOneModePressStart", Saved());
+            run.WaitUntil(() => run.Sent(PROTOCOL.CS_AUTO_MATCH).Length == 3, 5f, "the matches");
+            Assert.Equal(new byte[] { 4, 1, 4 }, run.Sent(PROTOCOL.CS_AUTO_MATCH).Select(p => p[4]).ToArray());
+
+            // A step that another screen sets (the task screen's close) shows its mask at once.
+            GuideManager.Instance().m_CurrentStep = "13_1_UpgradeCloth";
+            Assert.NotNull(run.Find(Masks + "GuidePanel/Step13_1_UpgradeCloth/Tip"));
+            Assert.NotNull(run.Find(Masks + "GuideMask/m_Center"));
+        }
+    }
+
+    [Fact]
+    public void TheDailyGiftStepEndsTheGuide()
+    {
+        const string day3 = "u8:3 i16:0 i16:3 u32:0 u32:300 u32:0 u32:2 u32:20 u32:0 u32:0 u32:500 u32:0";
+        using (GameRun run = new GameRun(Login(3, daily: day3) + "on CS_RECEIVE_DAYGITF send SC_RECEIVE_DAYGITF\n"))
+        {
+            PlayerPrefs.SetString("GuideStep1001", "19_1_DailyGift");
+            run.LoginToHall();
+            Assert.NotNull(run.Find("DailyGift(Clone)"));
+            Assert.NotNull(run.Find(Masks + "GuidePanel/Step19_1_DailyGift/Tip"));
+            run.Do("click DailyGift(Clone)/mBtnOK");
+            Engine.Run(10f, false);
+            run.Do("click DailyGift_Result(Clone)/mBtnGet");
+            Assert.Equal("21_1_GuideEndTip", Saved());
+            Assert.NotNull(run.Find(Masks + "GuidePanel/Step21_1_GuideEndTip/Tip"));
+
+            // The end tip's button calls OnGuideFinishPress (a button message of the prefab that the stand-in cannot wire).
+            run.Find(Masks).GetComponent<GuideUIModelAfter>().OnGuideFinishPress();
+            Assert.Equal("22_1_GuideEnd", Saved());
+            Assert.True(GuideManager.Instance().IsGuideFinish());
+            Assert.Null(run.Find(Masks + "GuideMask/m_Center"));
+            Assert.Null(run.Find(Masks + "GuidePanel/Step21_1_GuideEndTip/Tip"));
+        }
+    }
 }

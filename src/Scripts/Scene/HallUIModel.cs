@@ -404,7 +404,7 @@ public class HallUIModel : MonoBehaviour
 
     void OnUpgradeClick(GameObject obj)
     {
-        if (GuideManager.Instance().m_CurrentStep == "13_1_UpgradeCloth")
+        if (GuideManager.Instance().GetStepSquenceNum(GuideManager.Instance().m_CurrentStep) == 13)
         {
             GuideManager.Instance().m_CurrentStep = "13_3_UpgradeClothZhuangshi";
         }
