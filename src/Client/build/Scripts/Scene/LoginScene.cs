@@ -40,9 +40,16 @@ public class LoginScene : Scene
         //技能(经验)配置和每日奖励配置, 进入大厅时的技能信息、等级条和每日礼物要用
         SkillManager.Instance();
         RandomRewardMgr.Instance();
-        //地图生成表和场景资源包也在登录期间加载, 进入房间时要用
-        RoadManager.Instance();
+        //网络错误提示框要在连接可能出错前建好
+        MessageBoxUIShowMgr.Instance();
+        //商城配置也在登录期间加载, 大厅的商城信息和过期道具消息要用
+        ShopManager.Instance();
+        //登录期间加载跑道资源包, 进入游戏场景时要用
         RoadLoaderManager.Instance();
+        //登录期间加载关卡配置, 收到服务器的关卡和Boss数据时要用
+        StageMgr.Instance();
+        //地图生成表也在登录期间加载, 进入房间时要用
+        RoadManager.Instance();
         
         //判断是不是动画
         if (PlayerPrefs.HasKey("ShowAnimationKey"))
