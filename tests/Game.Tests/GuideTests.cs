@@ -74,26 +74,23 @@ public class GuideTests
     }
 
     // The touch that starts the guide, once its "go on" shows, and the NPC's run on the car: a root-motion animation
-    // (the stand-in's Animator plays none) that ends on StepEventPoint2_5, whose trigger calls NPCTouchStep5.
+    // (the stand-in's Animator plays none) that takes it to StepEventPoint2_5, whose trigger goes on with the guide.
     static void StartTheGuide(GameRun run)
     {
         Sim(run, 4f, () => run.Find(Panels + "Step0_1/m_GoOn") != null);
         run.Do("click " + Panels + "Step0_1");
         Sim(run, 5f, () => Step() == "0_2_NPCGuideOp");
         Npc().transform.parent.position = run.Find("Scene/9901/Map/Trigger/StepEventPoint2_5(Clone)").transform.position;
-        GuideManager.Instance().NPCTouchStep5();
         Sim(run, 10f, () => Step() == "0_5_MasterGuideOp" && Master().m_MainState == MainState.Normal);
     }
 
-    // The road's step points are trigger boxes of the scene bundle, which attached.txt cannot make triggers:
-    // the master's OnTriggerEnter hands the point's name to the guide, as here.
-    static void Reach(GameRun run, string point)
+    // The master runs on to the road's next step point, whose trigger hands that step to the guide.
+    static void Reach(GameRun run, string step)
     {
-        GuideManager.Instance().OnTouchEventPoint("StepEventPoint" + point + "(Clone)");
-        Sim(run, 0.1f);
+        Sim(run, 20f, () => Step() == step);
     }
 
-    // A swipe where the road's FaultTolerantScript trigger has set that direction (an inspector value attached.txt cannot set).
+    // A swipe, where the direction that the step's FaultTolerantScript sets (an inspector value attached.txt cannot set) is allowed.
     static void Swipe(GameRun run, Dir allowed, string swipe)
     {
         Master().SetTolerant(allowed);
@@ -121,7 +118,7 @@ public class GuideTests
             Assert.Equal(new[] { "Step0_5_MasterGuideOp" }, Shown(run));
             Assert.Equal(GameState.GAMING, BaseStateManager.Instance().m_GameState);
 
-            // Each step point stops the master until the swipe it teaches; another swipe does not count.
+            // The master runs on; each step point stops it until the swipe it teaches, and another swipe does not count.
             Reach(run, "2_1");
             Assert.Equal(new[] { "Step2_1" }, Shown(run));
             Swipe(run, Dir.Right, "left");
@@ -138,7 +135,7 @@ public class GuideTests
             Assert.Equal("2_4", Saved());
 
             // The robot runs beside the master from the third born point.
-            Reach(run, "2_5");
+            Reach(run, "3_0MasterNpcRunTogether");
             Sim(run, 10f, () => Step() == "3_0_NPCRunSay");
             Assert.Equal(new[] { "Step3_0_NPCRunSay" }, Shown(run));
             Sim(run, 4f, () => Npc().GetComponent<RobotGameController>().m_MainState == MainState.Normal);
@@ -160,7 +157,7 @@ public class GuideTests
             Sim(run, 0.4f);
             Swipe(run, Dir.Left, "left");
             Assert.Equal(MainState.Normal, Master().m_MainState);
-            Reach(run, "3_2T2");
+            Reach(run, "3_2");
             Assert.Equal(new[] { "Step3_2" }, Shown(run));
             Sim(run, 2.1f);
             Assert.Equal(new[] { "Step3_2_Description" }, Shown(run));
@@ -172,7 +169,7 @@ public class GuideTests
             Swipe(run, Dir.Up, "up");
 
             // The boss reveal: the guide camera at the boss, the master at the fourth born point; then the reward.
-            Reach(run, "4");
+            Reach(run, "4_0_showBoss");
             Sim(run, 2f, () => run.Find("GameStateManager/GuideCamera") != null);
             Assert.Equal("4_0_showBoss", Step());
             Assert.Null(run.Find("GameCamera/Main Camera"));
