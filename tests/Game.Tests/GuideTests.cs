@@ -272,22 +272,48 @@ public class GuideTests
             Assert.NotNull(run.Find(Masks + "GuideMask/m_Center"));
             run.Do("click HallUI(Clone)/ButtonStart", "click HallUI(Clone)/ModePanel/ButtonMode2");
             Assert.Equal("10_1_OnePMode", Step());
-            run.Do("click HallUI(Clone)/ButtonStart", "click HallUI(Clone)/ModePanel/ButtonMode1");
-            Assert.Equal("10_2_OnePModeShow", Saved());
+
+            // The one-to-one mode's step as a second start leaves it (no mask of its own), and the item race's button.
+            GuideManager.Instance().m_CurrentStep = "11_1_OneVOnePrepare";
             Assert.Null(run.Find(Masks + "GuideMask/m_Center"));
             Assert.Null(run.Find(Masks + "GuidePanel/Step10_1_OnePMode/Tip"));
-
-            // The one-to-one mode's step as a second start leaves it, and the item race's button.
-            GuideManager.Instance().m_CurrentStep = "11_1_OneVOnePrepare";
             run.Do("click HallUI(Clone)/ButtonStart", "click HallUI(Clone)/ModePanel/ButtonMode2");
             Assert.Equal("11_2_OneVOneModePressStart", Saved());
-            run.WaitUntil(() => run.Sent(PROTOCOL.CS_AUTO_MATCH).Length == 3, 5f, "the matches");
-            Assert.Equal(new byte[] { 4, 1, 4 }, run.Sent(PROTOCOL.CS_AUTO_MATCH).Select(p => p[4]).ToArray());
+            run.WaitUntil(() => run.Sent(PROTOCOL.CS_AUTO_MATCH).Length == 2, 5f, "the matches");
+            Assert.Equal(new byte[] { 4, 4 }, run.Sent(PROTOCOL.CS_AUTO_MATCH).Select(p => p[4]).ToArray());
 
             // A step that another screen sets (the task screen's close) shows its mask at once.
             GuideManager.Instance().m_CurrentStep = "13_1_UpgradeCloth";
             Assert.NotNull(run.Find(Masks + "GuidePanel/Step13_1_UpgradeCloth/Tip"));
             Assert.NotNull(run.Find(Masks + "GuideMask/m_Center"));
+        }
+    }
+
+    // The one-player mode step plays a single run (J30's answers) without the relive offer or play-again; quitting its
+    // results asks for the guide's upgrade and leaves the daily gift step, whose mask the hall shows.
+    [Fact]
+    public void TheOnePlayerModeStepsSingleRunLeadsToTheDailyGiftStep()
+    {
+        string single = GameRaceTests.Single.Substring(GameRaceTests.Login.Length);
+        using (GameRun run = new GameRun(Login(2) + single + "on CS_QUIT_ROOM send SC_DEL_PALYER u32:1001\non CS_GUIDE_UPGRADE send SC_UPDATE_LEVEL u8:3\n"))
+        {
+            MasterGameController master = GameRaceTests.StartSingle(run);
+            Assert.Equal("10_2_OnePModeShow", Saved());
+            Assert.Null(run.Find(Masks + "GuideMask/m_Center"));
+            GameRaceTests.Sim(run, 60f, () => master.m_MainState == MainState.Crash);
+            GameRaceTests.Sim(run, 2f);
+            run.WaitForPackage(PROTOCOL.CS_ARRIVE_END);
+            Assert.Null(run.Find("ReliveUI(Clone)"));
+            run.Server.Send("SC_SETTLE_ACCOUNT u32:1001 u32:0 u32:0 u32:0 u32:0 u32:0 u32:0 u32:0 u32:300 u32:10 u32:5 u32:900 u32:0 u32:0");
+            const string results = "GameStatisticsSingle(Clone)/Camera/Anchor/AwardPanel/";
+            run.WaitFor(results + "Quit/GuideTip");
+            Assert.Null(run.Find(results + "PlayAgain"));
+
+            run.Do("click " + results + "Quit");
+            run.WaitUntil(() => run.Find("HallUI(Clone)") != null, 10f, "the hall");
+            Assert.Equal(new byte[] { 0xe9, 3, 0, 0 }, run.Sent(PROTOCOL.CS_GUIDE_UPGRADE).Single());
+            Assert.Equal("19_1_DailyGift", Saved());
+            Assert.NotNull(run.Find(Masks + "GuidePanel/Step19_1_DailyGift/Tip"));
         }
     }
 
