@@ -9,7 +9,7 @@ public class ActiveTests
     const string News = "on CS_LOGIN send SC_ACTIVE_INFO i16:1 u32:1 u8:0 u32:1398938400 u32:1399240800 str:\"Double gold weekend\" " +
         "str:\"Every race pays double gold.@#Log in to take part.\" i32:2 " +
         "send SC_UPDATE_LOG i16:2 str:\"Version 1.0.0\" str:\"The speed race is here.\" str:\"Version 0.9.0\" str:\"New outfits in the mall.\"\n";
-    const string Redeem = "on CS_ACTIVATION_KEY send SC_ACTIVATION_KEY u8:1 i16:2 u32:0 u32:800 u32:0 u32:2 u32:30 u32:0\n";
+    const string Redeem = "SC_ACTIVATION_KEY u8:1 i16:2 u32:0 u32:800 u32:0 u32:2 u32:30 u32:0";
     const string Code = "ActiveUI(Clone)/mCodeObj/";
 
     static string Text(GameRun run, string path)
@@ -25,7 +25,7 @@ public class ActiveTests
     [Fact]
     public void TheActivitiesAndTheLogAreListedAndAGiftCodeBringsItsRewards()
     {
-        using (GameRun run = new GameRun(HallTests.Login() + News + Redeem))
+        using (GameRun run = new GameRun(HallTests.Login() + News))
         {
             run.LoginToHall();
             run.WaitUntil(() => UpdateLogMgr.Instance().GetUpdateLogInfo().Count == 2, 10f, "the update log");
@@ -46,7 +46,9 @@ public class ActiveTests
             run.Do("click " + Code + "ButtonOK");
             Assert.Empty(run.Sent(PROTOCOL.CS_ACTIVATION_KEY));
             run.Do("type " + Code + "Input VIP2014", "click " + Code + "ButtonOK");
+            run.WaitForPackage(PROTOCOL.CS_ACTIVATION_KEY);
             Assert.False(run.Get<UIButton>(Code + "ButtonOK").isEnabled);
+            run.Server.Send(Redeem);
             run.WaitFor("ActiveCodeGift(Clone)");
             Assert.Equal("\u0007\0VIP2014", Encoding.UTF8.GetString(run.Sent(PROTOCOL.CS_ACTIVATION_KEY).Single()));
             Assert.True(run.Get<UIButton>(Code + "ButtonOK").isEnabled);

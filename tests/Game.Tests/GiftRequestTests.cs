@@ -9,11 +9,11 @@ public class GiftRequestTests
 
     // A male role (5000 gold, 200 RMB, 60 topped up) with two friends; on entering the hall lily asks for a
     // summer blouse forever (60 RMB, 5000 gold), and an agreement is answered with the request agreed.
-    static string Script(string gold = "5000", string rmb = "200", string recharge = "60")
+    static string Script(string gold = "5000", string rmb = "200", string recharge = "60", bool agreed = true)
     {
         return MallTests.Script(gold, rmb, recharge)
             + "on CS_SYSMSG_NUMBER send SC_SHOP_ASKFOR u32:7 u32:2002 str:lily u8:2 u32:1001 str:player1 u8:1 u8:0 u8:2 i16:1 u32:1003\n"
-            + "on CS_SHOP_ASKFOR_OP send SC_SHOP_ASKFOR u32:7 u32:2002 str:lily u8:2 u32:1001 str:player1 u8:1 u8:1 u8:2 i16:1 u32:1003\n";
+            + (agreed ? "on CS_SHOP_ASKFOR_OP send SC_SHOP_ASKFOR u32:7 u32:2002 str:lily u8:2 u32:1001 str:player1 u8:1 u8:1 u8:2 i16:1 u32:1003\n" : "");
     }
 
     static string Text(GameRun run, string path)
@@ -51,7 +51,7 @@ public class GiftRequestTests
     [Fact]
     public void ARequestIsRefusedOrCannotBePaidOrWaitsForAFirstTopUp()
     {
-        using (GameRun run = new GameRun(Script()))
+        using (GameRun run = new GameRun(Script(agreed: false)))
         {
             OpenLilysChat(run);
             run.Do("click " + Bubble, "click GoldOrRmbLack(Clone)/mBtnNo");

@@ -140,6 +140,7 @@ public class HallTests
             run.Do("click HallUI(Clone)/ModePanel/ButtonClose");
             Assert.Null(run.Find("HallUI(Clone)/ModePanel"));
 
+            run.WaitUntil(() => PayMgr.Instance().GetPayInfo().Count == 5, 10f, "the diamond packs");
             string[][] screens = {
                 new[] { "ButtonTask", "Quest(Clone)" }, new[] { "ButtonRank", "LeaderboardUI(Clone)" },
                 new[] { "ButtonActive", "ActiveUI(Clone)" }, new[] { "ButtonSetting", "SystemSetting(Clone)" },

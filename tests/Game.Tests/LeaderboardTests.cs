@@ -37,7 +37,8 @@ public class LeaderboardTests
     {
         run.LoginToHall();
         run.Do("click HallUI(Clone)/ButtonRank");
-        run.WaitUntil(() => run.Find(Board + "PlayersScrollPanel/Grid/RankItemPrefab(Clone)") != null, 5f, "the boards");
+        run.WaitUntil(() => run.Find(Board + "PlayersScrollPanel/Grid/RankItemPrefab(Clone)") != null
+            && run.Find(Board + "FriendsScrollPanel/Grid/RankItemPrefab(Clone)") != null, 5f, "the boards");
         run.Do("wait 0.1");
     }
 

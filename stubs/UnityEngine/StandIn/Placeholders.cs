@@ -211,7 +211,7 @@ namespace UnityEngine.StandIn
 
         // field=child[,child...]: an array field gets those children in order, another field the one object;
         // a path is relative to the object, or to the prefab's root when it starts with '/' ('/' alone: the root);
-        // '@' and a Resources path name another prefab.
+        // '@' and a Resources path name another prefab. A field of a value type (a number, an enum) takes the value written.
         static void FillField(GameObject root, GameObject go, string fieldName, string[] paths)
         {
             foreach (Component c in go.m_Components)
@@ -224,6 +224,11 @@ namespace UnityEngine.StandIn
                 for (int i = 0; i < paths.Length; i++)
                 {
                     string path = paths[i].Trim();
+                    if (!typeof(Object).IsAssignableFrom(element))
+                    {
+                        array.SetValue(element.IsEnum ? Enum.Parse(element, path) : Convert.ChangeType(path, element, System.Globalization.CultureInfo.InvariantCulture), i);
+                        continue;
+                    }
                     Transform target = path.StartsWith("@") ? ((GameObject)Load(path.Substring(1), typeof(GameObject))).m_Transform
                         : path.StartsWith("/") ? root.m_Transform.Find(path.Substring(1)) : go.m_Transform.Find(path);
                     array.SetValue(element == typeof(GameObject) ? target.m_GameObject : element == typeof(Transform) ? target : (object)target.m_GameObject.GetComponent(element), i);
