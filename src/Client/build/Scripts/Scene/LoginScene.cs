@@ -72,7 +72,7 @@ public class LoginScene : Scene
         }
     }
 
-    void CreateLoginUI()
+    public void CreateLoginUI()
     {
         SceneManager.Instance().ShowWaitingUI(false);
         GameObject uiGameObject = Utility.CreateGameObjectFromPrefab(s_strUIPreafab);

@@ -6,15 +6,11 @@ public class MovieController : MonoBehaviour
 {
     public float PlayTime = 5.0f;
 
-    private GameObject mMapObject;
     private bool mIsFinish = false;
 
-    private string s_strUIPreafab = "UI/Prefabs/LoginUI";
-
+    //mapObject: 登录场景的地图, 登录界面由LoginScene创建时交给它
     public void InitData(GameObject mapObject)
     {
-        mMapObject = mapObject;
-
         UIEventListener.Get(gameObject).onClick = OnSkipClick;
 
         StartCoroutine("PlayMovie");
@@ -43,15 +39,10 @@ public class MovieController : MonoBehaviour
         //动画只播放一次
         PlayerPrefs.SetInt("ShowAnimationKey", 1);
 
-        SceneManager.Instance().ShowWaitingUI(false);
-        GameObject uiGameObject = Utility.CreateGameObjectFromPrefab(s_strUIPreafab);
-        if (uiGameObject != null)
+        LoginScene loginScene = SceneManager.Instance().GetCurScene() as LoginScene;
+        if (loginScene != null)
         {
-            LoginModel loginModel = uiGameObject.transform.FindChild("LoginModel").GetComponent<LoginModel>();
-            if (null != loginModel)
-            {
-                loginModel.InitMapObject(mMapObject);
-            }
+            loginScene.CreateLoginUI();
         }
         TimeManager.Instance().StopSync();
 
