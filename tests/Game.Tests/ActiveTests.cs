@@ -50,7 +50,7 @@ public class ActiveTests
             Assert.False(run.Get<UIButton>(Code + "ButtonOK").isEnabled);
             run.Server.Send(Redeem);
             run.WaitFor("ActiveCodeGift(Clone)");
-            Assert.Equal("\u0007\0VIP2014", Encoding.UTF8.GetString(run.Sent(PROTOCOL.CS_ACTIVATION_KEY).Single()));
+            Assert.Equal("\u0007\0VIP2014", Encoding.UTF8.GetString(run.WaitSent(PROTOCOL.CS_ACTIVATION_KEY, 1).Single()));
             Assert.True(run.Get<UIButton>(Code + "ButtonOK").isEnabled);
             Assert.Equal("Gift code redeemed!", Text(run, Code + "SuccTips"));
             Assert.Equal("x800", Text(run, "ActiveCodeGift(Clone)/mGift1/mName"));
@@ -77,7 +77,7 @@ public class ActiveTests
 
             run.Do("type " + Code + "Input [ff0000]OLD1[-]", "click " + Code + "ButtonOK");
             run.WaitForPackage(PROTOCOL.CS_ACTIVATION_KEY);
-            Assert.Equal("\u0004\0OLD1", Encoding.UTF8.GetString(run.Sent(PROTOCOL.CS_ACTIVATION_KEY).Single()));
+            Assert.Equal("\u0004\0OLD1", Encoding.UTF8.GetString(run.WaitSent(PROTOCOL.CS_ACTIVATION_KEY, 1).Single()));
             run.Server.Send("SC_ACTIVATION_KEY u8:0 i16:0");
             run.WaitUntil(() => Text(run, Code + "SuccTips") != "", 10f, "the answer");
             Assert.Equal("Invalid gift code.", Text(run, Code + "SuccTips"));

@@ -59,7 +59,7 @@ public class BagTests
             Master master = CharacterManager.Instance().GetMaster();
             run.WaitUntil(() => master.GetEquipMentDataByEquipID(1002).GetIsUsing() == 1, 5f, "SC_SWAP_DRESS");
 
-            Assert.Equal(Bytes(1001u, 1002u), run.Sent(PROTOCOL.CS_SWAP_DRESS).Single());
+            Assert.Equal(Bytes(1001u, 1002u), run.WaitSent(PROTOCOL.CS_SWAP_DRESS, 1).Single());
             Assert.Equal(1002u, ((PlayerData)master.GetMasterInfo()).mClothID);
             Assert.Equal("Leather Coat", Text(run, P + "Attribute1/EquipName1"));
             Assert.Contains("3 day(s) left", Text(run, P + "Attribute1/EquipAttribute1"));
@@ -69,7 +69,7 @@ public class BagTests
             run.Do("click " + P + "Anchor_Bottom/Panel_Scroll/MyGrid/1");
             run.WaitUntil(() => master.GetEquipMentDataByEquipID(1002).GetIsUsing() == 0, 5f, "SC_TAKE_OFF");
 
-            Assert.Equal(Bytes(1001u, 1002u), run.Sent(PROTOCOL.CS_TAKE_OFF).Single());
+            Assert.Equal(Bytes(1001u, 1002u), run.WaitSent(PROTOCOL.CS_TAKE_OFF, 1).Single());
             Assert.Equal(0u, ((PlayerData)master.GetMasterInfo()).mClothID);
             Assert.Equal("", Text(run, P + "Attribute1/EquipName1"));
 
@@ -131,7 +131,7 @@ public class BagTests
             run.Do("click " + U + "ButtonUpgrade");
             run.WaitUntil(() => Text(run, U + "LevelText") == "3/100", 5f, "SC_ITEM_UPGRADE");
 
-            Assert.Equal(Bytes(1001u, 1001u, (byte)3, (byte)0), run.Sent(PROTOCOL.CS_ITEM_UPGRADE).Single());
+            Assert.Equal(Bytes(1001u, 1001u, (byte)3, (byte)0), run.WaitSent(PROTOCOL.CS_ITEM_UPGRADE, 1).Single());
             Assert.Equal("+3", Text(run, U + "BottomAnchor/Panel_Scroll/MyGrid/0/mUpLevel"));
             Assert.Equal("Speed race kill score +3", Text(run, U + "Attr3"));
             Assert.Equal("800", Text(run, U + "ButtonUpgrade/MoneyText"));

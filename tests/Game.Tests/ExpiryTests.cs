@@ -32,7 +32,7 @@ public class ExpiryTests
             run.LoginToHall();
             run.WaitFor("ExpiredWarning(Clone)/mGrid/0", 5f);
 
-            Assert.Equal(BagTests.Bytes(1001u, 1002u), run.Sent(PROTOCOL.CS_ITEM_EXPIRE).Single());
+            Assert.Equal(BagTests.Bytes(1001u, 1002u), run.WaitSent(PROTOCOL.CS_ITEM_EXPIRE, 1).Single());
             Assert.Equal("Leather Coat", Text(run, "ExpiredWarning(Clone)/mGrid/0/mEquipName"));
             Assert.Equal("2400", Text(run, "ExpiredWarning(Clone)/mGrid/0/mEquipPrice"));
             Assert.Null(run.Find("ExpiredWarning(Clone)/mGrid/1"));
@@ -49,7 +49,7 @@ public class ExpiryTests
 
             // account, no friend, 7 days, buy, the coat, 2400 gold, no RMB
             byte[] expected = BagTests.Bytes(1001u).Concat(new byte[] { 0, 0, 0, 0, 1, 0 }).Concat(BagTests.Bytes(1002u, 2400u, 0u)).ToArray();
-            Assert.Equal(expected, run.Sent(PROTOCOL.CS_SHOP_SHOPPING).Single());
+            Assert.Equal(expected, run.WaitSent(PROTOCOL.CS_SHOP_SHOPPING, 1).Single());
         }
     }
 
@@ -93,7 +93,7 @@ public class ExpiryTests
             run.Server.Send("SC_DEL_ITEM_PACK i16:1 u32:1002");
             run.Do("wait 0.5");
             Assert.Null(run.Find("ExpiredWarning(Clone)"));
-            Assert.Single(run.Sent(PROTOCOL.CS_ITEM_EXPIRE));
+            Assert.Single(run.WaitSent(PROTOCOL.CS_ITEM_EXPIRE, 1));
         }
         // the same day, logging in again: the bag still holds an expired coat, but the warning was seen today
         using (GameRun run = new GameRun(Script(), dataDir))

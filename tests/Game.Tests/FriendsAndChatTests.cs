@@ -66,7 +66,7 @@ public class FriendsAndChatTests
 
             run.Do("swipe left " + Friends + "/2", "click " + Friends + "/2/mDelete", "click DeleteFriendUI(Clone)/mOK");
             run.WaitForPackage(PROTOCOL.CS_DEL_PLAYERFRIEND);
-            Assert.EndsWith("zoe", Text(run.Sent(PROTOCOL.CS_DEL_PLAYERFRIEND).Single()));
+            Assert.EndsWith("zoe", Text(run.WaitSent(PROTOCOL.CS_DEL_PLAYERFRIEND, 1).Single()));
             Assert.Equal(new[] { "amy", "bob" }, Texts(run, Friends, "mName"));
             Assert.Null(CharacterManager.Instance().GetMaster().GetFriendData("zoe"));
             Assert.Null(ChatManager.Instance().GetPrivateChatData("zoe"));
@@ -120,7 +120,7 @@ public class FriendsAndChatTests
                    "type " + Search + "BackgroundPanel/TopAnchor/SearchInput run", "click " + Search + "BackgroundPanel/TopAnchor/SearchButton");
             run.WaitUntil(() => run.Sent(PROTOCOL.CS_SEARCH_FRIEND).Length == 2 && run.Find(Search + "FriendList/FriendGrid/0") != null);
             run.Do("wait 0.3");
-            Assert.Contains("run", Text(run.Sent(PROTOCOL.CS_SEARCH_FRIEND)[1]));
+            Assert.Contains("run", Text(run.WaitSent(PROTOCOL.CS_SEARCH_FRIEND, 2)[1]));
             string grid = Search + "FriendList/FriendGrid";
             Assert.Equal(new[] { "run1", "run2", "run3", "run4", "run5", "run6", "run7", "run8" }, Texts(run, grid, "Name"));
 
@@ -131,7 +131,7 @@ public class FriendsAndChatTests
             Assert.Equal("run1", Texts(run, grid, "Name")[0]);
 
             run.Do("click " + grid + "/1/AddBtn", "wait 0.5");
-            byte[] add = run.Sent(PROTOCOL.CS_ADD_PLAYERFRIEND).Single();
+            byte[] add = run.WaitSent(PROTOCOL.CS_ADD_PLAYERFRIEND, 1).Single();
             Assert.Contains("run2", Text(add));
             Assert.Equal("已添加为好友", run.Get<UILabel>(grid + "/1/SignText").text);
             Assert.NotNull(CharacterManager.Instance().GetMaster().GetFriendData("run2"));
@@ -160,7 +160,7 @@ public class FriendsAndChatTests
 
             run.Do(next);
             run.WaitUntil(() => run.Sent(PROTOCOL.CS_SEARCH_FRIEND).Length == 3);
-            byte[] ask = run.Sent(PROTOCOL.CS_SEARCH_FRIEND)[2];
+            byte[] ask = run.WaitSent(PROTOCOL.CS_SEARCH_FRIEND, 3)[2];
             Assert.Equal(8, System.BitConverter.ToInt32(ask, ask.Length - 5));
             run.Server.Send("SC_SEARCH_FRIEND i16:3 str:ann9 u8:9 u8:1 u32:3009 str:ann10 u8:9 u8:1 u32:3010 str:ann11 u8:9 u8:1 u32:3011");
             run.WaitUntil(() => Texts(run, grid, "Name").Length == 3, 10f, "the second page");
@@ -172,7 +172,7 @@ public class FriendsAndChatTests
             run.WaitUntil(() => Texts(run, grid, "Name").Length == 8, 10f, "back to the first page");
             run.Do(next);
             Assert.Equal(new[] { "ann9", "ann10", "ann11" }, Texts(run, grid, "Name"));
-            Assert.Equal(4, run.Sent(PROTOCOL.CS_SEARCH_FRIEND).Length);
+            Assert.Equal(4, run.WaitSent(PROTOCOL.CS_SEARCH_FRIEND, 4).Length);
 
             run.Do(next, "click " + grid + "/1/AddBtn", "wait 0.3");
             Assert.Empty(run.Sent(PROTOCOL.CS_ADD_PLAYERFRIEND));
@@ -196,7 +196,7 @@ public class FriendsAndChatTests
 
             run.Do("click " + ChatRows + "/amy/mHead", "click AddBox(Clone)/mAddFriend");
             run.WaitFor("AddFriendSuccessful(Clone)");
-            byte[] add = run.Sent(PROTOCOL.CS_ADD_PLAYERFRIEND).Single();
+            byte[] add = run.WaitSent(PROTOCOL.CS_ADD_PLAYERFRIEND, 1).Single();
             Assert.Contains("amy", Text(add));
             Assert.Equal(1003u, System.BitConverter.ToUInt32(add, add.Length - 5));
             Assert.Equal("amy is your friend.", run.Get<UILabel>("AddFriendSuccessful(Clone)/mMessageText").text);
@@ -218,11 +218,11 @@ public class FriendsAndChatTests
             run.Do("click HallUI(Clone)/ButtonChat", "click " + Social + "CenterAnchor/WorldChannel",
                    "type " + Chat + "BottomAnchor/Input hello badword", "click " + Chat + "BottomRightAnchor/SendMessage");
             run.WaitUntil(() => Texts(run, ChatRows, "mChatText").Length == 3, 10f, "the world rows");
-            Assert.EndsWith("hello *******", Text(run.Sent(PROTOCOL.CS_PUBLIC_CHAT).Single()));
+            Assert.EndsWith("hello *******", Text(run.WaitSent(PROTOCOL.CS_PUBLIC_CHAT, 1).Single()));
             Assert.Equal(new[] { "hello *******", "hi all", "you *******" }, Texts(run, ChatRows, "mChatText"));
 
             run.Do("type " + Chat + "BottomAnchor/Input again", "click " + Chat + "BottomRightAnchor/SendMessage", "wait 0.3");
-            Assert.Single(run.Sent(PROTOCOL.CS_PUBLIC_CHAT));
+            Assert.Single(run.WaitSent(PROTOCOL.CS_PUBLIC_CHAT, 1));
             Assert.NotNull(run.Find(Chat + "BottomRightAnchor/DialogueCD"));
             Engine.Run(10f, false);
             run.Do("click " + Chat + "BottomRightAnchor/SendMessage");
@@ -231,7 +231,7 @@ public class FriendsAndChatTests
             run.Do("click " + Chat + "TopRightAnchor/Close", "wait 0.3", "click " + Social + "BottomRightAnchor/FriendsUnselected",
                    "click " + Friends + "/0", "type " + Chat + "BottomAnchor/Input see you", "click " + Chat + "BottomRightAnchor/SendMessage");
             run.WaitUntil(() => Texts(run, ChatRows, "mChatText").Length == 2, 10f, "the private rows");
-            byte[] sent = run.Sent(PROTOCOL.CS_PRIVATE_CHAT).Single();
+            byte[] sent = run.WaitSent(PROTOCOL.CS_PRIVATE_CHAT, 1).Single();
             Assert.Contains("bob", Text(sent));
             Assert.EndsWith("see you", Text(sent));
             Assert.Equal(new[] { "player1", "bob" }, Texts(run, ChatRows, "mName"));
@@ -287,7 +287,7 @@ public class FriendsAndChatTests
             Assert.Equal("System", run.Get<UILabel>(Chat + "TopAnchor/ChannelName").text);
             Assert.Null(run.Find(Chat + "BottomAnchor/Input"));
             Assert.Null(run.Find(Chat + "TopleftAnchor/Clear"));
-            Assert.Equal(7u, System.BitConverter.ToUInt32(run.Sent(PROTOCOL.CS_SYSMSG_NUMBER).Last(), 4));
+            Assert.Equal(7u, System.BitConverter.ToUInt32(run.WaitSent(PROTOCOL.CS_SYSMSG_NUMBER, 2).Last(), 4));
 
             run.Do("click " + Chat + "TopRightAnchor/Close", "wait 0.3", "click " + Social + "CenterAnchor/WorldChannel", "wait 0.3");
             Assert.Equal(new[] { "hey" }, Texts(run, ChatRows, "mChatText"));
@@ -321,7 +321,7 @@ public class FriendsAndChatTests
 
             run.Do("click " + Award + "mGrid/0/mBtnGet");
             run.WaitFor(Award + "mGrid/0/mULAwardAni");
-            Assert.EndsWith("cal", Text(run.Sent(PROTOCOL.CS_GET_FRIEND_ONLINE_AWARD).Single()));
+            Assert.EndsWith("cal", Text(run.WaitSent(PROTOCOL.CS_GET_FRIEND_ONLINE_AWARD, 1).Single()));
             Assert.Equal("Claims left today: 0", run.Get<UILabel>(Award + "mULCanReciveNum").text);
             run.Do("wait 1.2");
             Assert.Equal(new[] { "amy", "zoe", "bob" }, Texts(run, Award + "mGrid", "mName"));
@@ -342,7 +342,7 @@ public class FriendsAndChatTests
 
             // a second claim while the first is unanswered is not sent and says so
             run.Do(claimCal, claimAmy, "wait 0.3");
-            Assert.Single(run.Sent(PROTOCOL.CS_GET_FRIEND_ONLINE_AWARD));
+            Assert.Single(run.WaitSent(PROTOCOL.CS_GET_FRIEND_ONLINE_AWARD, 1));
             Assert.Equal("No claims left today.", run.Get<UILabel>(Award + "mCannot").text);
 
             run.Server.Send("SC_GET_FRIEND_ONLINE_AWARD str:cal u8:0");
@@ -356,7 +356,7 @@ public class FriendsAndChatTests
             run.WaitFor(Award + "mGrid/0/mULAwardAni");
             run.Do(claimAmy);
             Assert.Null(run.Find(Award + "mCannot"));
-            Assert.Equal(2, run.Sent(PROTOCOL.CS_GET_FRIEND_ONLINE_AWARD).Length);
+            Assert.Equal(2, run.WaitSent(PROTOCOL.CS_GET_FRIEND_ONLINE_AWARD, 2).Length);
 
             // none left to claim from (can-claim 0), then today's maximum reached
             run.Do("wait 1.2", claimAmy);
@@ -365,7 +365,7 @@ public class FriendsAndChatTests
             run.WaitUntil(() => FriendMgr.Instance().GetReceiveNum() == 3);
             run.Do("wait 1.2", claimAmy);
             Assert.Equal("No claims left today.", run.Get<UILabel>(Award + "mCannot").text);
-            Assert.Equal(2, run.Sent(PROTOCOL.CS_GET_FRIEND_ONLINE_AWARD).Length);
+            Assert.Equal(2, run.WaitSent(PROTOCOL.CS_GET_FRIEND_ONLINE_AWARD, 2).Length);
 
             run.Server.Send("SC_RESET_FRIEND_ONLINE_AWARD");
             run.WaitUntil(() => run.Find("FriendAwardUI(Clone)") == null, 10f, "the panel to close");

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -48,10 +49,18 @@ public class GameRaceTests
         return WaitForGaming(run);
     }
 
+    // Runs frames at once (the loading's game seconds) until the game runs, giving the server's answers on the way
+    // up to 20 real seconds.
     static MasterGameController WaitForGaming(GameRun run)
     {
-        Sim(run, 20f, () => Application.loadedLevelName == "Game" && BaseStateManager.Instance() != null
-            && BaseStateManager.Instance().m_GameState == GameState.GAMING);
+        Stopwatch watch = Stopwatch.StartNew();
+        while (!(Application.loadedLevelName == "Game" && BaseStateManager.Instance() != null
+            && BaseStateManager.Instance().m_GameState == GameState.GAMING))
+        {
+            Assert.True(watch.Elapsed.TotalSeconds < 20, "no game after 20 seconds\n" + run.Log);
+            Engine.Run(Engine.FrameTime, false);
+            System.Threading.Thread.Sleep(1);
+        }
         return CharacterManager.Instance().GetMaster().GetComponent<MasterGameController>();
     }
 
@@ -65,12 +74,6 @@ public class GameRaceTests
             System.Threading.Thread.Sleep(1);
         }
         Assert.True(until == null || until(), "not reached in " + seconds + " game seconds\n" + run.Log);
-    }
-
-    internal static byte[][] WaitSent(GameRun run, PROTOCOL protocol, int count)
-    {
-        run.WaitUntil(() => run.Sent(protocol).Length >= count, 5f, count + " " + protocol);
-        return run.Sent(protocol);
     }
 
     internal static string Label(GameRun run, string path)
@@ -91,7 +94,7 @@ public class GameRaceTests
             Transform start2 = RoadManager.Instance().GetFirstRoad().transform.Find("Map/Node/Start2(Clone)");
             Assert.NotNull(run.Find("Scene/1100/Map/Node/Start6(Clone)"));
             Assert.Equal(start2.position.x, me.position.x, 1);
-            Assert.Single(run.Sent(PROTOCOL.CS_LODING_READY));
+            Assert.Single(run.WaitSent(PROTOCOL.CS_LODING_READY, 1));
 
             run.Do("swipe right");
             Sim(run, 0.5f);
@@ -110,7 +113,7 @@ public class GameRaceTests
             // The item key asks the server, whose magnet is used at once in a single run and draws the coins near.
             run.Do("key I");
             run.WaitForPackage(PROTOCOL.CS_USE_ITEM);
-            Assert.Equal(2u, BitConverter.ToUInt32(run.Sent(PROTOCOL.CS_GET_ITEM)[0], 8));
+            Assert.Equal(2u, BitConverter.ToUInt32(run.WaitSent(PROTOCOL.CS_GET_ITEM, 1)[0], 8));
             Assert.Equal("item_68", run.Get<UISprite>(Panel + "BuffProgress/ItemProgress0/mIcon").spriteName);
             Sim(run, 3f, () => master.nTotalGold > 0);
             Sim(run, 7f, () => run.Find(Panel + "BuffProgress/ItemProgress0") == null);
@@ -125,13 +128,13 @@ public class GameRaceTests
             Assert.Empty(run.Sent(PROTOCOL.CS_ACTION_LAPSE));
             run.Do("click ReliveUI(Clone)/Camera/Anchor/Panel/okButton");
             run.WaitForPackage(PROTOCOL.CS_ARRIVE_END);
-            Assert.Single(run.Sent(PROTOCOL.CS_SINGLE_GAME_RELIVE));
+            Assert.Single(run.WaitSent(PROTOCOL.CS_SINGLE_GAME_RELIVE, 1));
             Assert.Equal(1, CharacterManager.Instance().GetMaster().nSingleRelive);
             Assert.Null(run.Find("ReliveUI(Clone)"));
-            byte[] arrive = run.Sent(PROTOCOL.CS_ARRIVE_END).Single();
+            byte[] arrive = run.WaitSent(PROTOCOL.CS_ARRIVE_END, 1).Single();
             Assert.Equal(7u, BitConverter.ToUInt32(arrive, 4));
             Assert.Equal((uint)Mathf.RoundToInt(me.position.z), BitConverter.ToUInt32(arrive, 9));
-            Assert.NotEmpty(run.Sent(PROTOCOL.CS_COLLECT_DATA));
+            Assert.NotEmpty(run.WaitSent(PROTOCOL.CS_COLLECT_DATA, 1));
         }
     }
 
@@ -152,13 +155,12 @@ public class GameRaceTests
 
             // Each move of one's own goes to the server (CS_ACTION: 4 right, 1 jump), and the position every second.
             run.Do("swipe right", "swipe up");
-            byte[][] actions = WaitSent(run, PROTOCOL.CS_ACTION, 2);
+            byte[][] actions = run.WaitSent(PROTOCOL.CS_ACTION, 2);
             Assert.Equal(new byte[] { 4, 1 }, actions.Select(a => a[20]));
             Assert.Equal(7u, BitConverter.ToUInt32(actions[0], 4));
             int syncs = run.Sent(PROTOCOL.CS_COORD_SYNC).Length;
             run.Do("wait 2.1");
-            byte[] sync = run.Sent(PROTOCOL.CS_COORD_SYNC).Last();
-            Assert.True(run.Sent(PROTOCOL.CS_COORD_SYNC).Length >= syncs + 2);
+            byte[] sync = run.WaitSent(PROTOCOL.CS_COORD_SYNC, syncs + 2).Last();
             Assert.InRange(BitConverter.ToSingle(sync, 16), me.position.z - 9f, me.position.z);
 
             // Another player's move comes from the server.
@@ -174,7 +176,7 @@ public class GameRaceTests
             Assert.Empty(run.Sent(PROTOCOL.CS_USE_ITEM));
             run.Do("click " + Panel + "ItemIcon");
             run.WaitFor(Panel + "BuffProgress/ItemProgress0");
-            byte[] use = run.Sent(PROTOCOL.CS_USE_ITEM).Single();
+            byte[] use = run.WaitSent(PROTOCOL.CS_USE_ITEM, 1).Single();
             Assert.Equal(new uint[] { 1001, 7, 68, 1001 }, Enumerable.Range(0, 4).Select(i => BitConverter.ToUInt32(use, i * 4)));
             Assert.Null(run.Find(Panel + "ItemIcon"));
             Assert.True(master.m_bXiJin);
@@ -188,11 +190,11 @@ public class GameRaceTests
             Assert.Null(run.Find(Panel + "BuffProgress/ItemProgress0"));
 
             // The last road: one's arrival, first, turns the swipes into knife cuts on the boss until the boss gate.
-            Sim(run, 30f, () => run.Sent(PROTOCOL.CS_ARRIVE_END).Any(a => BitConverter.ToUInt32(a, 0) == 1001));
-            Assert.Equal(MainState.KillBoss, master.m_MainState);
+            Sim(run, 30f, () => master.m_MainState == MainState.KillBoss);
+            run.WaitUntil(() => run.Sent(PROTOCOL.CS_ARRIVE_END).Any(a => BitConverter.ToUInt32(a, 0) == 1001), 5f, "one's arrival");
             run.Do("wait 0.2");
             Assert.Equal("0m", Label(run, Panel + "Players/Self/Distance"));
-            Assert.True(run.Sent(PROTOCOL.CS_COLLECT_DATA).Length > 0);
+            run.WaitSent(PROTOCOL.CS_COLLECT_DATA, 1);
             run.Do("wait 0.3");
             int timeSyncs = run.Sent(PROTOCOL.CS_REQUEST_SERVER_TIME).Length;
             int score = master.nTotalScore;
@@ -205,7 +207,7 @@ public class GameRaceTests
             Assert.True(master.nTotalScore > score);
             Assert.NotNull(run.Find("GameUI(Clone)/Camera/AnimPanel/CenterAnchor/KbossScore/KbossScoreItem(Clone)"));
             run.WaitForPackage(PROTOCOL.CS_BOSS_SCORE);
-            byte[] boss = run.Sent(PROTOCOL.CS_BOSS_SCORE)[0];
+            byte[] boss = run.WaitSent(PROTOCOL.CS_BOSS_SCORE, 1)[0];
             Assert.Equal(new uint[] { 1001, 7 }, new[] { BitConverter.ToUInt32(boss, 0), BitConverter.ToUInt32(boss, 8) });
             // The n-th cut scores 5n: the boss score is 5(1+...+h) for the h cuts, all of them in the run's score.
             uint bossScore = BitConverter.ToUInt32(boss, 4);
@@ -240,9 +242,9 @@ public class GameRaceTests
             Sim(run, 5f, () => master.transform.position.z > 50f);
             run.Do("swipe right");
             Sim(run, 3f, () => master.transform.position.z > 66f);
-            byte[] get = WaitSent(run, PROTOCOL.CS_GET_ITEM, 1)[0];
+            byte[] get = run.WaitSent(PROTOCOL.CS_GET_ITEM, 1)[0];
             Assert.Equal(new uint[] { 1001, 7, 1 }, Enumerable.Range(0, 3).Select(i => BitConverter.ToUInt32(get, i * 4)));
-            Assert.Equal(1u, BitConverter.ToUInt32(WaitSent(run, PROTOCOL.CS_USE_ITEM, 1)[0], 8));
+            Assert.Equal(1u, BitConverter.ToUInt32(run.WaitSent(PROTOCOL.CS_USE_ITEM, 1)[0], 8));
             Assert.Null(run.Find("Scene/1101/Map/Item/ItemBox(Clone)"));
 
             Sim(run, 4f, () => master.transform.position.z > 91f);
@@ -265,7 +267,7 @@ public class GameRaceTests
             Assert.Equal(StringManager.Instance().Get(199), Label(run, "MessageBoxUI1(Clone)/Camera/Anchor/Panel/Message1"));
             Assert.Empty(run.Sent(PROTOCOL.CS_ARRIVE_END));
             run.Do("click MessageBoxUI1(Clone)/Camera/Anchor/Panel/okButton");
-            WaitSent(run, PROTOCOL.CS_ARRIVE_END, 1);
+            run.WaitSent(PROTOCOL.CS_ARRIVE_END, 1);
             Assert.Equal(0, CharacterManager.Instance().GetMaster().nSingleRelive);
         }
         using (GameRun run = new GameRun(Single.Replace("u32:5000 u32:120 u32:200", "u32:5000 u32:120 u32:4")))
@@ -277,7 +279,7 @@ public class GameRaceTests
             run.Do("click ReliveUI(Clone)/Camera/Anchor/Panel/noButton", "wait 0.3");
             Assert.Empty(run.Sent(PROTOCOL.CS_SINGLE_GAME_RELIVE));
             Assert.Null(run.Find("ReliveUI(Clone)"));
-            Assert.Single(run.Sent(PROTOCOL.CS_ARRIVE_END));
+            Assert.Single(run.WaitSent(PROTOCOL.CS_ARRIVE_END, 1));
         }
     }
 
@@ -305,11 +307,11 @@ public class GameRaceTests
             run.Do("wait 0.3");
             Sim(run, 10f);
             ServerTime(run, 1.5f, 100600);
-            Assert.Equal(new byte[] { 2 }, WaitSent(run, PROTOCOL.CS_DETECT_GEARBOX, 1)[0]);
+            Assert.Equal(new byte[] { 2 }, run.WaitSent(PROTOCOL.CS_DETECT_GEARBOX, 1)[0]);
             Sim(run, 10f);
             ServerTime(run, 1.5f, 100700);
             run.Do("wait 0.3");
-            Assert.Single(run.Sent(PROTOCOL.CS_DETECT_GEARBOX));
+            Assert.Single(run.WaitSent(PROTOCOL.CS_DETECT_GEARBOX, 1));
         }
         using (GameRun run = new GameRun(Single))
         {
@@ -324,7 +326,7 @@ public class GameRaceTests
             Assert.Empty(run.Sent(PROTOCOL.CS_DETECT_GEARBOX));
             Sim(run, 10f);
             ServerTime(run, 1.5f, 190000);
-            Assert.Equal(new byte[] { 3 }, WaitSent(run, PROTOCOL.CS_DETECT_GEARBOX, 1)[0]);
+            Assert.Equal(new byte[] { 3 }, run.WaitSent(PROTOCOL.CS_DETECT_GEARBOX, 1)[0]);
         }
     }
 }

@@ -118,6 +118,13 @@ public sealed class GameRun : IDisposable
         WaitUntil(() => Server.ReceivedSnapshot().Any(p => p.Protocol == (uint)protocol), seconds, protocol.ToString());
     }
 
+    // Waits until the server has that many packages of the protocol (or more), and gives them all.
+    public byte[][] WaitSent(PROTOCOL protocol, int count, float seconds = 10f)
+    {
+        WaitUntil(() => Sent(protocol).Length >= count, seconds, count + " " + protocol);
+        return Sent(protocol);
+    }
+
     public byte[][] Sent(PROTOCOL protocol)
     {
         return Server.ReceivedSnapshot().Where(p => p.Protocol == (uint)protocol).Select(p => p.Payload).ToArray();

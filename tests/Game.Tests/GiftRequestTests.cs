@@ -43,7 +43,7 @@ public class GiftRequestTests
             run.WaitFor("ChatUI(Clone)/mChatTable/lily/mAgree", 5f);
 
             // account, request 7, agree, 5000 gold, 60 RMB
-            Assert.Equal(BagTests.Bytes(1001u, 7u, (byte)1, 5000u, 60u), run.Sent(PROTOCOL.CS_SHOP_ASKFOR_OP).Single());
+            Assert.Equal(BagTests.Bytes(1001u, 7u, (byte)1, 5000u, 60u), run.WaitSent(PROTOCOL.CS_SHOP_ASKFOR_OP, 1).Single());
             Assert.Equal("yitongyi", run.Get<UISprite>("ChatUI(Clone)/mChatTable/lily/mAgree").spriteName);
         }
     }
@@ -57,7 +57,7 @@ public class GiftRequestTests
             run.Do("click " + Bubble, "click GoldOrRmbLack(Clone)/mBtnNo");
             run.WaitForPackage(PROTOCOL.CS_SHOP_ASKFOR_OP, 5f);
 
-            Assert.Equal(BagTests.Bytes(1001u, 7u, (byte)0, 5000u, 60u), run.Sent(PROTOCOL.CS_SHOP_ASKFOR_OP).Single());
+            Assert.Equal(BagTests.Bytes(1001u, 7u, (byte)0, 5000u, 60u), run.WaitSent(PROTOCOL.CS_SHOP_ASKFOR_OP, 1).Single());
             Assert.Equal("yijujue", run.Get<UISprite>("ChatUI(Clone)/mChatTable/lily/mAgree").spriteName);
         }
         using (GameRun run = new GameRun(Script(rmb: "50")))

@@ -55,7 +55,7 @@ public class GiftTests
             Assert.Null(run.Find("DailyGift(Clone)"));
             Assert.Null(run.Find("DailyGift_Result(Clone)"));
             run.WaitUntil(() => !RandomRewardMgr.Instance().mCanGetDialyReward, 10f, "SC_RECEIVE_DAYGITF");
-            Assert.Equal(new byte[] { 0xe9, 0x03, 0, 0 }, run.Sent(PROTOCOL.CS_RECEIVE_DAYGITF).Single());
+            Assert.Equal(new byte[] { 0xe9, 0x03, 0, 0 }, run.WaitSent(PROTOCOL.CS_RECEIVE_DAYGITF, 1).Single());
 
             OpenDailyFromTheRewards(run);
             Assert.Equal("MRJL-guanbi", Sprite(run, "DailyGift(Clone)/mBtnBack"));
@@ -126,7 +126,7 @@ public class GiftTests
 
             run.Do("click " + Panel + "okButton");
             run.WaitUntil(() => Text(run, Panel + "Item1/NumText") == "3000", 10f, "the next level gift");
-            Assert.Single(run.Sent(PROTOCOL.CS_ACHIEVE_LV_GIFT));
+            Assert.Single(run.WaitSent(PROTOCOL.CS_ACHIEVE_LV_GIFT, 1));
             Assert.Equal("1000", Text(run, Panel + "Ani/NumTextGold"));
             Assert.Equal("Level 10 gift: reach level 10 to claim it.", Text(run, Panel + "Label"));
             Engine.Run(2f, false);

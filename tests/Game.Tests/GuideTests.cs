@@ -186,9 +186,9 @@ public class GuideTests
             run.Do("click " + Gift + "okButton");
             run.WaitUntil(() => run.Find("HallUI(Clone)") != null, 10f, "the hall");
             run.WaitForPackage(PROTOCOL.CS_SWAP_DRESS);
-            Assert.Equal(new byte[] { 0xe9, 3, 0, 0 }, run.Sent(PROTOCOL.CS_GET_GUIDEREWARD).Single());
-            Assert.Equal(new byte[] { 0xe9, 3, 0, 0 }, run.Sent(PROTOCOL.CS_GUIDE_UPGRADE).Single());
-            Assert.Equal(new byte[] { 0xe9, 3, 0, 0, 0x39, 4, 0, 0 }, run.Sent(PROTOCOL.CS_SWAP_DRESS).Single());
+            Assert.Equal(new byte[] { 0xe9, 3, 0, 0 }, run.WaitSent(PROTOCOL.CS_GET_GUIDEREWARD, 1).Single());
+            Assert.Equal(new byte[] { 0xe9, 3, 0, 0 }, run.WaitSent(PROTOCOL.CS_GUIDE_UPGRADE, 1).Single());
+            Assert.Equal(new byte[] { 0xe9, 3, 0, 0, 0x39, 4, 0, 0 }, run.WaitSent(PROTOCOL.CS_SWAP_DRESS, 1).Single());
             run.WaitUntil(() => run.Find("LevelupUI(Clone)") != null, 10f, "level 2");
             Assert.Equal("2", run.Get<UILabel>("HallUI(Clone)/Level/LevelNum").text);
             Assert.Equal("7000", run.Get<UILabel>("HallUI(Clone)/TopPanel/LabelGold").text);
@@ -259,7 +259,7 @@ public class GuideTests
 
             run.Server.Send("SC_GET_GUIDEREWARD");
             run.WaitForPackage(PROTOCOL.CS_SWAP_DRESS);
-            Assert.Equal(new byte[] { 0xe9, 3, 0, 0, 0x3b, 4, 0, 0 }, run.Sent(PROTOCOL.CS_SWAP_DRESS).Single());
+            Assert.Equal(new byte[] { 0xe9, 3, 0, 0, 0x3b, 4, 0, 0 }, run.WaitSent(PROTOCOL.CS_SWAP_DRESS, 1).Single());
         }
     }
 
@@ -311,7 +311,7 @@ public class GuideTests
 
             run.Do("click " + results + "Quit");
             run.WaitUntil(() => run.Find("HallUI(Clone)") != null, 10f, "the hall");
-            Assert.Equal(new byte[] { 0xe9, 3, 0, 0 }, run.Sent(PROTOCOL.CS_GUIDE_UPGRADE).Single());
+            Assert.Equal(new byte[] { 0xe9, 3, 0, 0 }, run.WaitSent(PROTOCOL.CS_GUIDE_UPGRADE, 1).Single());
             Assert.Equal("19_1_DailyGift", Saved());
             Assert.NotNull(run.Find(Masks + "GuidePanel/Step19_1_DailyGift/Tip"));
         }

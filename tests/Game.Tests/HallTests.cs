@@ -48,7 +48,7 @@ public class HallTests
                 PROTOCOL.CS_RMB_EXCHAGE_GOLD_CONFIG, PROTOCOL.CS_REQUEST_FEEDBACK_DATA, PROTOCOL.CS_REQUEST_LV_GIFT,
                 PROTOCOL.CS_FRIEND_ONLINE, PROTOCOL.CS_SYSMSG_NUMBER, PROTOCOL.CS_PHYSICAL_POWER };
             foreach (PROTOCOL p in entry)
-                Assert.Single(run.Sent(p));
+                Assert.Single(run.WaitSent(p, 1));
             Assert.Equal("5", Text(run, "HallUI(Clone)/Level/LevelNum"));
             Assert.Equal("6.67%", Text(run, "HallUI(Clone)/Level/EXPprogress"));
             Assert.Equal(new[] { true, true, true, false, false }, Enumerable.Range(1, 5).Select(n => Heart(run, n)).ToArray());
@@ -151,7 +151,7 @@ public class HallTests
                 run.Do("click HallUI(Clone)/" + s[0]);
                 Assert.True(run.Find(s[1]) != null, s[0] + " opens " + s[1]);
             }
-            Assert.Single(run.Sent(PROTOCOL.CS_RANK_DATA));
+            Assert.Single(run.WaitSent(PROTOCOL.CS_RANK_DATA, 1));
 
             run.Do("click HallUI(Clone)/ButtonShop");
             run.WaitForPackage(PROTOCOL.CS_SHOP_ITEMINFO);

@@ -17,7 +17,7 @@ public class InviteTests
 
     static string Sent(GameRun run, PROTOCOL protocol)
     {
-        return RoomTests.Hex(run.Sent(protocol).Last());
+        return RoomTests.Hex(run.WaitSent(protocol, 1).Last());
     }
 
     static string Str(string text)
@@ -53,7 +53,7 @@ public class InviteTests
 
             // no free slot: inviting buddy2 does nothing
             run.Do("click RoomFriendList(Clone)/mGridTF/1/mInvited");
-            Assert.Single(run.Sent(PROTOCOL.CS_FRIENDS_INVITE));
+            Assert.Single(run.WaitSent(PROTOCOL.CS_FRIENDS_INVITE, 1));
             Assert.NotNull(run.Find("RoomFriendList(Clone)/mGridTF/1/mInvited"));
 
             run.Server.Send("SC_ADD_PLAYER u32:3001 str:buddy1 u8:1 u8:6 u32:0 u32:0 u32:0 u32:0 u32:0 u32:0 u32:0 u32:0 u32:0 u8:3 u32:100 f32:0 f32:-1 f32:0 u32:0 u8:0 u32:0");

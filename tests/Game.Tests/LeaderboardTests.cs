@@ -48,7 +48,7 @@ public class LeaderboardTests
         using (GameRun run = new GameRun(GameRun.LoginScript + "on CS_RANK_DATA send " + Friends + " send " + Server + "\n"))
         {
             OpenBoard(run);
-            Assert.Equal("E9-03-00-00", BitConverter.ToString(run.Sent(PROTOCOL.CS_RANK_DATA).Single()));
+            Assert.Equal("E9-03-00-00", BitConverter.ToString(run.WaitSent(PROTOCOL.CS_RANK_DATA, 1).Single()));
 
             run.Do("click " + Board + "Panel/FriendLeaderboard");
             Assert.Null(run.Find(Board + "PlayersScrollPanel"));
@@ -85,6 +85,7 @@ public class LeaderboardTests
             OpenBoard(run);
             run.Do("click " + Board + "FriendsScrollPanel/Grid/RankItemPrefab(Clone)");
             run.WaitFor(Info + "mPlayerName");
+            run.WaitUntil(() => AskedNames(run).Length == 2, 5f, "both asks");
             Assert.Equal(new[] { "1001:rival", "1001:player1" }, AskedNames(run));
 
             Assert.Equal("rival", run.Get<UILabel>(Info + "mPlayerName").text);
@@ -100,7 +101,7 @@ public class LeaderboardTests
 
             run.Do("click " + Info + "mBtnAddFriend");
             run.WaitForPackage(PROTOCOL.CS_ADD_PLAYERFRIEND);
-            byte[] add = run.Sent(PROTOCOL.CS_ADD_PLAYERFRIEND).Single();
+            byte[] add = run.WaitSent(PROTOCOL.CS_ADD_PLAYERFRIEND, 1).Single();
             Assert.Equal("E9-03-00-00-05-00-72-69-76-61-6C-EA-03-00-00-00", BitConverter.ToString(add));   // 1001, "rival", 1002, female
             run.WaitUntil(() => CharacterManager.Instance().GetMaster().GetISFriend("rival"), 5f, "rival a friend");
 

@@ -148,7 +148,7 @@ public class LoginJobsTests
 
             run.WaitFor(Avatar + "BtnJoin");
             Assert.Contains("http /Reg/?account=newbie;password=secret1 -> 200", ServerLog(run));
-            Assert.Equal(LoginPayload("1003", "", 0), run.Sent(PROTOCOL.CS_LOGIN).Single());
+            Assert.Equal(LoginPayload("1003", "", 0), run.WaitSent(PROTOCOL.CS_LOGIN, 1).Single());
             Assert.False(Shown(run, Reg));
         }
     }
@@ -199,7 +199,7 @@ public class LoginJobsTests
 
             run.WaitUntil(() => Application.loadedLevelName == "Hall" && run.Find("HallUI(Clone)") != null, 10f, "the hall");
             Assert.Contains("http /Guest/?ukey=" + SystemInfo.deviceUniqueIdentifier + " -> 200", ServerLog(run));
-            Assert.Equal(LoginPayload("1004", "", 0), run.Sent(PROTOCOL.CS_LOGIN).Single());
+            Assert.Equal(LoginPayload("1004", "", 0), run.WaitSent(PROTOCOL.CS_LOGIN, 1).Single());
             Assert.Equal("guest1004", CharacterManager.Instance().GetMaster().gameObject.name);
         }
     }
@@ -224,7 +224,7 @@ public class LoginJobsTests
             run.Do("click " + Avatar + "BtnJoin");
 
             run.WaitUntil(() => run.Sent(PROTOCOL.CS_LOGIN).Length == 2, 5f, "the second CS_LOGIN");
-            Assert.Equal(LoginPayload("1002", boy, 1), run.Sent(PROTOCOL.CS_LOGIN)[1]);
+            Assert.Equal(LoginPayload("1002", boy, 1), run.WaitSent(PROTOCOL.CS_LOGIN, 2)[1]);
             run.Server.Send("SC_RETURN_INFO u8:0");
             run.Server.Send(HallRole);
             run.WaitUntil(() => Application.loadedLevelName == "Hall" && run.Find("HallUI(Clone)") != null, 10f, "the hall");
@@ -253,7 +253,7 @@ public class LoginJobsTests
             Assert.True(Shown(run, Avatar + "NameTag2") && !Shown(run, Avatar + "NameTag1"));
             Engine.Run(3.1f, false);
             run.Do("wait 0.3");
-            Assert.Single(run.Sent(PROTOCOL.CS_LOGIN));
+            Assert.Single(run.WaitSent(PROTOCOL.CS_LOGIN, 1));
 
             run.Do("type " + Avatar + "InputRandName Boris", "click " + Avatar + "BtnJoin");
             run.WaitUntil(() => run.Sent(PROTOCOL.CS_LOGIN).Length == 2, 5f, "the second CS_LOGIN");
@@ -270,7 +270,7 @@ public class LoginJobsTests
         using (GameRun run = new GameRun(GameRun.LoginScript))
         {
             run.LoginToHall();
-            Assert.Equal(LoginPayload("1001", "", 0), run.Sent(PROTOCOL.CS_LOGIN).Single());
+            Assert.Equal(LoginPayload("1001", "", 0), run.WaitSent(PROTOCOL.CS_LOGIN, 1).Single());
             run.WaitForPackage(PROTOCOL.CS_HEARTBEAT);
 
             for (int beat = 2; beat <= 3; beat++)
@@ -279,7 +279,7 @@ public class LoginJobsTests
                 run.WaitUntil(() => run.Sent(PROTOCOL.CS_HEARTBEAT).Length == beat, 5f, "heartbeat " + beat);
                 run.WaitUntil(() => !CommunicationMgr.Instance().bDetectionHeartbeat, 5f, "SC_HEARTBEAT dispatched");
             }
-            Assert.Empty(run.Sent(PROTOCOL.CS_HEARTBEAT)[2]);
+            Assert.Empty(run.WaitSent(PROTOCOL.CS_HEARTBEAT, 3)[2]);
             Assert.True(CommunicationMgr.Instance().GetSocketClient("login").IsConnected());
             Assert.Null(run.Find("MessageBoxUI(Clone)"));
         }

@@ -13,7 +13,7 @@ public class LoginTests
         {
             run.LoginToHall();
 
-            byte[] login = run.Sent(PROTOCOL.CS_LOGIN).Single();
+            byte[] login = run.WaitSent(PROTOCOL.CS_LOGIN, 1).Single();
             Assert.Contains("1001", Encoding.UTF8.GetString(login));
             Master master = CharacterManager.Instance().GetMaster();
             Assert.Equal(1001u, master.GetAccountID());

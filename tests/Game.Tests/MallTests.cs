@@ -67,7 +67,7 @@ public class MallTests
 
             // account, no friend, forever, buy, two items, gold 0, RMB 72
             byte[] expected = BagTests.Bytes(1001u).Concat(new byte[] { 0, 0, 2, 0, 2, 0 }).Concat(BagTests.Bytes(1002u, 1001u, 0u, 72u)).ToArray();
-            Assert.Equal(expected, run.Sent(PROTOCOL.CS_SHOP_SHOPPING).Single());
+            Assert.Equal(expected, run.WaitSent(PROTOCOL.CS_SHOP_SHOPPING, 1).Single());
             Assert.Equal("", Text(run, M + "mCartNum"));
             Assert.Null(run.Find("MallComfirmBuy(Clone)"));
         }
@@ -118,8 +118,8 @@ public class MallTests
             run.Do("click " + C + "mBtnBuy1", "click MessageBoxUI2(Clone)" + OK);
             run.WaitForPackage(PROTOCOL.CS_SWAP_DRESS, 5f);
 
-            Assert.Equal(1002u, System.BitConverter.ToUInt32(run.Sent(PROTOCOL.CS_SHOP_SHOPPING).Single(), 10));
-            Assert.Equal(BagTests.Bytes(1001u, 1002u), run.Sent(PROTOCOL.CS_SWAP_DRESS).Single());
+            Assert.Equal(1002u, System.BitConverter.ToUInt32(run.WaitSent(PROTOCOL.CS_SHOP_SHOPPING, 1).Single(), 10));
+            Assert.Equal(BagTests.Bytes(1001u, 1002u), run.WaitSent(PROTOCOL.CS_SWAP_DRESS, 1).Single());
         }
     }
 
@@ -137,7 +137,7 @@ public class MallTests
             run.Do("click MallSendTo(Clone)/mFriendGrid/0", "click MallSendTo(Clone)/mBtnSend");
             Assert.Equal("Ask lily to buy these items for you?", Text(run, "GoldOrRmbLack(Clone)/mText"));
             run.WaitForPackage(PROTOCOL.CS_SHOP_SHOPPING, 5f);
-            byte[] ask = run.Sent(PROTOCOL.CS_SHOP_SHOPPING).Single();
+            byte[] ask = run.WaitSent(PROTOCOL.CS_SHOP_SHOPPING, 1).Single();
             Assert.Equal("lily", Encoding.UTF8.GetString(ask, 6, 4));
             Assert.Equal(new byte[] { 0, 2 }, ask.Skip(10).Take(2).ToArray());
 
@@ -158,7 +158,7 @@ public class MallTests
             run.Do("click MessageBoxUI1(Clone)" + OK, "click MallSendTo(Clone)/mFriendGrid/1", "click MallSendTo(Clone)/mBtnSend");
             run.WaitForPackage(PROTOCOL.CS_SHOP_SHOPPING, 5f);
 
-            byte[] give = run.Sent(PROTOCOL.CS_SHOP_SHOPPING).Single();
+            byte[] give = run.WaitSent(PROTOCOL.CS_SHOP_SHOPPING, 1).Single();
             Assert.Equal("tom", Encoding.UTF8.GetString(give, 6, 3));
             Assert.Equal(new byte[] { 0, 1, 1, 0 }, give.Skip(9).Take(4).ToArray());
             Assert.Equal(BagTests.Bytes(1001u, 1500u, 0u), give.Skip(13).ToArray());

@@ -43,7 +43,7 @@ public class PayTests
             run.Do("click PayUI/mBtnPay1");
             run.WaitUntil(() => PlayerPrefs.GetString("XIAOMI_ORDERID") == "order-0001", 5f, "SC_PAY_ORDERID");
 
-            byte[] ask = run.Sent(PROTOCOL.CS_PAY_ORDERID).Single();
+            byte[] ask = run.WaitSent(PROTOCOL.CS_PAY_ORDERID, 1).Single();
             Assert.Equal("101", Encoding.UTF8.GetString(ask, 6, 3));
             Assert.Equal("app.d300", Encoding.UTF8.GetString(ask, 11, 8));
             run.Do("wait 0.5");
@@ -77,7 +77,7 @@ public class PayTests
             run.Do("click MessageBoxUI2(Clone)" + OK);
             run.WaitUntil(() => Text(run, "ConvertGold(Clone)/mGoldText") == "6000", 5f, "the exchange");
 
-            Assert.Equal(BagTests.Bytes(1001u, (byte)2), run.Sent(PROTOCOL.CS_EXCHAGE_GOLD).Single());
+            Assert.Equal(BagTests.Bytes(1001u, (byte)2), run.WaitSent(PROTOCOL.CS_EXCHAGE_GOLD, 1).Single());
             Assert.Equal("150", Text(run, "ConvertGold(Clone)/mRmbText"));
             Assert.Null(run.Find("MessageBoxUI2(Clone)"));
 
@@ -119,10 +119,10 @@ public class PayTests
 
             run.Do("click RechargeGift(Clone)/mBtnGet");
             run.WaitFor("RechargeGift(Clone)/mAni", 5f);
-            Assert.Single(run.Sent(PROTOCOL.CS_RECEIVE_FEEDBACK_DATA));
+            Assert.Single(run.WaitSent(PROTOCOL.CS_RECEIVE_FEEDBACK_DATA, 1));
             run.Do("click FirstPay(Clone)/mBtnGet");
             run.WaitUntil(() => run.Find("HallUI(Clone)/ButtonFirstPay") == null, 5f, "SC_FRIST_RECHAGE_REWARD_REQUEST");
-            Assert.Equal(BagTests.Bytes(1001u), run.Sent(PROTOCOL.CS_FRIST_RECHAGE_REWARD_REQUEST).Single());
+            Assert.Equal(BagTests.Bytes(1001u), run.WaitSent(PROTOCOL.CS_FRIST_RECHAGE_REWARD_REQUEST, 1).Single());
         }
     }
 
@@ -146,7 +146,7 @@ public class PayTests
             run.WaitUntil(() => Text(run, R + "mProgressText") == "120/100", 5f, "SC_UPDATE_RMB");
             run.Do("click " + R + "mBtnGet");
             run.WaitFor(R + "mAni", 5f);
-            Assert.Single(run.Sent(PROTOCOL.CS_RECEIVE_FEEDBACK_DATA));
+            Assert.Single(run.WaitSent(PROTOCOL.CS_RECEIVE_FEEDBACK_DATA, 1));
         }
     }
 }

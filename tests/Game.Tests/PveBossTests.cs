@@ -61,8 +61,8 @@ public class PveBossTests
         {
             StartStage(run, 1);
 
-            Assert.Equal(new byte[] { 0xe9, 0x03, 0, 0, 1, 0, 1, 0, 0, 0 }, run.Sent(PROTOCOL.CS_START_CHECKPOINT_GAME).Single());
-            Assert.Equal(new byte[] { 0xe9, 0x03, 0, 0, 77, 0, 0, 0 }, run.Sent(PROTOCOL.CS_LODING_READY).Single());
+            Assert.Equal(new byte[] { 0xe9, 0x03, 0, 0, 1, 0, 1, 0, 0, 0 }, run.WaitSent(PROTOCOL.CS_START_CHECKPOINT_GAME, 1).Single());
+            Assert.Equal(new byte[] { 0xe9, 0x03, 0, 0, 77, 0, 0, 0 }, run.WaitSent(PROTOCOL.CS_LODING_READY, 1).Single());
             Assert.Equal("3000", Text(run, Ui + "BossLifeText"));
             Assert.Equal(1f, run.Get<UISlider>(Ui + "ProgressBar").value);
             Assert.Equal("Boss-Ogre", run.Get<UISprite>(Ui + "ProgressBar/Bossicon").spriteName);
@@ -81,7 +81,7 @@ public class PveBossTests
             Assert.NotNull(run.Find("PVEGameUI(Clone)/mNoticeObj/Tips/Fire"));
 
             run.WaitForPackage(PROTOCOL.CS_GAME_OVER_PVE, 15f);
-            byte[] over = run.Sent(PROTOCOL.CS_GAME_OVER_PVE).Single();
+            byte[] over = run.WaitSent(PROTOCOL.CS_GAME_OVER_PVE, 1).Single();
             Assert.Equal(new byte[] { 0xe9, 0x03, 0, 0, 77, 0, 0, 0 }, over.Take(8).ToArray());
             Assert.InRange(BitConverter.ToUInt32(over, 8), 1000u, 15000u);
             Assert.Equal(1, over[12]);
@@ -103,9 +103,9 @@ public class PveBossTests
             // the next stage: out of the room, to the hall's stage list, which asks for stage 2
             run.Do("click Win(Clone)/mBtnNext");
             run.WaitUntil(() => run.Sent(PROTOCOL.CS_CHECKPOINT_INFO).Length == 2, 10f, "the next stage's info");
-            Assert.Equal(new byte[] { 0xe9, 0x03, 0, 0, 77, 0, 0, 0 }, run.Sent(PROTOCOL.CS_QUIT_ROOM).Single());
+            Assert.Equal(new byte[] { 0xe9, 0x03, 0, 0, 77, 0, 0, 0 }, run.WaitSent(PROTOCOL.CS_QUIT_ROOM, 1).Single());
             Assert.Equal("Hall", Application.loadedLevelName);
-            Assert.Equal(new byte[] { 0xe9, 0x03, 0, 0, 2, 0 }, run.Sent(PROTOCOL.CS_CHECKPOINT_INFO)[1]);
+            Assert.Equal(new byte[] { 0xe9, 0x03, 0, 0, 2, 0 }, run.WaitSent(PROTOCOL.CS_CHECKPOINT_INFO, 2)[1]);
         }
     }
 
@@ -124,14 +124,14 @@ public class PveBossTests
             Assert.Equal("item_66", run.Get<UISprite>(Ui + "ProgressBarBossSkill/Background").spriteName);
             Engine.Run(14.5f, false);
             run.WaitForPackage(PROTOCOL.CS_USE_ITEM);
-            Assert.Equal(66u, BitConverter.ToUInt32(run.Sent(PROTOCOL.CS_USE_ITEM).Single(), 8));
+            Assert.Equal(66u, BitConverter.ToUInt32(run.WaitSent(PROTOCOL.CS_USE_ITEM, 1).Single(), 8));
             run.WaitFor(ink);
 
             // into the left lane, where the 1104 road that the server sends later has its barrier: the player crashes and the stage is lost
             run.Do("swipe left");
             Engine.Run(12f, false);
             run.WaitForPackage(PROTOCOL.CS_GAME_OVER_PVE);
-            byte[] over = run.Sent(PROTOCOL.CS_GAME_OVER_PVE).Single();
+            byte[] over = run.WaitSent(PROTOCOL.CS_GAME_OVER_PVE, 1).Single();
             Assert.Equal(120000u, BitConverter.ToUInt32(over, 8));
             Assert.Equal(0, over[12]);
             Assert.Equal(GameState.PVECRASH, BaseStateManager.Instance().m_GameState);

@@ -59,7 +59,7 @@ public class PveStageTests
             run.WaitFor(Info + "mWorldInfo");
             run.Do("wait 0.5");
 
-            Assert.Equal(new byte[] { 0xe9, 0x03, 0, 0, 1, 0 }, run.Sent(PROTOCOL.CS_CHECKPOINT_INFO).Single());
+            Assert.Equal(new byte[] { 0xe9, 0x03, 0, 0, 1, 0 }, run.WaitSent(PROTOCOL.CS_CHECKPOINT_INFO, 1).Single());
             Assert.Null(run.Find("StageList(Clone)"));
             Assert.Equal("Alice", Text(run, Info + "mWorldInfo/Player1Nme"));
             Assert.Equal("45s", Text(run, Info + "mWorldInfo/Player2Time"));
@@ -82,7 +82,7 @@ public class PveStageTests
             run.WaitForPackage(PROTOCOL.CS_START_CHECKPOINT_GAME);
 
             // account 1001, stage 1, buff mask 8 (the shield)
-            Assert.Equal(new byte[] { 0xe9, 0x03, 0, 0, 1, 0, 8, 0, 0, 0 }, run.Sent(PROTOCOL.CS_START_CHECKPOINT_GAME).Single());
+            Assert.Equal(new byte[] { 0xe9, 0x03, 0, 0, 1, 0, 8, 0, 0, 0 }, run.WaitSent(PROTOCOL.CS_START_CHECKPOINT_GAME, 1).Single());
         }
     }
 
@@ -98,7 +98,7 @@ public class PveStageTests
             Assert.Contains("10", Text(run, "MessageBoxUI2(Clone)/Camera/Anchor/Panel/Message1"));
             run.Do("click MessageBoxUI2(Clone)/Camera/Anchor/Panel/okButton");
             run.WaitForPackage(PROTOCOL.CS_BUY_ENERGY);
-            Assert.Equal(new byte[] { 0xe9, 0x03, 0, 0 }, run.Sent(PROTOCOL.CS_BUY_ENERGY).Single());
+            Assert.Equal(new byte[] { 0xe9, 0x03, 0, 0 }, run.WaitSent(PROTOCOL.CS_BUY_ENERGY, 1).Single());
 
             // stamina back, 20 diamonds left; all five buffs cost 65
             run.Server.Send("SC_PHYSICAL_POWER u32:0 u8:5 u16:1");
@@ -134,14 +134,14 @@ public class PveStageTests
 
             run.Do("click GetAward(Clone)/mBtnAward");
             run.WaitUntil(() => Text(run, "GetAward(Clone)/mNeedStar") == "10");
-            Assert.Single(run.Sent(PROTOCOL.CS_CHECK_POINT_GET_AWARD));
+            Assert.Single(run.WaitSent(PROTOCOL.CS_CHECK_POINT_GET_AWARD, 1));
             Assert.Equal("80", Text(run, "GetAward(Clone)/mReward"));
             Assert.Equal(250u, CharacterManager.Instance().GetMaster().GetMasterRmb());
 
             // 5 stars of the 10 needed: no claim
             Assert.False(run.Get<UIButton>("GetAward(Clone)/mUIBtnAward").isEnabled);
             run.Do("click GetAward(Clone)/mBtnAward", "wait 0.3");
-            Assert.Single(run.Sent(PROTOCOL.CS_CHECK_POINT_GET_AWARD));
+            Assert.Single(run.WaitSent(PROTOCOL.CS_CHECK_POINT_GET_AWARD, 1));
 
             run.Do("click GetAward(Clone)/mBtnClose");
             Assert.NotNull(run.Find("StageList(Clone)"));

@@ -52,7 +52,7 @@ public class QuickBuyTests
 
             run.Do("click " + O + "Button");
             run.WaitUntil(() => CharacterManager.Instance().GetMaster().GetEquipMentDataByEquipID(1081).GetUpLevel() == 10, 5f, "SC_ITEM_UPGRADE");
-            Assert.Equal(BagTests.Bytes(1001u, 1081u, (byte)10, (byte)1), run.Sent(PROTOCOL.CS_ITEM_UPGRADE).Single());
+            Assert.Equal(BagTests.Bytes(1001u, 1081u, (byte)10, (byte)1), run.WaitSent(PROTOCOL.CS_ITEM_UPGRADE, 1).Single());
             Assert.Equal("Upgrade successful!", Text(run, O + "Success"));
         }
     }
@@ -73,7 +73,7 @@ public class QuickBuyTests
 
             run.Do("click " + Y + "mBtnOK");
             run.WaitFor("MessageBoxUI2(Clone)", 5f);
-            Assert.Equal(BagTests.Bytes(1001u, 1072u, (byte)2), run.Sent(PROTOCOL.CS_SIMPLE_BUY).Single());
+            Assert.Equal(BagTests.Bytes(1001u, 1072u, (byte)2), run.WaitSent(PROTOCOL.CS_SIMPLE_BUY, 1).Single());
             Assert.Equal("Not enough diamonds. Top up now?", Text(run, "MessageBoxUI2(Clone)/Camera/Anchor/Panel/Message1"));
         }
         string upgrade = Script("u32:1001 u32:1011 u32:1021 u32:1031 u32:0 u32:0 u32:57 u32:0 u32:0", 1,
@@ -89,7 +89,7 @@ public class QuickBuyTests
 
             run.Do("click " + Y + "mBtnOK");
             run.WaitForPackage(PROTOCOL.CS_ITEM_UPGRADE, 5f);
-            Assert.Equal(BagTests.Bytes(1001u, 57u, (byte)10, (byte)1), run.Sent(PROTOCOL.CS_ITEM_UPGRADE).Single());
+            Assert.Equal(BagTests.Bytes(1001u, 57u, (byte)10, (byte)1), run.WaitSent(PROTOCOL.CS_ITEM_UPGRADE, 1).Single());
         }
     }
 
@@ -128,7 +128,7 @@ public class QuickBuyTests
             Assert.Equal("Rewind Orb", Text(run, Y + "mName"));
             run.Do("click " + Y + "mBtnOK");
             run.WaitForPackage(PROTOCOL.CS_MYSTICSTONE1, 5f);
-            Assert.Equal(BagTests.Bytes(1001u, 1u), run.Sent(PROTOCOL.CS_MYSTICSTONE1).Single());
+            Assert.Equal(BagTests.Bytes(1001u, 1u), run.WaitSent(PROTOCOL.CS_MYSTICSTONE1, 1).Single());
             Assert.Equal("Resist stone mounted!", Text(run, Y + "mSuccessLB"));
         }
     }

@@ -49,7 +49,7 @@ public class RaceResultTests
             Assert.Null(run.Find(Single + "Card"));
 
             run.Do("click " + Single + "Quit");
-            byte[] quit = GameRaceTests.WaitSent(run, PROTOCOL.CS_QUIT_ROOM, 1)[0];
+            byte[] quit = run.WaitSent(PROTOCOL.CS_QUIT_ROOM, 1)[0];
             Assert.Equal(new uint[] { 1001, 7 }, new[] { BitConverter.ToUInt32(quit, 0), BitConverter.ToUInt32(quit, 4) });
             run.WaitUntil(() => Application.loadedLevelName == "Hall" && run.Find("HallUI(Clone)") != null, 10f, "the hall");
             Assert.Equal(0u, CharacterManager.Instance().GetMaster().GetMasterCurRoomID());
@@ -73,20 +73,20 @@ public class RaceResultTests
             run.Do("click " + Single + "PlayAgain");
             Assert.Equal("Out of stamina. Refill it for 10 gold?", Label(run, "MessageBoxUI2(Clone)/Camera/Anchor/Panel/Message1"));
             run.Do("click MessageBoxUI2(Clone)/Camera/Anchor/Panel/okButton");
-            Assert.Equal(1001u, BitConverter.ToUInt32(GameRaceTests.WaitSent(run, PROTOCOL.CS_BUY_ENERGY, 1)[0], 0));
+            Assert.Equal(1001u, BitConverter.ToUInt32(run.WaitSent(PROTOCOL.CS_BUY_ENERGY, 1)[0], 0));
 
             run.Server.Send("SC_UPDATE_GOLD u32:5");
             run.Do("wait 0.3", "click " + Single + "PlayAgain", "click MessageBoxUI2(Clone)/Camera/Anchor/Panel/okButton");
             Assert.Equal(StringManager.Instance().Get(115), Label(run, "MessageBoxUI1(Clone)/Camera/Anchor/Panel/Message1"));
-            Assert.Single(run.Sent(PROTOCOL.CS_BUY_ENERGY));
+            Assert.Single(run.WaitSent(PROTOCOL.CS_BUY_ENERGY, 1));
 
             run.Do("click " + Single + "PlayAgain", "click MessageBoxUI2(Clone)/Camera/Anchor/Panel/noButton");
-            GameRaceTests.WaitSent(run, PROTOCOL.CS_QUIT_ROOM, 1);
+            run.WaitSent(PROTOCOL.CS_QUIT_ROOM, 1);
             Assert.Empty(run.Sent(PROTOCOL.CS_COMEBACK_ROOM));
 
             run.Server.Send("SC_PHYSICAL_POWER u32:0 u8:3 i16:0");
             run.Do("wait 0.3", "click " + Single + "PlayAgain");
-            byte[] again = GameRaceTests.WaitSent(run, PROTOCOL.CS_COMEBACK_ROOM, 1)[0];
+            byte[] again = run.WaitSent(PROTOCOL.CS_COMEBACK_ROOM, 1)[0];
             Assert.Equal(new uint[] { 1001, 7 }, new[] { BitConverter.ToUInt32(again, 0), BitConverter.ToUInt32(again, 4) });
             run.Do("wait 1.2");
             Assert.Null(run.Find("GameStatisticsSingle(Clone)"));
@@ -126,8 +126,8 @@ public class RaceResultTests
             Sim(run, 6f, () => run.Find("Card(Clone)/mCard1/Back2") != null);
             Assert.Null(run.Find("Card(Clone)/mCard1/Get"));
             Assert.Equal(new[] { 2, 5 }, Enumerable.Range(1, 6).Where(i => run.Find("Card(Clone)/mCard" + i + "/Get") != null));
-            Assert.Equal(1001u, BitConverter.ToUInt32(GameRaceTests.WaitSent(run, PROTOCOL.CS_RECEIVE_CARDREWARD, 1)[0], 0));
-            Assert.Equal(7u, BitConverter.ToUInt32(run.Sent(PROTOCOL.CS_COMEBACK_ROOM).Single(), 4));
+            Assert.Equal(1001u, BitConverter.ToUInt32(run.WaitSent(PROTOCOL.CS_RECEIVE_CARDREWARD, 1)[0], 0));
+            Assert.Equal(7u, BitConverter.ToUInt32(run.WaitSent(PROTOCOL.CS_COMEBACK_ROOM, 1).Single(), 4));
             Sim(run, 2f, () => run.Find("Card(Clone)") == null);
         }
     }

@@ -49,9 +49,9 @@ public class RoomTests
     {
         using (GameRun run = EnterRoom())
         {
-            Assert.Equal("e903000004", Hex(run.Sent(PROTOCOL.CS_AUTO_MATCH).Single()));
+            Assert.Equal("e903000004", Hex(run.WaitSent(PROTOCOL.CS_AUTO_MATCH, 1).Single()));
             Assert.Equal("Room", Application.loadedLevelName);
-            Assert.Equal("e90300004d000000", Hex(run.Sent(PROTOCOL.CS_ENTER_ROOM).Single()));
+            Assert.Equal("e90300004d000000", Hex(run.WaitSent(PROTOCOL.CS_ENTER_ROOM, 1).Single()));
             Assert.True(Shown(run, "RoomUI(Clone)/mPlay1/BackgroundWithIcon") && Shown(run, "RoomUI(Clone)/mPlay2/BackgroundWithIcon"));
             Assert.True(Shown(run, "RoomUI(Clone)/mPlay4/BackgroundWithNoIcon/Invite"));
             Assert.Equal("friend2", run.Get<UILabel>("friend2/Name/Panel/HeroName").text);
@@ -61,7 +61,7 @@ public class RoomTests
             string chat = run.Get<UILabel>("RoomUI(Clone)/textList").text;
             Assert.Contains("[FFFFFF]player1:hello *******[FFFFFF]", chat);
             Assert.Contains("friend2:hi, *********", chat);
-            Assert.Equal("e90300004d0000000d0068656c6c6f20626164776f7264", Hex(run.Sent(PROTOCOL.CS_ROOM_CHAT).Single()));
+            Assert.Equal("e90300004d0000000d0068656c6c6f20626164776f7264", Hex(run.WaitSent(PROTOCOL.CS_ROOM_CHAT, 1).Single()));
             Assert.Equal("", run.Get<UIInput>("RoomUI(Clone)/mInput").value);
 
             run.Do("click RoomUI(Clone)/mEmot");
@@ -69,7 +69,7 @@ public class RoomTests
             run.Do("click RoomUI(Clone)/mButtonEmot3");
             Assert.True(!Shown(run, "RoomUI(Clone)/mEmotList") && Shown(run, "RoomUI(Clone)/textList"));
             run.WaitForPackage(PROTOCOL.CS_EXPRESSION);
-            Assert.Equal("e90300004d00000003", Hex(run.Sent(PROTOCOL.CS_EXPRESSION).Single()));
+            Assert.Equal("e90300004d00000003", Hex(run.WaitSent(PROTOCOL.CS_EXPRESSION, 1).Single()));
 
             run.Do("click RoomUI(Clone)/mBtnReady");
             run.WaitFor("RoomUI(Clone)/mReadyOK", 5f);
@@ -78,12 +78,12 @@ public class RoomTests
             run.Do("click RoomUI(Clone)/mBtnReady");
             run.WaitFor("RoomUI(Clone)/mReadyNO", 5f);
             Assert.False(Shown(run, "RoomUI(Clone)/mPlay1/ReadyStatus"));
-            Assert.Equal("e90300004d000000", Hex(run.Sent(PROTOCOL.CS_READY_GAME).Single()));
-            Assert.Equal("e90300004d000000", Hex(run.Sent(PROTOCOL.CS_CANCEL_READY_GAME).Single()));
+            Assert.Equal("e90300004d000000", Hex(run.WaitSent(PROTOCOL.CS_READY_GAME, 1).Single()));
+            Assert.Equal("e90300004d000000", Hex(run.WaitSent(PROTOCOL.CS_CANCEL_READY_GAME, 1).Single()));
 
             run.Do("click RoomUI(Clone)/mQuitRoom");
             run.WaitUntil(() => Application.loadedLevelName == "Hall" && run.Find("HallUI(Clone)") != null, 5f, "the hall");
-            Assert.Equal("e90300004d000000", Hex(run.Sent(PROTOCOL.CS_QUIT_ROOM).Single()));
+            Assert.Equal("e90300004d000000", Hex(run.WaitSent(PROTOCOL.CS_QUIT_ROOM, 1).Single()));
             Assert.Null(run.Find("friend2"));
             Assert.Equal(0u, CharacterManager.Instance().GetMaster().GetMasterCurRoomID());
         }
@@ -133,7 +133,7 @@ public class RoomTests
             Assert.False(button.isEnabled);
             run.WaitFor("RoomUI(Clone)/m_skillAddSpeed", 5f);
             Assert.False(Shown(run, "RoomUI(Clone)/m_skillCombo"));
-            Assert.Equal("e90300000b00", Hex(run.Sent(PROTOCOL.CS_EQUIPMENT_SKILL).Single()));
+            Assert.Equal("e90300000b00", Hex(run.WaitSent(PROTOCOL.CS_EQUIPMENT_SKILL, 1).Single()));
             run.Do("wait 1");
             Assert.False(button.isEnabled);
             run.Do("wait 1.2");
@@ -144,7 +144,7 @@ public class RoomTests
             run.Do("click RoomUI(Clone)/m_ChangeSkillObj");
             run.WaitUntil(() => run.Sent(PROTOCOL.CS_EQUIPMENT_SKILL).Length == 2, 5f, "the second switch");
             run.Do("wait 0.5");
-            Assert.Equal("e90300001500", Hex(run.Sent(PROTOCOL.CS_EQUIPMENT_SKILL)[1]));
+            Assert.Equal("e90300001500", Hex(run.WaitSent(PROTOCOL.CS_EQUIPMENT_SKILL, 2)[1]));
             Assert.True(Shown(run, "RoomUI(Clone)/m_skillAddSpeed") && !Shown(run, "RoomUI(Clone)/m_skillGold"));
         }
     }
@@ -160,7 +160,7 @@ public class RoomTests
             run.Do("click RoomUI(Clone)/m_changeModelObj");
             Assert.False(mode.isEnabled);
             run.WaitFor("RoomUI(Clone)/m_speedModel", 5f);
-            Assert.Equal("e90300004d000000", Hex(run.Sent(PROTOCOL.CS_CHANGE_GAME_MODE).Single()));
+            Assert.Equal("e90300004d000000", Hex(run.WaitSent(PROTOCOL.CS_CHANGE_GAME_MODE, 1).Single()));
             Assert.False(Shown(run, "RoomUI(Clone)/m_toolModel"));
             Assert.Equal((byte)GameMode.GAME_MODE_SPEED_MULTI, CharacterManager.Instance().GetMaster().nGameMode);
             Assert.Contains("竞速赛", run.Get<UILabel>("RoomUI(Clone)/textList").text);
@@ -171,7 +171,7 @@ public class RoomTests
             run.Do("click RoomUI(Clone)/mBtnKick3");
             run.Do("click RoomUI(Clone)/mPlay3", "click RoomUI(Clone)/mBtnKick3");
             run.WaitForPackage(PROTOCOL.CS_KICKOUT_PLAYER);
-            Assert.Equal("e9030000d30700004d000000", Hex(run.Sent(PROTOCOL.CS_KICKOUT_PLAYER).Single()));
+            Assert.Equal("e9030000d30700004d000000", Hex(run.WaitSent(PROTOCOL.CS_KICKOUT_PLAYER, 1).Single()));
 
             // a room of type 0 has no owner, even at position 0: no mode change, no kick, the free heads are matching
             run.Do("click RoomUI(Clone)/mQuitRoom");
@@ -212,7 +212,7 @@ public class RoomTests
 
             run.Server.Send("SC_READYSTART");
             run.WaitForPackage(PROTOCOL.CS_ROOM_REVERT, 8f);
-            Assert.Equal("e90300004d000000", Hex(run.Sent(PROTOCOL.CS_ROOM_REVERT).Single()));
+            Assert.Equal("e90300004d000000", Hex(run.WaitSent(PROTOCOL.CS_ROOM_REVERT, 1).Single()));
             Assert.False(Shown(run, "RoomUI(Clone)/mRoomCountDown/m_CountDown"));
         }
     }
@@ -233,7 +233,7 @@ public class RoomTests
             // the ray from the camera to the floor's middle meets its top (y -2) at 5/7 of the way
             run.Do("tap Scene/room(Clone)/Floor");
             run.WaitForPackage(PROTOCOL.CS_MOVE_ROOM);
-            byte[] move = run.Sent(PROTOCOL.CS_MOVE_ROOM).Single();
+            byte[] move = run.WaitSent(PROTOCOL.CS_MOVE_ROOM, 1).Single();
             Assert.Equal("e90300004d000000", Hex(move.Take(8).ToArray()));
             Assert.Equal(3f * 5f / 7f, BitConverter.ToSingle(move, 8), 3);
             Assert.Equal(0f, BitConverter.ToSingle(move, 12));

@@ -27,7 +27,7 @@ public class RoomToGameTests
         {
             run.Do("click RoomUI(Clone)/mBtnReady");
             run.WaitUntil(() => run.Find("SplashScreen(Clone)") != null, 10f, "the splash");
-            Assert.Equal("e90300004d000000", RoomTests.Hex(run.Sent(PROTOCOL.CS_ROOM_REVERT).Single()));
+            Assert.Equal("e90300004d000000", RoomTests.Hex(run.WaitSent(PROTOCOL.CS_ROOM_REVERT, 1).Single()));
             Assert.Null(run.Find("RoomUI(Clone)"));
             Assert.Null(run.Find("RoomCamera"));
             Assert.NotNull(run.Find("Scene/room(Clone)/ShowCamera"));
@@ -80,8 +80,8 @@ public class RoomToGameTests
             run.LoginToHall();
             run.Do("click HallUI(Clone)/ButtonStart", "click HallUI(Clone)/ModePanel/ButtonMode1");
             WaitForLevel(run, "Game");
-            Assert.Equal("e903000001", RoomTests.Hex(run.Sent(PROTOCOL.CS_AUTO_MATCH).Single()));
-            Assert.Equal("e90300004d000000", RoomTests.Hex(run.Sent(PROTOCOL.CS_ENTER_ROOM).Single()));
+            Assert.Equal("e903000001", RoomTests.Hex(run.WaitSent(PROTOCOL.CS_AUTO_MATCH, 1).Single()));
+            Assert.Equal("e90300004d000000", RoomTests.Hex(run.WaitSent(PROTOCOL.CS_ENTER_ROOM, 1).Single()));
             Assert.Null(run.Find("SplashScreen(Clone)"));
             Master master = CharacterManager.Instance().GetMaster();
             Assert.Equal((byte)2, master.nTrackIndex);

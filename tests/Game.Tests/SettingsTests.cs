@@ -34,7 +34,7 @@ public class SettingsTests
 
             PayMgr.Instance().mPayModel.TBDidLogout("");
             run.WaitUntil(() => Application.loadedLevelName == "Login" && run.Find("LoginUI(Clone)") != null, 10f, "the login screen");
-            Assert.Equal(new byte[] { 0xe9, 0x03, 0, 0 }, run.Sent(PROTOCOL.CS_CANCELLATION).Single());
+            Assert.Equal(new byte[] { 0xe9, 0x03, 0, 0 }, run.WaitSent(PROTOCOL.CS_CANCELLATION, 1).Single());
             Assert.True(CharacterManager.Instance().GetMaster() == null);
             Assert.Null(run.Find("HallUI(Clone)"));
             Assert.Null(run.Find("player1"));

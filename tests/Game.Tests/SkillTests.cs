@@ -45,9 +45,9 @@ public class SkillTests
             .Select(t => shown ? (t.gameObject.activeSelf ? "on" : "off") : t.GetComponent<UILabel>().text).ToArray();
     }
 
-    static string Payload(GameRun run, PROTOCOL p)
+    static string Payload(GameRun run, PROTOCOL p, int count = 1)
     {
-        return string.Join(";", run.Sent(p).Select(b => BitConverter.ToString(b)));
+        return string.Join(";", run.WaitSent(p, count).Select(b => BitConverter.ToString(b)));
     }
 
     static void Set(GameRun run, uint gold, uint rmb)
@@ -122,7 +122,7 @@ public class SkillTests
             Assert.Equal("Upgrade for 3000 gold?\nSuccess rate: 100%\nNow: Speed +3%\nNext: Speed +6%", Text(run, Box + "mTip"));
             run.Do("click " + Box + "mOK");
             run.WaitUntil(() => run.Sent(PROTOCOL.CS_UPDATE_SKILL).Length == 2, 5f, "two upgrades");
-            Assert.Equal("E9-03-00-00-17-00;E9-03-00-00-65-00", Payload(run, PROTOCOL.CS_UPDATE_SKILL));
+            Assert.Equal("E9-03-00-00-17-00;E9-03-00-00-65-00", Payload(run, PROTOCOL.CS_UPDATE_SKILL, 2));
         }
     }
 
@@ -194,8 +194,8 @@ public class SkillTests
             run.Do("click " + gems + "4");
 
             run.Do("click " + UI + "GemPanel/Gem1/Gem1Item", "click " + UI + "GemPanel/Gem2/Gem2Item", "wait 0.3");
-            Assert.Equal("E9-03-00-00-02-00-00-00;E9-03-00-00-00-00-00-00", Payload(run, PROTOCOL.CS_MYSTICSTONE1));
-            Assert.Equal("E9-03-00-00-03-00-00-00;E9-03-00-00-00-00-00-00", Payload(run, PROTOCOL.CS_MYSTICSTONE2));
+            Assert.Equal("E9-03-00-00-02-00-00-00;E9-03-00-00-00-00-00-00", Payload(run, PROTOCOL.CS_MYSTICSTONE1, 2));
+            Assert.Equal("E9-03-00-00-03-00-00-00;E9-03-00-00-00-00-00-00", Payload(run, PROTOCOL.CS_MYSTICSTONE2, 2));
         }
     }
 
@@ -223,7 +223,7 @@ public class SkillTests
             Assert.Equal("Buy 10 gems for 5000 gold?", Text(run, Box + "mTip"));
             run.Do("click " + Box + "mOK");
             Assert.Equal("Not enough gold. Exchange diamonds for gold?", Text(run, Msg2 + "Message1"));
-            Assert.Single(run.Sent(PROTOCOL.CS_BUY_MYSTICSTONE));
+            Assert.Single(run.WaitSent(PROTOCOL.CS_BUY_MYSTICSTONE, 1));
         }
     }
 

@@ -53,12 +53,6 @@ public class SpeedRaceTests
         return Enumerable.Range(0, count).Select(i => BitConverter.ToUInt32(payload, i * 4)).ToArray();
     }
 
-    static byte[][] WaitSent(GameRun run, PROTOCOL protocol, int count)
-    {
-        run.WaitUntil(() => run.Sent(protocol).Length >= count, 5f, count + " " + protocol);
-        return run.Sent(protocol);
-    }
-
     static string Label(GameRun run, string path)
     {
         return run.Get<UILabel>(path).text;
@@ -81,8 +75,8 @@ public class SpeedRaceTests
         {
             RaceGameStateManager race = StartRace(run);
             Master master = CharacterManager.Instance().GetMaster();
-            Assert.Equal("e903000002", Convert.ToHexString(run.Sent(PROTOCOL.CS_AUTO_MATCH).Single()).ToLowerInvariant());
-            Assert.Equal(new uint[] { 1001, 77 }, Uints(run.Sent(PROTOCOL.CS_LODING_READY).Single(), 2));
+            Assert.Equal("e903000002", Convert.ToHexString(run.WaitSent(PROTOCOL.CS_AUTO_MATCH, 1).Single()).ToLowerInvariant());
+            Assert.Equal(new uint[] { 1001, 77 }, Uints(run.WaitSent(PROTOCOL.CS_LODING_READY, 1).Single(), 2));
 
             // The heads in the order of the distances: the rival ahead, the role, the robot behind.
             Sim(run, 4f);
@@ -102,7 +96,7 @@ public class SpeedRaceTests
             Assert.True(Gap(race) >= 50f);
             Sim(run, 16f, () => race.m_GameState == GameState.ELIMINATION);
             Assert.NotNull(run.Find(UI + "mEliminated"));
-            byte[] fail = WaitSent(run, PROTOCOL.CS_SPEED_GAME_FAIL, 1).Single();
+            byte[] fail = run.WaitSent(PROTOCOL.CS_SPEED_GAME_FAIL, 1).Single();
             Assert.Equal(new uint[] { 1001, 77 }, Uints(fail, 2));
             Assert.InRange(BitConverter.ToUInt32(fail, 8), master.transform.position.z - 1f, master.transform.position.z);
 
@@ -118,7 +112,7 @@ public class SpeedRaceTests
 
             // Time over: the role, out since its elimination, reports where it stopped; then the result and its OK back to the room.
             run.Server.Send("SC_SPEED_GAME_TIME_OVER");
-            byte[] over = WaitSent(run, PROTOCOL.CS_SPEED_GAME_TIME_OVER, 1).Single();
+            byte[] over = run.WaitSent(PROTOCOL.CS_SPEED_GAME_TIME_OVER, 1).Single();
             Assert.Equal(Uints(fail, 3), Uints(over, 3));
             Assert.Null(run.Find(UI + "mTime/Time"));
             run.Server.Send(Settlement);
@@ -129,7 +123,7 @@ public class SpeedRaceTests
             Assert.Null(run.Find(Award + "Result/Win"));
             Assert.Equal(new[] { "120", "30", "3", "2" }, new[] { "Gold/GoldNum", "Exp/ExpNum", "Info/AllPassText", "Info/PassText" }.Select(p => Label(run, Award + p)));
             run.Do("click " + Award + "OK");
-            Assert.Equal(new uint[] { 1001, 77 }, Uints(WaitSent(run, PROTOCOL.CS_COMEBACK_ROOM, 1).Single(), 2));
+            Assert.Equal(new uint[] { 1001, 77 }, Uints(run.WaitSent(PROTOCOL.CS_COMEBACK_ROOM, 1).Single(), 2));
             run.WaitUntil(() => Application.loadedLevelName == "Room" && SceneManager.Instance().GetCurScene() is RoomScene, 5f, "the room");
             Assert.Null(run.Find("GameStatisticsSpeed(Clone)"));
         }
@@ -154,8 +148,8 @@ public class SpeedRaceTests
             Assert.Null(run.Find(UI + "mItemIcon/Label"));
             run.Do("click " + UI + "mItemIcon");
             Assert.Null(run.Find(UI + "mItemIcon"));
-            Assert.Equal(new uint[] { 1001, 77, 111 }, Uints(WaitSent(run, PROTOCOL.CS_GET_ITEM, 1).Single(), 3));
-            Assert.Equal(new uint[] { 1001, 77, 90, 1001 }, Uints(WaitSent(run, PROTOCOL.CS_USE_ITEM, 1).Single(), 4));
+            Assert.Equal(new uint[] { 1001, 77, 111 }, Uints(run.WaitSent(PROTOCOL.CS_GET_ITEM, 1).Single(), 3));
+            Assert.Equal(new uint[] { 1001, 77, 90, 1001 }, Uints(run.WaitSent(PROTOCOL.CS_USE_ITEM, 1).Single(), 4));
             run.WaitUntil(() => me.GetCurrentSuperAddSpeed() == 8000, 5f, "the super speed");
 
             Sim(run, 3f, () => !CountingDown(run));
@@ -167,8 +161,8 @@ public class SpeedRaceTests
             Assert.Null(run.Find(UI + "mItemIcon"));
             Sim(run, 20f, () => race.m_GameState == GameState.ELIMINATION);
             Assert.InRange(Time.time - start, 14.9f, 15.1f);
-            Assert.Single(WaitSent(run, PROTOCOL.CS_SPEED_GAME_FAIL, 1));
-            Assert.Single(run.Sent(PROTOCOL.CS_USE_ITEM));
+            Assert.Single(run.WaitSent(PROTOCOL.CS_SPEED_GAME_FAIL, 1));
+            Assert.Single(run.WaitSent(PROTOCOL.CS_USE_ITEM, 1));
         }
         using (GameRun run = new GameRun(Script.Replace("i32:0 i32:0 i16:3", "i32:0 i32:0 i16:2")))
         {
@@ -195,20 +189,20 @@ public class SpeedRaceTests
             Assert.Equal("30", Label(run, UI + "mSpeedObj/SpeedupNum"));
             Assert.Equal("YX-moji-1", run.Get<UISprite>(UI + "mSpeedObj/Background").spriteName);
             Assert.Equal(30, me.GetCurrentCrossAddSpeed());
-            byte[][] beads = WaitSent(run, PROTOCOL.CS_CROSSED_ADD_SPEED, 4);
+            byte[][] beads = run.WaitSent(PROTOCOL.CS_CROSSED_ADD_SPEED, 4);
             Assert.Equal(new short[] { 1, 2, 3, 4 }, beads.Select(b => BitConverter.ToInt16(b, 8)));
             Assert.Equal(new uint[] { 1001, 77 }, Uints(beads[0], 2));
 
             run.Do("swipe right");
             Sim(run, 10f, () => me.GetCurrentSpeedTrigerSpeed() > 0);
-            Assert.Equal(new uint[] { 1001, 77, 135 }, Uints(WaitSent(run, PROTOCOL.CS_ITEM_ADDSPEED, 1).Single(), 3));
-            Assert.Equal(4, run.Sent(PROTOCOL.CS_CROSSED_ADD_SPEED).Length);
+            Assert.Equal(new uint[] { 1001, 77, 135 }, Uints(run.WaitSent(PROTOCOL.CS_ITEM_ADDSPEED, 1).Single(), 3));
+            Assert.Equal(4, run.WaitSent(PROTOCOL.CS_CROSSED_ADD_SPEED, 4).Length);
             Sim(run, 10f, () => me.transform.position.z > 350f);
             run.Do("swipe left");
             Sim(run, 15f, () => chain() == "1");
             Assert.Equal("10", Label(run, UI + "mSpeedObj/SpeedupNum"));
-            Assert.Equal(1, BitConverter.ToInt16(WaitSent(run, PROTOCOL.CS_CROSSED_ADD_SPEED, 5)[4], 8));
-            Assert.Equal(3, run.Sent(PROTOCOL.CS_ITEM_ADDSPEED).Length);   // one an arrow passed in the middle lane (z 245, 295, 345)
+            Assert.Equal(1, BitConverter.ToInt16(run.WaitSent(PROTOCOL.CS_CROSSED_ADD_SPEED, 5)[4], 8));
+            Assert.Equal(3, run.WaitSent(PROTOCOL.CS_ITEM_ADDSPEED, 3).Length);   // one an arrow passed in the middle lane (z 245, 295, 345)
 
             run.Server.Send("SC_CROSSED_ADD_SPEED u32:2000001 i16:9");
             run.WaitUntil(() => Controller(2000001).GetCurrentCrossAddSpeed() == 30, 5f, "the rival's speed-up");
@@ -252,7 +246,7 @@ public class SpeedRaceTests
             run.Do("wait 0.3");
             Assert.Empty(run.Sent(PROTOCOL.CS_SPEED_GAME_TIME_OVER));
             run.Server.Send("SC_SPEED_GAME_TIME_OVER");
-            Assert.Equal(new uint[] { 1001, 77 }, Uints(WaitSent(run, PROTOCOL.CS_SPEED_GAME_TIME_OVER, 1).Single(), 2));
+            Assert.Equal(new uint[] { 1001, 77 }, Uints(run.WaitSent(PROTOCOL.CS_SPEED_GAME_TIME_OVER, 1).Single(), 2));
         }
     }
 
@@ -269,7 +263,7 @@ public class SpeedRaceTests
             Sim(run, 3.5f);
             run.Do("click " + UI + "mExitBtn");
             Assert.Null(run.Find("SpeedGameUI(Clone)"));
-            Assert.Equal(new uint[] { 1001, 77 }, Uints(WaitSent(run, PROTOCOL.CS_QUIT_ROOM, 1).Single(), 2));
+            Assert.Equal(new uint[] { 1001, 77 }, Uints(run.WaitSent(PROTOCOL.CS_QUIT_ROOM, 1).Single(), 2));
 
             run.Server.Send("SC_BREAKOFFSETTLEMENT u32:0 u32:40 u32:10 i16:1 i16:2 u8:3");
             run.WaitFor(Award + "OK", 10f);

@@ -46,14 +46,14 @@ public class TaskTests
 
             run.Do("click " + Quest + "Task0/mBtnGo");
             run.WaitForPackage(PROTOCOL.CS_TASK_REWARD);
-            Assert.Equal(new uint[] { 1001, 101 }, Uints(run.Sent(PROTOCOL.CS_TASK_REWARD).Single()));
+            Assert.Equal(new uint[] { 1001, 101 }, Uints(run.WaitSent(PROTOCOL.CS_TASK_REWARD, 1).Single()));
             run.WaitUntil(() => Text(run, Quest + "Task0/mTaskDesc").StartsWith("Use 5 items"), 5f, "task 106");
 
             run.Do("click " + Quest + "Task1/mBtnGo");
             Assert.Equal("Spend 5 diamonds to finish this task now?", Text(run, "MessageBoxUI2(Clone)/Camera/Anchor/Panel/Message1"));
             run.Do("click " + Ok2);
             run.WaitForPackage(PROTOCOL.CS_TASK_CHEAT);
-            Assert.Equal(new uint[] { 1001, 102 }, Uints(run.Sent(PROTOCOL.CS_TASK_CHEAT).Single()));
+            Assert.Equal(new uint[] { 1001, 102 }, Uints(run.WaitSent(PROTOCOL.CS_TASK_CHEAT, 1).Single()));
             run.WaitUntil(() => run.Get<UISprite>(Quest + "Task1/mCompleteImg").spriteName == "daocheng", 5f, "task 102 done");
         }
     }
@@ -90,14 +90,14 @@ public class TaskTests
             Assert.Equal("Spend 30 diamonds to reset the random tasks?", Text(run, "MessageBoxUI2(Clone)/Camera/Anchor/Panel/Message1"));
             run.Do("click " + Ok2);
             run.WaitForPackage(PROTOCOL.CS_TASK_RESET);
-            Assert.Equal(new uint[] { 1001 }, Uints(run.Sent(PROTOCOL.CS_TASK_RESET).Single()));
+            Assert.Equal(new uint[] { 1001 }, Uints(run.WaitSent(PROTOCOL.CS_TASK_RESET, 1).Single()));
 
             SetRmb(run, 29);
             run.Do("click " + Quest + "mAllCompleted/Button");
             Assert.Equal("Not enough diamonds. Top up now?", Text(run, "MessageBoxUI1(Clone)/Camera/Anchor/Panel/Message1"));
             run.Do("click " + Ok1, "wait 0.3");
             Assert.Equal(2, run.Log.ToString().Split("-----OpenPayUI-----").Length - 1);
-            Assert.Single(run.Sent(PROTOCOL.CS_TASK_RESET));
+            Assert.Single(run.WaitSent(PROTOCOL.CS_TASK_RESET, 1));
             Assert.Empty(run.Sent(PROTOCOL.CS_TASK_CHEAT));
         }
     }
@@ -124,7 +124,7 @@ public class TaskTests
             Assert.Null(run.Find(Quest + "Task1"));
             run.Do("click " + Quest + "Task0/mBtnGo");
             run.WaitForPackage(PROTOCOL.CS_TASK_REWARD);
-            Assert.Equal(new uint[] { 1001, 3 }, Uints(run.Sent(PROTOCOL.CS_TASK_REWARD).Single()));
+            Assert.Equal(new uint[] { 1001, 3 }, Uints(run.WaitSent(PROTOCOL.CS_TASK_REWARD, 1).Single()));
 
             // Two random tasks left of six: the first slot says so, the tasks follow it.
             run.Server.Send("SC_TASK_RANDOM_PROGRESS u8:4 u8:6");
