@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
-// J8: the daily gift; J9: the level gift (LeveLGiftUIScript, opened by the hall).
+// J8: the daily gift; J9: the level gift (LeveLGiftUIScript, opened by the hall, and the rewards screen's RewardLevelItem).
 public class GiftTests
 {
     // Day 3 of the daily gift, with the card rewards of days 1-3 (300 gold, 20 diamonds, 500 gold).
@@ -44,6 +44,7 @@ public class GiftTests
             Assert.Equal("disantian", Sprite(run, grid + "2/mDay"));
 
             run.Do("click DailyGift(Clone)/mBtnOK");
+            Assert.Contains("disabled", run.Do("click DailyGift(Clone)/mBtnOK"));   // a second click during the cards' turn
             Engine.Run(10f, false);
             Assert.Equal("x500", Text(run, "DailyGift_Result(Clone)/mRewardText"));
             Assert.Equal("jbi", Sprite(run, "DailyGift_Result(Clone)/mReward"));
@@ -100,6 +101,7 @@ public class GiftTests
     }
 
     const string LvGift5 = "on CS_REQUEST_LV_GIFT send SC_REQUEST_LV_GIFT u8:5 str:{\"gold\":1000,\"rmb\":20}\n";
+    const string Achieve = "on CS_ACHIEVE_LV_GIFT send SC_UPDATE_GOLD u32:6000 send SC_REQUEST_LV_GIFT u8:10 str:{\"gold\":3000,\"rmb\":50}\n";
     const string Panel = "LevelGiftUI(Clone)/Camera/Anchor/Panel/";
 
     static bool CanClaim(GameRun run)
@@ -110,8 +112,7 @@ public class GiftTests
     [Fact]
     public void TheLevelGiftShowsItsGoldAndDiamondsAndIsClaimedOnceTheLevelIsReached()
     {
-        string achieve = "on CS_ACHIEVE_LV_GIFT send SC_UPDATE_GOLD u32:6000 send SC_REQUEST_LV_GIFT u8:10 str:{\"gold\":3000,\"rmb\":50}\n";
-        using (GameRun run = new GameRun(HallTests.Login() + LvGift5 + achieve))
+        using (GameRun run = new GameRun(HallTests.Login() + LvGift5 + Achieve))
         {
             run.LoginToHall();
             Assert.NotNull(run.Find("HallUI(Clone)/ButtonLvGift/Ani"));
@@ -137,6 +138,28 @@ public class GiftTests
             run.Do("click " + Panel + "Button");
             Assert.Null(run.Find("LevelGiftUI(Clone)"));
             Assert.Null(run.Find("HallUI(Clone)/ButtonLvGift/Ani"));
+        }
+    }
+
+    // The rewards screen's level gift panel (RewardLevelItem) shows the gift and claims it once.
+    [Fact]
+    public void TheRewardsScreenShowsTheLevelGiftAndClaimsIt()
+    {
+        const string L = "AllRewardsUI(Clone)/mLevelAward/";
+        using (GameRun run = new GameRun(HallTests.Login() + LvGift5 + Achieve))
+        {
+            run.LoginToHall();
+            run.Do("click HallUI(Clone)/ButtonReward");
+            run.WaitUntil(() => Text(run, L + "mGold") == "1000", 10f, "the level gift");
+            Assert.Equal("20", Text(run, L + "mRmb"));
+            Assert.Equal("Level 5 gift: reach level 5 to claim it.", Text(run, L + "mLevelDesc"));
+
+            run.Do("click " + L + "mBtnGet");
+            Assert.Contains("disabled", run.Do("click " + L + "mBtnGet"));
+            run.WaitUntil(() => Text(run, L + "mGold") == "3000", 10f, "the next level gift");
+            Assert.Single(run.Sent(PROTOCOL.CS_ACHIEVE_LV_GIFT));
+            Assert.Equal("Level 10 gift: reach level 10 to claim it.", Text(run, L + "mLevelDesc"));
+            Assert.Contains("disabled", run.Do("wait 2", "click " + L + "mBtnGet"));
         }
     }
 
