@@ -952,12 +952,12 @@ public class SocketMessageDispatcher
         if (nAccountID == master.GetAccountID())
         {
             master.Dress(element, nModelID, (WeaponType)byType);
+            master.OnMasterDress(element, nItemID);
             PackModel item = script as PackModel;
             if (item != null)
             {
                 item.UpdateDress(nItemID);
             }
-            master.OnMasterDress(element, nItemID);
         }
         else
         {

@@ -55,9 +55,11 @@ public class BagTests
             Assert.Equal("Denim Jacket", Text(run, P + "Attribute1/EquipName1"));
             Assert.Equal("5000", Text(run, P + "Anchor_Top/LabelGold"));
 
+            // the charm of what is worn (jacket 30, trousers 25, hair 20, face 15), then with the coat (50) put on
+            Assert.Equal("Charm: 90", Text(run, P + "Anchor_TopLeft/GlamourText"));
             run.Do("click " + P + "Anchor_Bottom/Panel_Scroll/MyGrid/1");
             Master master = CharacterManager.Instance().GetMaster();
-            run.WaitUntil(() => master.GetEquipMentDataByEquipID(1002).GetIsUsing() == 1, 5f, "SC_SWAP_DRESS");
+            run.WaitUntil(() => Text(run, P + "Anchor_TopLeft/GlamourText") == "Charm: 110", 5f, "SC_SWAP_DRESS");
 
             Assert.Equal(Bytes(1001u, 1002u), run.Sent(PROTOCOL.CS_SWAP_DRESS).Single());
             Assert.Equal(1002u, ((PlayerData)master.GetMasterInfo()).mClothID);
@@ -104,11 +106,11 @@ public class BagTests
             Assert.Equal("8 use(s) left", Text(run, P + "Anchor_Left/Card2/Label"));
             Assert.Null(run.Find(P + "Anchor_Left/Card3"));
 
-            // the attributes box adds up what the worn jacket (gold 2), trousers (EXP 2) and face (soul 1) give
+            // the attributes box adds up what the worn jacket (gold 2%), trousers (EXP 2%) and face (soul 1%) give
             run.Do("click " + P + "Anchor_BottomLeft/Button");
-            Assert.Equal("Gold +0.02%", Text(run, "DetailAttribute(Clone)/mGoldText"));
-            Assert.Equal("EXP +0.02%", Text(run, "DetailAttribute(Clone)/mExpText"));
-            Assert.Equal("Soul +0.01%", Text(run, "DetailAttribute(Clone)/mSoulText"));
+            Assert.Equal("Gold +2%", Text(run, "DetailAttribute(Clone)/mGoldText"));
+            Assert.Equal("EXP +2%", Text(run, "DetailAttribute(Clone)/mExpText"));
+            Assert.Equal("Soul +1%", Text(run, "DetailAttribute(Clone)/mSoulText"));
         }
     }
 
