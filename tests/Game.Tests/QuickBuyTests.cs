@@ -11,9 +11,12 @@ public class QuickBuyTests
 
     // The login with the worn items (cloth, trousers, hair, face, wing, tail, weapon, sprite, suit) and the
     // first resist stone slot (1: the rewind orb, a rollback stone; 0: none), the server time and the pack.
+    // Then the item race of GameRaceTests, after which CS_COMEBACK_ROOM gets the same room again (SC_ENTER_ROOM, room id 0).
     static string Script(string worn, uint stone, params string[] pack)
     {
-        return GameRun.LoginScript.Replace(Worn, worn + " u32:5000 u32:120 u32:200 i32:" + stone) + BagTests.Time + BagTests.Pack(pack);
+        return GameRun.LoginScript.Replace(Worn, worn + " u32:5000 u32:120 u32:200 i32:" + stone) + BagTests.Time + BagTests.Pack(pack)
+            + GameRaceTests.Race.Substring(GameRaceTests.Login.Length)
+            + "on CS_COMEBACK_ROOM send SC_ENTER_ROOM u8:4 u32:0 u8:0 u32:0 u32:0 u8:0 u32:1100 u32:0 u32:2 u32:0 u32:0 u32:0 u32:0\n";
     }
 
     // Every wing and weapon of the shop owned forever: nothing left to buy for the item race.
@@ -24,13 +27,14 @@ public class QuickBuyTests
         return run.Get<UILabel>(path).text;
     }
 
-    // The room after an item race opens the offer.
+    // An item race, its results and cards, whose end asks for the room back (CS_COMEBACK_ROOM); the room opens the offer.
     static void OpenRoomOffer(GameRun run)
     {
-        run.LoginToHall();
-        CharacterManager.Instance().GetMaster().nGameMode = (byte)GameMode.GAME_MODE_ITEM_MULTI;
-        Utility.CreateGameObjectFromPrefab("UI/Prefabs/UIFastChongZhi");
-        run.Do("wait 0.1");
+        GameRaceTests.StartRace(run);
+        run.Server.Send("SC_CARDREWARD_INFO i16:1 u32:1001 u32:0 u32:50 u32:0");
+        run.Server.Send("SC_SETTLE_ACCOUNT u32:1001 u32:0 u32:500 u32:0 u32:2000001 u32:0 u32:0 u32:0 u32:900 u32:45 u32:30 u32:0 u32:0 u32:0");
+        GameRaceTests.Sim(run, 30f, () => run.Find(Y + "mTitle") != null && Text(run, Y + "mTitle") != "");
+        Assert.Single(run.Sent(PROTOCOL.CS_COMEBACK_ROOM));
     }
 
     [Fact]

@@ -124,6 +124,7 @@ public class RoomScene : Scene
                             player.Idle();
                         }
                     }
+                    Utility.CreateGameObjectFromPrefab("UI/Prefabs/UIFastChongZhi");
                 }
             }
         }
