@@ -3,7 +3,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
-using Dir = FingerGestures.SwipeDirection;
 
 // J35: the tutorial: a level-1 account's first login plays the guide game (GuideManager, GuideUIModel on TutorialUI),
 // takes its reward and goes to the hall, whose guide steps show their masks (GuideUIModelAfter, GuideMaskStep, GuideMask).
@@ -90,10 +89,9 @@ public class GuideTests
         Sim(run, 20f, () => Step() == step);
     }
 
-    // A swipe, where the direction that the step's FaultTolerantScript sets (an inspector value attached.txt cannot set) is allowed.
-    static void Swipe(GameRun run, Dir allowed, string swipe)
+    // A swipe; the step point's FaultTolerantScript lets through only the direction it teaches.
+    static void Swipe(GameRun run, string swipe)
     {
-        Master().SetTolerant(allowed);
         run.Do("swipe " + swipe);
         Sim(run, 0.1f);
     }
@@ -121,17 +119,17 @@ public class GuideTests
             // The master runs on; each step point stops it until the swipe it teaches, and another swipe does not count.
             Reach(run, "2_1");
             Assert.Equal(new[] { "Step2_1" }, Shown(run));
-            Swipe(run, Dir.Right, "left");
+            Swipe(run, "left");
             Assert.Equal(MainState.GuideMasterStop, Master().m_MainState);
-            Swipe(run, Dir.Right, "right");
+            Swipe(run, "right");
             Assert.Equal(MainState.Normal, Master().m_MainState);
             Assert.Empty(Shown(run));
             Reach(run, "2_2");
-            Swipe(run, Dir.Left, "left");
+            Swipe(run, "left");
             Reach(run, "2_3");
-            Swipe(run, Dir.Up, "up");
+            Swipe(run, "up");
             Reach(run, "2_4");
-            Swipe(run, Dir.Down, "down");
+            Swipe(run, "down");
             Assert.Equal("2_4", Saved());
 
             // The robot runs beside the master from the third born point.
@@ -149,24 +147,24 @@ public class GuideTests
 
             // A "go on" step waits for its touch before any swipe; a timed step shows for its time, then its description.
             Reach(run, "3_1");
-            Swipe(run, Dir.Left, "left");
+            Swipe(run, "left");
             Assert.Equal(MainState.GuideMasterStop, Master().m_MainState);
             Sim(run, 3.1f);
             run.Do("click " + Panels + "Step3_1");
             Assert.NotNull(run.Find(Panels + "Step3_1/m_Operation"));
             Sim(run, 0.4f);
-            Swipe(run, Dir.Left, "left");
+            Swipe(run, "left");
             Assert.Equal(MainState.Normal, Master().m_MainState);
             Reach(run, "3_2");
             Assert.Equal(new[] { "Step3_2" }, Shown(run));
             Sim(run, 2.1f);
             Assert.Equal(new[] { "Step3_2_Description" }, Shown(run));
-            Swipe(run, Dir.Right, "right");
+            Swipe(run, "right");
             Reach(run, "3_3");
             Sim(run, 3.1f);
             run.Do("click " + Panels + "Step3_3");
             Sim(run, 0.4f);
-            Swipe(run, Dir.Up, "up");
+            Swipe(run, "up");
 
             // The boss reveal: the guide camera at the boss, the master at the fourth born point; then the reward.
             Reach(run, "4_0_showBoss");
