@@ -73,13 +73,14 @@ public class GuideTests
     }
 
     // The touch that starts the guide, once its "go on" shows, and the NPC's run on the car: a root-motion animation
-    // (the stand-in's Animator plays none) that takes it to StepEventPoint2_5, whose trigger goes on with the guide.
+    // (the stand-in's Animator plays none; the console's move stands in) that takes it to StepEventPoint2_5, whose
+    // trigger goes on with the guide.
     static void StartTheGuide(GameRun run)
     {
         Sim(run, 4f, () => run.Find(Panels + "Step0_1/m_GoOn") != null);
         run.Do("click " + Panels + "Step0_1");
         Sim(run, 5f, () => Step() == "0_2_NPCGuideOp");
-        Npc().transform.parent.position = run.Find("Scene/9901/Map/Trigger/StepEventPoint2_5(Clone)").transform.position;
+        run.Do("move Avatar#2 Scene/9901/Map/Trigger/StepEventPoint2_5(Clone)");
         Sim(run, 10f, () => Step() == "0_5_MasterGuideOp" && Master().m_MainState == MainState.Normal);
     }
 

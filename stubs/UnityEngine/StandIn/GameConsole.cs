@@ -1,4 +1,5 @@
-// Part of the stand-in Unity engine: the console that stands in for the screen and the touch input (tree, click, key, wait, quit, and the plug-ins' commands).
+// Part of the stand-in Unity engine: the console that stands in for the screen and the touch input (tree, click, key, wait, quit, and the plug-ins' commands)
+// and for an animation clip's root motion (move).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,6 +25,7 @@ namespace UnityEngine.StandIn
             s_Commands["click"] = Click;
             s_Commands["key"] = Key;
             s_Commands["wait"] = Wait;
+            s_Commands["move"] = Move;
             s_Commands["quit"] = rest => QuitRequested = true;
         }
 
@@ -168,6 +170,17 @@ namespace UnityEngine.StandIn
                 Error("unknown key: " + name);
             else
                 Input.Press(key);
+        }
+
+        // move PATH TARGET-PATH: what a root-motion clip does, which the stand-in Animator plays none of: the object goes where the other stands.
+        static void Move(string paths)
+        {
+            string[] parts = paths.Split(' ');
+            GameObject go = FindPath(parts[0]), target = parts.Length == 2 ? FindPath(parts[1]) : null;
+            if (go == null || target == null)
+                Error("move takes the paths of two active objects");
+            else
+                go.m_Transform.position = target.m_Transform.position;
         }
 
         static void Wait(string seconds)
