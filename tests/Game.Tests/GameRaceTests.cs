@@ -218,16 +218,12 @@ public class GameRaceTests
         }
     }
 
-    // The coins, monsters and item boxes are triggers in their prefabs; attached.txt has no way to say so yet, so the
-    // test sets the flag on the scene bundle's placeholders as the prefabs would carry it.
     [Fact]
     public void TouchingCoinsMonstersAndAnItemBoxAddsGoldKillsAndAsksForTheItem()
     {
         using (GameRun run = new GameRun(Single))
         {
             run.LoginToHall();
-            foreach (string name in new[] { "coin", "ItemBox", "MonsterUp01" })
-                ((GameObject)RoadLoaderManager.Instance().RoadAssetBundle.LoadAsync(name, typeof(GameObject)).asset).GetComponent<BoxCollider>().isTrigger = true;
             run.Do("click HallUI(Clone)/ButtonStart", "click HallUI(Clone)/ModePanel/ButtonMode1");
             MasterGameController master = WaitForGaming(run);
 

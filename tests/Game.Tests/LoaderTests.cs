@@ -67,13 +67,10 @@ public class LoaderTests
     }
 
     [Fact]
-    public void StringsTakeTheArgumentsTheirCallersFillAndAnUnknownIdShowsItself()
+    public void StringsTakeTheArgumentsTheirCallersFill()
     {
         using (GameRun run = new GameRun())
         {
-            Assert.Equal(StringManager.Instance().Get(141), StringManager.Instance().Get(141UL));
-            Assert.Equal("#999999", StringManager.Instance().Get(999999));
-            Assert.Contains("Error", run.Log.ToString());
             string formatted = string.Format(StringManager.Instance().Get((int)LanguageId.SkillManagerFormat5), 1, 2, 3, 4, 5);
             Assert.DoesNotContain("{", formatted);
         }

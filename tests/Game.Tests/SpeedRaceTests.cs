@@ -27,13 +27,10 @@ public class SpeedRaceTests
     const string Award = "GameStatisticsSpeed(Clone)/Camera/Anchor/AwardPanel/";
     const string Settlement = "SC_SPEED_GAME_SETTLEMENT u32:2000001 u32:0 u32:500 u32:0 u32:1001 u32:0 u32:0 u32:0 u32:120 u32:30 i16:2 i16:3 u32:0 u32:0";
 
-    // The hall's speed-race button through the room to the running race. The speed beads and arrows are triggers
-    // in their prefabs; attached.txt has no way to say so, so the test sets the flag on the scene bundle's placeholders.
+    // The hall's speed-race button through the room to the running race.
     static RaceGameStateManager StartRace(GameRun run)
     {
         run.LoginToHall();
-        foreach (string name in new[] { "SpeedBead", "SpeedArrow" })
-            ((GameObject)RoadLoaderManager.Instance().RoadAssetBundle.LoadAsync(name, typeof(GameObject)).asset).GetComponent<BoxCollider>().isTrigger = true;
         run.Do("click HallUI(Clone)/ButtonStart", "click HallUI(Clone)/ModePanel/ButtonMode3");
         run.WaitUntil(() => Application.loadedLevelName == "RaceGame" && BaseStateManager.Instance() != null
             && BaseStateManager.Instance().m_GameState == GameState.GAMING, 20f, "the race to start");

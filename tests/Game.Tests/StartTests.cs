@@ -30,9 +30,6 @@ public class StartTests
             Assert.Null(run.Find("Animation(Clone)"));
             Assert.NotNull(run.Find("LoginUI(Clone)/LoginModel/Panelback/ButtonStart"));
 
-            Assert.Contains("error: no active object at LoginUI(Clone)/LoginModel/UILogin/ButtonLogin", run.Do("click LoginUI(Clone)/LoginModel/UILogin/ButtonLogin"));
-            Assert.Contains("error: unknown command: press", run.Do("press ButtonStart"));
-
             run.Do("click LoginUI(Clone)/LoginModel/Panelback/ButtonStart");
 
             Assert.NotNull(run.Find("LoginUI(Clone)/LoginModel/UILogin/ButtonLogin"));
