@@ -49,7 +49,7 @@ public class ReceiveGift : MonoBehaviour
     //关闭后显示下一条
     private void OnBtnOKClick(GameObject obj)
     {
-        DestroyImmediate(mUIObject != null ? mUIObject : gameObject, true);
+        DestroyImmediate(mUIObject, true);
         HallScene hallScene = SceneManager.Instance().GetCurScene() as HallScene;
         if (hallScene != null)
         {

@@ -9,7 +9,6 @@ public class StringManager : MonoBehaviour
     static StringManager s_Instance = null;
 
     private Dictionary<int, string> m_StringDic = new Dictionary<int, string>();
-    private HashSet<int> m_MissingIDs = new HashSet<int>();
 
     public static StringManager Instance()
     {
@@ -44,16 +43,7 @@ public class StringManager : MonoBehaviour
 
     public string Get(int id)
     {
-        string strText;
-        if (m_StringDic.TryGetValue(id, out strText))
-        {
-            return strText;
-        }
-        if (m_MissingIDs.Add(id))
-        {
-            Debug.LogError(string.Format("StringManager: no string ID[{0}] in cfg_string.xml", id));
-        }
-        return "#" + id;
+        return m_StringDic[id];
     }
 
     public string Get(ulong id)

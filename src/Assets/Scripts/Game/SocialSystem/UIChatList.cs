@@ -20,16 +20,9 @@ public class UIChatList : MonoBehaviour
 
     public void DeleteOneChildren(int index)
     {
-        if (index < 0 || index >= children.Count)
-        {
-            return;
-        }
         Transform child = children[index];
         children.RemoveAt(index);
-        if (child != null)
-        {
-            DestroyImmediate(child.gameObject, true);
-        }
+        DestroyImmediate(child.gameObject, true);
     }
 
     public void ClearAllChildren()
@@ -55,8 +48,8 @@ public class UIChatList : MonoBehaviour
             foreach (UIWidget w in child.GetComponentsInChildren<UIWidget>())
             {
                 Bounds b = w.CalculateBounds(child);
-                top = bAny ? System.Math.Max(top, b.max.y) : b.max.y;
-                bottom = bAny ? System.Math.Min(bottom, b.min.y) : b.min.y;
+                top = bAny ? Mathf.Max(top, b.max.y) : b.max.y;
+                bottom = bAny ? Mathf.Min(bottom, b.min.y) : b.min.y;
                 bAny = true;
             }
             Vector3 pos = child.localPosition;

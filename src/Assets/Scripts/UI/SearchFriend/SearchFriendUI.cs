@@ -468,7 +468,7 @@ public class SearchFriendUI : MonoBehaviour
             SocketMessage.SendByte(SearchFriendMgr.s_nUserInfoNumberPerPackage);
             SocketMessage.SendEnd();
             m_isRequestingData = true;
-            m_oriIndex = System.Math.Min(m_oriIndex + SearchFriendMgr.s_nUserInfoNumberPerPackage, SearchFriendMgr.Instance().GetListLength());
+            m_oriIndex = Mathf.Min(m_oriIndex + SearchFriendMgr.s_nUserInfoNumberPerPackage, SearchFriendMgr.Instance().GetListLength());
             m_waiting.SetActive(true);
         }
         else
@@ -544,10 +544,6 @@ public class SearchFriendUI : MonoBehaviour
                 if (beforeCount == afterCount)
                 {
                     m_isServerDataEnd = true;
-                    if (m_oriIndex >= SearchFriendMgr.Instance().GetListLength())
-                    {
-                        m_oriIndex = 0;
-                    }
                     ShowSearchList(m_oriIndex);
                     int allLength = SearchFriendMgr.Instance().GetListLength();
                     m_oriIndex = m_oriIndex + SearchFriendMgr.s_nUserInfoNumberPerPackage;
