@@ -63,7 +63,7 @@ namespace UnityEngine.StandIn
         // An engine or plug-in type: one that a placeholder may add on GetComponent, and that Instantiate copies whole.
         internal static bool IsOutsideType(Type t)
         {
-            return t.Assembly == typeof(Object).Assembly || t.IsDefined(typeof(PluginAttribute), true);
+            return t.Assembly == typeof(Object).Assembly || t.IsDefined(typeof(PluginAttribute), false);
         }
 
         internal static Type Addable(Type t)
