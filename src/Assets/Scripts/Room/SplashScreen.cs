@@ -20,7 +20,6 @@ public class SplashScreen : MonoBehaviour
         DontDestroyOnLoad(gameObject);
 
         mMask = transform.FindChild("Texture").gameObject;
-        mMask.GetComponent<UITexture>();
         TweenAlpha.Begin(mMask, 0f, 0f);
     }
 
