@@ -5,8 +5,8 @@ using UnityEngine;
 /// </summary>
 public class DLogView
 {
-    public static void Log(string strLog)
-    {
-        Debug.Log(strLog);
-    }
+	public static void Log(string strLog)
+	{
+		Debug.Log(strLog);
+	}
 }
