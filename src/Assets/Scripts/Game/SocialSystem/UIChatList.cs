@@ -49,7 +49,7 @@ public class UIChatList : MonoBehaviour
             {
                 Bounds b = w.CalculateBounds(child);
                 top = bAny ? Mathf.Max(top, b.max.y) : b.max.y;
-                bottom = bAny ? Mathf.Min(bottom, b.min.y) : b.min.y;
+                bottom = bAny && bottom < b.min.y ? bottom : b.min.y;
                 bAny = true;
             }
             Vector3 pos = child.localPosition;

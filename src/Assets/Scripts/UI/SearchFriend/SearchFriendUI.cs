@@ -468,7 +468,7 @@ public class SearchFriendUI : MonoBehaviour
             SocketMessage.SendByte(SearchFriendMgr.s_nUserInfoNumberPerPackage);
             SocketMessage.SendEnd();
             m_isRequestingData = true;
-            m_oriIndex = Mathf.Min(m_oriIndex + SearchFriendMgr.s_nUserInfoNumberPerPackage, SearchFriendMgr.Instance().GetListLength());
+            m_oriIndex = Mathf.Clamp(m_oriIndex + SearchFriendMgr.s_nUserInfoNumberPerPackage, 0, SearchFriendMgr.Instance().GetListLength());
             m_waiting.SetActive(true);
         }
         else
