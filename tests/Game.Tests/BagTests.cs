@@ -27,6 +27,12 @@ public class BagTests
         return values.SelectMany(v => v is uint ? BitConverter.GetBytes((uint)v) : new[] { (byte)v }).ToArray();
     }
 
+    // The pack that the hall asks for on entry, which the bag and the upgrade screen show.
+    internal static void WaitForPack(GameRun run)
+    {
+        run.WaitUntil(() => CharacterManager.Instance().GetMaster().GetEquipMentDataByEquipID(1001) != null, 5f, "the pack");
+    }
+
     static string Text(GameRun run, string path)
     {
         return run.Get<UILabel>(path).text;
@@ -46,6 +52,7 @@ public class BagTests
         using (GameRun run = new GameRun(script))
         {
             run.LoginToHall();
+            WaitForPack(run);
             run.Do("click HallUI(Clone)/ButtonPack");
 
             Assert.Equal("Male-Cloth-1", Sprite(run, P + "Anchor_Bottom/Panel_Scroll/MyGrid/0/mICon"));
@@ -91,6 +98,7 @@ public class BagTests
         using (GameRun run = new GameRun(script))
         {
             run.LoginToHall();
+            WaitForPack(run);
             run.Do("click HallUI(Clone)/ButtonPack");
 
             Assert.Equal("Female-Cloth-1", Sprite(run, P + "Anchor_Bottom/Panel_Scroll/MyGrid/1/mICon"));
@@ -123,6 +131,7 @@ public class BagTests
         using (GameRun run = new GameRun(script))
         {
             run.LoginToHall();
+            WaitForPack(run);
             run.Do("click HallUI(Clone)/ButtonUpgrade");
 
             Assert.Equal("2/100", Text(run, U + "LevelText"));
@@ -150,6 +159,7 @@ public class BagTests
         using (GameRun run = new GameRun(script))
         {
             run.LoginToHall();
+            WaitForPack(run);
             run.Do("click HallUI(Clone)/ButtonUpgrade", "click " + U + "BottomAnchor/Panel_Scroll/MyGrid/1");
 
             Assert.Equal("0/100", Text(run, U + "LevelText"));

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using UnityEngine;
-using UnityEngine.StandIn;
 using Xunit;
 
 // J23 friend list, J24 search and add, J25 chat, J26 friend online award (issue 11).
@@ -46,6 +45,12 @@ public class FriendsAndChatTests
         return run.Find(list).transform.Cast<Transform>().Select(t => t.name).ToArray();
     }
 
+    // The friends that the hall asks for on entry.
+    static bool FriendsIn(int count)
+    {
+        return CharacterManager.Instance().GetMaster().GetFriendList().Count == count;
+    }
+
     static string Text(byte[] payload)
     {
         return Encoding.UTF8.GetString(payload);
@@ -58,7 +63,7 @@ public class FriendsAndChatTests
         {
             run.LoginToHall();
             run.Server.Send("SC_PRIVATE_CHAT u32:1005 u8:2 str:zoe str:player1 str:bye u32:1700000000");
-            run.WaitUntil(() => ChatManager.Instance().GetPrivateChatData("zoe") != null);
+            run.WaitUntil(() => ChatManager.Instance().GetPrivateChatData("zoe") != null && FriendsIn(3));
             run.Do("click HallUI(Clone)/ButtonFriend");
 
             Assert.Equal(new[] { "amy", "bob", "zoe" }, Texts(run, Friends, "mName"));
@@ -90,6 +95,7 @@ public class FriendsAndChatTests
         using (GameRun run = new GameRun(GameRun.LoginScript + reply))
         {
             run.LoginToHall();
+            run.WaitUntil(() => FriendsIn(3));
             run.Do("click HallUI(Clone)/ButtonFriend");
             Assert.Equal(new[] { "[ffffff]Acquaintance", "[9cff9c]Friend", "[ffcc00]Soulmate" }, Texts(run, Friends, "mQinMiText"));
 
@@ -130,10 +136,10 @@ public class FriendsAndChatTests
             Assert.Equal(8, Texts(run, grid, "Name").Length);
             Assert.Equal("run1", Texts(run, grid, "Name")[0]);
 
-            run.Do("click " + grid + "/1/AddBtn", "wait 0.5");
+            run.Do("click " + grid + "/1/AddBtn");
             byte[] add = run.WaitSent(PROTOCOL.CS_ADD_PLAYERFRIEND, 1).Single();
             Assert.Contains("run2", Text(add));
-            Assert.Equal("已添加为好友", run.Get<UILabel>(grid + "/1/SignText").text);
+            run.WaitUntil(() => run.Get<UILabel>(grid + "/1/SignText").text == "已添加为好友", 5f, "the added sign");
             Assert.NotNull(CharacterManager.Instance().GetMaster().GetFriendData("run2"));
         }
     }
@@ -224,7 +230,7 @@ public class FriendsAndChatTests
             run.Do("type " + Chat + "BottomAnchor/Input again", "click " + Chat + "BottomRightAnchor/SendMessage", "wait 0.3");
             Assert.Single(run.WaitSent(PROTOCOL.CS_PUBLIC_CHAT, 1));
             Assert.NotNull(run.Find(Chat + "BottomRightAnchor/DialogueCD"));
-            Engine.Run(10f, false);
+            GameRaceTests.Sim(run, 10f);
             run.Do("click " + Chat + "BottomRightAnchor/SendMessage");
             run.WaitUntil(() => run.Sent(PROTOCOL.CS_PUBLIC_CHAT).Length == 2, 10f, "the message after the cooldown");
 
@@ -246,6 +252,7 @@ public class FriendsAndChatTests
         using (GameRun run = new GameRun(GameRun.LoginScript + reply))
         {
             run.LoginToHall();
+            run.WaitUntil(() => FriendsIn(1));
             run.Do("click HallUI(Clone)/ButtonFriend");
             Assert.Null(run.Find(FriendTabs + "BottomLeftAnchor/ChatDot1"));
 

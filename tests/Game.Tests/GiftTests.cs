@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.StandIn;
 using Xunit;
 
 // J8: the daily gift; J9: the level gift (LeveLGiftUIScript, opened by the hall, and the rewards screen's RewardLevelItem).
@@ -45,7 +44,7 @@ public class GiftTests
 
             run.Do("click DailyGift(Clone)/mBtnOK");
             Assert.Contains("disabled", run.Do("click DailyGift(Clone)/mBtnOK"));   // a second click during the cards' turn
-            Engine.Run(10f, false);
+            GameRaceTests.Sim(run, 10f);
             Assert.Equal("x500", Text(run, "DailyGift_Result(Clone)/mRewardText"));
             Assert.Equal("jbi", Sprite(run, "DailyGift_Result(Clone)/mReward"));
             Assert.Equal("1000", Text(run, "DailyGift_Result(Clone)/mGoldText"));
@@ -115,6 +114,7 @@ public class GiftTests
         using (GameRun run = new GameRun(HallTests.Login() + LvGift5 + Achieve))
         {
             run.LoginToHall();
+            run.WaitUntil(() => CharacterManager.Instance().GetMaster().getGiftNeedLevel != -2, 5f, "the level gift");
             Assert.NotNull(run.Find("HallUI(Clone)/ButtonLvGift/Ani"));
 
             run.Do("click HallUI(Clone)/ButtonLvGift");
@@ -130,7 +130,7 @@ public class GiftTests
             Assert.Single(run.WaitSent(PROTOCOL.CS_ACHIEVE_LV_GIFT, 1));
             Assert.Equal("1000", Text(run, Panel + "Ani/NumTextGold"));
             Assert.Equal("Level 10 gift: reach level 10 to claim it.", Text(run, Panel + "Label"));
-            Engine.Run(2f, false);
+            GameRaceTests.Sim(run, 2f);
             Assert.Null(run.Find(Panel + "Ani"));
             Assert.False(CanClaim(run));
             Assert.Equal("6000", Text(run, "HallUI(Clone)/TopPanel/LabelGold"));
@@ -149,6 +149,7 @@ public class GiftTests
         using (GameRun run = new GameRun(HallTests.Login() + LvGift5 + Achieve))
         {
             run.LoginToHall();
+            run.WaitUntil(() => CharacterManager.Instance().GetMaster().getGiftNeedLevel != -2, 5f, "the hall's level gift");
             run.Do("click HallUI(Clone)/ButtonReward");
             run.WaitUntil(() => Text(run, L + "mGold") == "1000", 10f, "the level gift");
             Assert.Equal("20", Text(run, L + "mRmb"));
@@ -157,7 +158,7 @@ public class GiftTests
             run.Do("click " + L + "mBtnGet");
             Assert.Contains("disabled", run.Do("click " + L + "mBtnGet"));
             run.WaitUntil(() => Text(run, L + "mGold") == "3000", 10f, "the next level gift");
-            Assert.Single(run.Sent(PROTOCOL.CS_ACHIEVE_LV_GIFT));
+            Assert.Single(run.WaitSent(PROTOCOL.CS_ACHIEVE_LV_GIFT, 1));
             Assert.Equal("Level 10 gift: reach level 10 to claim it.", Text(run, L + "mLevelDesc"));
             Assert.Contains("disabled", run.Do("wait 2", "click " + L + "mBtnGet"));
         }

@@ -42,11 +42,15 @@ public class GuideTests
             .Where(t => t.gameObject.activeSelf).Select(t => t.name).ToArray();
     }
 
-    // Runs frames at once until the condition holds, for at most that many game seconds.
+    // Runs frames at once (a millisecond each, for the server's answers, the heartbeat's among them) until the
+    // condition holds, for at most that many game seconds.
     static void Sim(GameRun run, float seconds, Func<bool> until = null)
     {
         for (float t = 0f; t < seconds && (until == null || !until()); t += Engine.FrameTime)
+        {
             Engine.Run(Engine.FrameTime, false);
+            System.Threading.Thread.Sleep(1);
+        }
         Assert.True(until == null || until(), "step " + Step() + " after " + seconds + " game seconds\n" + run.Log);
     }
 
@@ -327,7 +331,7 @@ public class GuideTests
             Assert.NotNull(run.Find("DailyGift(Clone)"));
             Assert.NotNull(run.Find(Masks + "GuidePanel/Step19_1_DailyGift/Tip"));
             run.Do("click DailyGift(Clone)/mBtnOK");
-            Engine.Run(10f, false);
+            Sim(run, 10f);
             run.Do("click DailyGift_Result(Clone)/mBtnGet");
             Assert.Equal("21_1_GuideEndTip", Saved());
             Assert.NotNull(run.Find(Masks + "GuidePanel/Step21_1_GuideEndTip/Tip"));

@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Xml;
 using UnityEngine;
-using UnityEngine.StandIn;
 using Xunit;
 
 // J7: the hall: level and exp bar, stamina hearts and refill timer, tips, gold and RMB, the requests sent
@@ -118,9 +117,9 @@ public class HallTests
 
             // cfg_hallTips.xml: shown 5 s, hidden 10 s.
             Assert.NotNull(run.Find("HallUI(Clone)/Tips"));
-            Engine.Run(5f, false);
+            GameRaceTests.Sim(run, 5f);
             Assert.Null(run.Find("HallUI(Clone)/Tips"));
-            Engine.Run(10f, false);
+            GameRaceTests.Sim(run, 10f);
             Assert.Contains(Text(run, "HallUI(Clone)/Tips/Label"), Tips());
         }
     }

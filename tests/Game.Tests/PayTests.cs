@@ -21,6 +21,15 @@ public class PayTests
             + "on CS_PAY_ORDERID send SC_PAY_ORDERID str:order-0001\n";
     }
 
+    // The hall and the answers to its entry requests that the top-up screens show.
+    static void LoginToHall(GameRun run)
+    {
+        run.LoginToHall();
+        Master master = CharacterManager.Instance().GetMaster();
+        run.WaitUntil(() => PayMgr.Instance().GetPayInfo().Count == 5 && master.GetEquipMentDataByEquipID(1001) != null && master.GetFirstAwardList().Count == 3
+            && master.GetGoldCfgData().Count == 3 && master.RechargeRmbTag == 100, 5f, "the hall's answers");
+    }
+
     static string Text(GameRun run, string path)
     {
         return run.Get<UILabel>(path).text;
@@ -31,7 +40,7 @@ public class PayTests
     {
         using (GameRun run = new GameRun(Script()))
         {
-            run.LoginToHall();
+            LoginToHall(run);
             run.Do("click HallUI(Clone)/ButtonPay");
 
             Assert.Equal("￥30.00", Text(run, "PayUI/mBtnPay1/RMBText"));
@@ -63,7 +72,7 @@ public class PayTests
         string script = Script() + "on CS_EXCHAGE_GOLD send SC_EXCHAGE_GOLD u8:0 send SC_UPDATE_RMB u32:150 u32:0 send SC_UPDATE_GOLD u32:6000\n";
         using (GameRun run = new GameRun(script))
         {
-            run.LoginToHall();
+            LoginToHall(run);
             run.Do("click HallUI(Clone)/ButtonUpgrade", "click AvatarUpgrade(Clone)/mMarkPannel/ButtonUpgrade", "click GoldOrRmbLack(Clone)/mBtnOK");
 
             Assert.Equal("36000", Text(run, "ConvertGold(Clone)/mItem3/mULGold"));
@@ -95,7 +104,7 @@ public class PayTests
             + "on CS_RECEIVE_FEEDBACK_DATA send SC_RECEIVE_FEEDBACK_DATA\n";
         using (GameRun run = new GameRun(script))
         {
-            run.LoginToHall();
+            LoginToHall(run);
             run.Do("click HallUI(Clone)/ButtonFirstPay");
             Assert.Equal("20000 gold", Text(run, "FirstPay(Clone)/AwardItem1/Name"));
             Assert.Equal("Angel Wings", Text(run, "FirstPay(Clone)/AwardItem3/Name"));
@@ -132,7 +141,7 @@ public class PayTests
         string script = Script() + "on CS_RECEIVE_FEEDBACK_DATA send SC_RECEIVE_FEEDBACK_DATA\n";
         using (GameRun run = new GameRun(script))
         {
-            run.LoginToHall();
+            LoginToHall(run);
             run.Do("click HallUI(Clone)/ButtonReward");
             const string R = "AllRewardsUI(Clone)/mFirstAward/";
 

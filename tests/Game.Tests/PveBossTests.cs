@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.StandIn;
 using Xunit;
 
 // J34: the PVE boss fight from the stage's start to the result screen.
@@ -31,6 +30,7 @@ public class PveBossTests
     static void StartStage(GameRun run, params int[] buffs)
     {
         run.LoginToHall();
+        run.WaitUntil(() => StageMgr.Instance().GetStageDataByStageID(1) != null, 5f, "the stages");
         run.Do("click HallUI(Clone)/ButtonStart", "click HallUI(Clone)/ModePanel/ButtonMode4", "wait 0.6");
         run.Do("click StageList(Clone)/mGridParent/0/Stage1");
         run.WaitFor("StageInfo(Clone)/mWorldInfo");
@@ -120,16 +120,16 @@ public class PveBossTests
             Assert.Null(run.Find(ink));
 
             // 15 s after the start the boss throws its item (the Ink Cloud, shown counting down), 2 s later it lands
-            Engine.Run(3f, false);
+            GameRaceTests.Sim(run, 3f);
             Assert.Equal("item_66", run.Get<UISprite>(Ui + "ProgressBarBossSkill/Background").spriteName);
-            Engine.Run(14.5f, false);
+            GameRaceTests.Sim(run, 14.5f);
             run.WaitForPackage(PROTOCOL.CS_USE_ITEM);
             Assert.Equal(66u, BitConverter.ToUInt32(run.WaitSent(PROTOCOL.CS_USE_ITEM, 1).Single(), 8));
             run.WaitFor(ink);
 
             // into the left lane, where the 1104 road that the server sends later has its barrier: the player crashes and the stage is lost
             run.Do("swipe left");
-            Engine.Run(12f, false);
+            GameRaceTests.Sim(run, 12f);
             run.WaitForPackage(PROTOCOL.CS_GAME_OVER_PVE);
             byte[] over = run.WaitSent(PROTOCOL.CS_GAME_OVER_PVE, 1).Single();
             Assert.Equal(120000u, BitConverter.ToUInt32(over, 8));
@@ -150,7 +150,7 @@ public class PveBossTests
         {
             StartStage(run, 5);
             Assert.Equal("Buff-Silence", run.Get<UISprite>(Ui + "Buff1/Icon").spriteName);
-            Engine.Run(20f, false);
+            GameRaceTests.Sim(run, 20f);
             run.Do("wait 0.5");
             Assert.Empty(run.Sent(PROTOCOL.CS_USE_ITEM));
             Assert.Null(run.Find(Ui + "ProgressBarBossSkill"));
@@ -158,7 +158,7 @@ public class PveBossTests
             // 120 s: the time is out, the cannon no longer fires
             for (int i = 0; i < 20; i++)
             {
-                Engine.Run(5f, false);
+                GameRaceTests.Sim(run, 5f);
                 run.Do("wait 0.1");
             }
             Assert.Equal(GameState.PVETIMEOUT, BaseStateManager.Instance().m_GameState);

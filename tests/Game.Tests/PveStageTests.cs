@@ -22,6 +22,7 @@ public class PveStageTests
     static void OpenStageInfo(GameRun run, int stage = 1)
     {
         run.LoginToHall();
+        run.WaitUntil(() => StageMgr.Instance().GetStageDataByStageID(1) != null, 5f, "the stages");
         run.Do("click HallUI(Clone)/ButtonStart", "click HallUI(Clone)/ModePanel/ButtonMode4", "wait 0.6");
         run.Do("click StageList(Clone)/mGridParent/0/Stage" + stage);
         run.WaitFor(Info + "mWorldInfo");
@@ -39,6 +40,7 @@ public class PveStageTests
         using (GameRun run = new GameRun(StageScript))
         {
             run.LoginToHall();
+            run.WaitUntil(() => StageMgr.Instance().GetStageDataByStageID(1) != null, 5f, "the stages");
             run.Do("click HallUI(Clone)/ButtonStart", "click HallUI(Clone)/ModePanel/ButtonMode4", "wait 0.6");
 
             const string page = "StageList(Clone)/mGridParent/0/";
@@ -122,6 +124,7 @@ public class PveStageTests
         using (GameRun run = new GameRun(StageScript))
         {
             run.LoginToHall();
+            run.WaitUntil(() => StageMgr.Instance().GetStageDataByStageID(1) != null, 5f, "the stages");
             run.Do("click HallUI(Clone)/ButtonStart", "click HallUI(Clone)/ModePanel/ButtonMode4", "wait 0.6");
             run.Do("click StageList(Clone)/mBtnReward");
             run.WaitFor("GetAward(Clone)/mReward");

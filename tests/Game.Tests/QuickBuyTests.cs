@@ -1,5 +1,4 @@
 using System.Linq;
-using UnityEngine;
 using Xunit;
 
 // J18: the quick-buy offer after a game (FastShopping picks it; the single race's result screen and the room's
@@ -34,20 +33,21 @@ public class QuickBuyTests
         run.Server.Send("SC_CARDREWARD_INFO i16:1 u32:1001 u32:0 u32:50 u32:0");
         run.Server.Send("SC_SETTLE_ACCOUNT u32:1001 u32:0 u32:500 u32:0 u32:2000001 u32:0 u32:0 u32:0 u32:900 u32:45 u32:30 u32:0 u32:0 u32:0");
         GameRaceTests.Sim(run, 30f, () => run.Find(Y + "mTitle") != null && Text(run, Y + "mTitle") != "");
-        Assert.Single(run.Sent(PROTOCOL.CS_COMEBACK_ROOM));
+        Assert.Single(run.WaitSent(PROTOCOL.CS_COMEBACK_ROOM, 1));
     }
 
     [Fact]
     public void TheSingleRaceResultOffersTheWornSuitsUpgradeToTheNextTenthLevel()
     {
-        string script = Script("u32:0 u32:0 u32:0 u32:0 u32:0 u32:0 u32:0 u32:0 u32:1081", 0, BagTests.Item(1081, worn: 1, level: 2))
+        string script = GameRaceTests.Login.Replace(Worn, "u32:0 u32:0 u32:0 u32:0 u32:0 u32:0 u32:0 u32:0 u32:1081 u32:5000 u32:120 u32:200 i32:0")
+            + BagTests.Time + BagTests.Pack(BagTests.Item(1081, worn: 1, level: 2)) + GameRaceTests.Single.Substring(GameRaceTests.Login.Length)
             + "on CS_ITEM_UPGRADE send SC_ITEM_UPGRADE u32:1081 u8:10\n";
         using (GameRun run = new GameRun(script))
         {
-            run.LoginToHall();
-            GameObject result = Utility.CreateGameObjectFromPrefab("UI/Prefabs/GameStatisticsSingle");
-            result.GetComponent<GameStatisticsSingleUI>().OnInitGameResult(0, 1200, 80, 30, 1500);
+            GameRaceTests.StartSingle(run);
+            run.Server.Send("SC_SETTLE_ACCOUNT u32:1001 u32:0 u32:0 u32:0 u32:0 u32:0 u32:0 u32:0 u32:1200 u32:80 u32:30 u32:1500 u32:0 u32:0");
             const string O = "GameStatisticsSingle(Clone)/Camera/Anchor/AwardPanel/Yindao/";
+            run.WaitFor(O + "Name");
 
             Assert.Equal("Knight Armor", Text(run, O + "Name"));
             Assert.Equal("Upgrade to Lv.10", Text(run, O + "Button/Text"));

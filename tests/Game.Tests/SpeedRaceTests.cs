@@ -37,12 +37,9 @@ public class SpeedRaceTests
         return (RaceGameStateManager)BaseStateManager.Instance();
     }
 
-    // Runs frames at once (no waiting for real time) until the condition holds, for at most that many game seconds.
     static void Sim(GameRun run, float seconds, Func<bool> until = null)
     {
-        for (float t = 0f; t < seconds && (until == null || !until()); t += Engine.FrameTime)
-            Engine.Run(Engine.FrameTime, false);
-        Assert.True(until == null || until(), "not reached in " + seconds + " game seconds\n" + run.Log);
+        GameRaceTests.Sim(run, seconds, until);
     }
 
     static uint[] Uints(byte[] payload, int count)

@@ -66,7 +66,7 @@ public class TaskTests
             run.LoginToHall();
             run.Server.Send("SC_TASK_RANDOM i16:1 u32:102 u8:0 u32:5 u8:2");
             SetRmb(run, 4);
-            run.WaitUntil(() => TaskMgr.Instance().GetRandomTaskData().Count == 1, 5f, "the task");
+            run.WaitUntil(() => TaskMgr.Instance().GetRandomTaskData().Count == 1 && PayMgr.Instance().GetPayInfo().Count == 5, 5f, "the task and the diamond packs");
             run.Do("click HallUI(Clone)/ButtonTask");
 
             // Cheat-completing costs cfg_Cheat = 5 diamonds: with 4 the box offers the top-up; with 5 it asks.
