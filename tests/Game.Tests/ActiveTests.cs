@@ -76,7 +76,6 @@ public class ActiveTests
             Assert.Empty(run.Sent(PROTOCOL.CS_ACTIVATION_KEY));
 
             run.Do("type " + Code + "Input [ff0000]OLD1[-]", "click " + Code + "ButtonOK");
-            run.WaitForPackage(PROTOCOL.CS_ACTIVATION_KEY);
             Assert.Equal("\u0004\0OLD1", Encoding.UTF8.GetString(run.WaitSent(PROTOCOL.CS_ACTIVATION_KEY, 1).Single()));
             run.Server.Send("SC_ACTIVATION_KEY u8:0 i16:0");
             run.WaitUntil(() => Text(run, Code + "SuccTips") != "", 10f, "the answer");

@@ -70,7 +70,6 @@ public class FriendsAndChatTests
             Assert.Equal(new[] { "[ff99ff]Best Friend", "[66ccff]Good Friend", "[ffffff]Acquaintance" }, Texts(run, Friends, "mQinMiText"));
 
             run.Do("swipe left " + Friends + "/2", "click " + Friends + "/2/mDelete", "click DeleteFriendUI(Clone)/mOK");
-            run.WaitForPackage(PROTOCOL.CS_DEL_PLAYERFRIEND);
             Assert.EndsWith("zoe", Text(run.WaitSent(PROTOCOL.CS_DEL_PLAYERFRIEND, 1).Single()));
             Assert.Equal(new[] { "amy", "bob" }, Texts(run, Friends, "mName"));
             Assert.Null(CharacterManager.Instance().GetMaster().GetFriendData("zoe"));

@@ -206,7 +206,6 @@ public class GameRaceTests
             Assert.Equal(MainState.InBoss, master.m_MainState);
             Assert.True(master.nTotalScore > score);
             Assert.NotNull(run.Find("GameUI(Clone)/Camera/AnimPanel/CenterAnchor/KbossScore/KbossScoreItem(Clone)"));
-            run.WaitForPackage(PROTOCOL.CS_BOSS_SCORE);
             byte[] boss = run.WaitSent(PROTOCOL.CS_BOSS_SCORE, 1)[0];
             Assert.Equal(new uint[] { 1001, 7 }, new[] { BitConverter.ToUInt32(boss, 0), BitConverter.ToUInt32(boss, 8) });
             // The n-th cut scores 5n: the boss score is 5(1+...+h) for the h cuts, all of them in the run's score.

@@ -261,7 +261,6 @@ public class GuideTests
             Assert.Empty(run.Sent(PROTOCOL.CS_SWAP_DRESS));
 
             run.Server.Send("SC_GET_GUIDEREWARD");
-            run.WaitForPackage(PROTOCOL.CS_SWAP_DRESS);
             Assert.Equal(new byte[] { 0xe9, 3, 0, 0, 0x3b, 4, 0, 0 }, run.WaitSent(PROTOCOL.CS_SWAP_DRESS, 1).Single());
         }
     }

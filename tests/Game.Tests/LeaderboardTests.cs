@@ -100,7 +100,6 @@ public class LeaderboardTests
             Assert.Equal(new[] { "Speed +3%", "Monsters +2", "EXP +5", "Gold +3" }, Labels(run, "mGameInfo3/GameInfoText"));
 
             run.Do("click " + Info + "mBtnAddFriend");
-            run.WaitForPackage(PROTOCOL.CS_ADD_PLAYERFRIEND);
             byte[] add = run.WaitSent(PROTOCOL.CS_ADD_PLAYERFRIEND, 1).Single();
             Assert.Equal("E9-03-00-00-05-00-72-69-76-61-6C-EA-03-00-00-00", BitConverter.ToString(add));   // 1001, "rival", 1002, female
             run.WaitUntil(() => CharacterManager.Instance().GetMaster().GetISFriend("rival"), 5f, "rival a friend");

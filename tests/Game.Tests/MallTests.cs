@@ -136,8 +136,7 @@ public class MallTests
             Assert.Equal("lily", Text(run, "MallSendTo(Clone)/mFriendGrid/0/Name"));
             run.Do("click MallSendTo(Clone)/mFriendGrid/0", "click MallSendTo(Clone)/mBtnSend");
             Assert.Equal("Ask lily to buy these items for you?", Text(run, "GoldOrRmbLack(Clone)/mText"));
-            run.WaitForPackage(PROTOCOL.CS_SHOP_SHOPPING, 5f);
-            byte[] ask = run.WaitSent(PROTOCOL.CS_SHOP_SHOPPING, 1).Single();
+            byte[] ask = run.WaitSent(PROTOCOL.CS_SHOP_SHOPPING, 1, 5f).Single();
             Assert.Equal("lily", Encoding.UTF8.GetString(ask, 6, 4));
             Assert.Equal(new byte[] { 0, 2 }, ask.Skip(10).Take(2).ToArray());
 

@@ -25,8 +25,9 @@ public class PayTests
     static void LoginToHall(GameRun run)
     {
         run.LoginToHall();
+        BagTests.WaitForPack(run);
         Master master = CharacterManager.Instance().GetMaster();
-        run.WaitUntil(() => PayMgr.Instance().GetPayInfo().Count == 5 && master.GetEquipMentDataByEquipID(1001) != null && master.GetFirstAwardList().Count == 3
+        run.WaitUntil(() => PayMgr.Instance().GetPayInfo().Count == 5 && master.GetFirstAwardList().Count == 3
             && master.GetGoldCfgData().Count == 3 && master.RechargeRmbTag == 100, 5f, "the hall's answers");
     }
 

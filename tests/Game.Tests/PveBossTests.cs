@@ -29,12 +29,7 @@ public class PveBossTests
     // From the hall to the fight: stage 1 with the buffs clicked, started, until the boss fight runs.
     static void StartStage(GameRun run, params int[] buffs)
     {
-        run.LoginToHall();
-        run.WaitUntil(() => StageMgr.Instance().GetStageDataByStageID(1) != null, 5f, "the stages");
-        run.Do("click HallUI(Clone)/ButtonStart", "click HallUI(Clone)/ModePanel/ButtonMode4", "wait 0.6");
-        run.Do("click StageList(Clone)/mGridParent/0/Stage1");
-        run.WaitFor("StageInfo(Clone)/mWorldInfo");
-        run.Do("wait 0.5");
+        PveStageTests.OpenStageInfo(run);
         foreach (int buff in buffs)
             run.Do("click StageInfo(Clone)/mBuffList/Buff" + buff + "/mBack");
         run.Do("click StageInfo(Clone)/mBtnStart");
@@ -80,8 +75,7 @@ public class PveBossTests
             Assert.Equal("item_8", run.Get<UISprite>("PVEGameUI(Clone)/mProgress/ItemProgress0/mIcon").spriteName);
             Assert.NotNull(run.Find("PVEGameUI(Clone)/mNoticeObj/Tips/Fire"));
 
-            run.WaitForPackage(PROTOCOL.CS_GAME_OVER_PVE, 15f);
-            byte[] over = run.WaitSent(PROTOCOL.CS_GAME_OVER_PVE, 1).Single();
+            byte[] over = run.WaitSent(PROTOCOL.CS_GAME_OVER_PVE, 1, 15f).Single();
             Assert.Equal(new byte[] { 0xe9, 0x03, 0, 0, 77, 0, 0, 0 }, over.Take(8).ToArray());
             Assert.InRange(BitConverter.ToUInt32(over, 8), 1000u, 15000u);
             Assert.Equal(1, over[12]);
@@ -123,14 +117,12 @@ public class PveBossTests
             GameRaceTests.Sim(run, 3f);
             Assert.Equal("item_66", run.Get<UISprite>(Ui + "ProgressBarBossSkill/Background").spriteName);
             GameRaceTests.Sim(run, 14.5f);
-            run.WaitForPackage(PROTOCOL.CS_USE_ITEM);
             Assert.Equal(66u, BitConverter.ToUInt32(run.WaitSent(PROTOCOL.CS_USE_ITEM, 1).Single(), 8));
             run.WaitFor(ink);
 
             // into the left lane, where the 1104 road that the server sends later has its barrier: the player crashes and the stage is lost
             run.Do("swipe left");
             GameRaceTests.Sim(run, 12f);
-            run.WaitForPackage(PROTOCOL.CS_GAME_OVER_PVE);
             byte[] over = run.WaitSent(PROTOCOL.CS_GAME_OVER_PVE, 1).Single();
             Assert.Equal(120000u, BitConverter.ToUInt32(over, 8));
             Assert.Equal(0, over[12]);

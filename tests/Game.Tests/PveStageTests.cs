@@ -19,11 +19,18 @@ public class PveStageTests
 
     const string Info = "StageInfo(Clone)/";
 
-    static void OpenStageInfo(GameRun run, int stage = 1)
+    // The hall's PVE button, once the stages that the hall asks for on entry are in.
+    static void OpenStageList(GameRun run)
     {
         run.LoginToHall();
         run.WaitUntil(() => StageMgr.Instance().GetStageDataByStageID(1) != null, 5f, "the stages");
         run.Do("click HallUI(Clone)/ButtonStart", "click HallUI(Clone)/ModePanel/ButtonMode4", "wait 0.6");
+    }
+
+    // The stage list, then that stage's info with its world top 3.
+    internal static void OpenStageInfo(GameRun run, int stage = 1)
+    {
+        OpenStageList(run);
         run.Do("click StageList(Clone)/mGridParent/0/Stage" + stage);
         run.WaitFor(Info + "mWorldInfo");
         run.Do("wait 0.5");
@@ -39,9 +46,7 @@ public class PveStageTests
     {
         using (GameRun run = new GameRun(StageScript))
         {
-            run.LoginToHall();
-            run.WaitUntil(() => StageMgr.Instance().GetStageDataByStageID(1) != null, 5f, "the stages");
-            run.Do("click HallUI(Clone)/ButtonStart", "click HallUI(Clone)/ModePanel/ButtonMode4", "wait 0.6");
+            OpenStageList(run);
 
             const string page = "StageList(Clone)/mGridParent/0/";
             Assert.Equal("5", Text(run, "StageList(Clone)/mStarsText"));
@@ -99,7 +104,6 @@ public class PveStageTests
             run.Do("click " + Info + "mBtnStart");
             Assert.Contains("10", Text(run, "MessageBoxUI2(Clone)/Camera/Anchor/Panel/Message1"));
             run.Do("click MessageBoxUI2(Clone)/Camera/Anchor/Panel/okButton");
-            run.WaitForPackage(PROTOCOL.CS_BUY_ENERGY);
             Assert.Equal(new byte[] { 0xe9, 0x03, 0, 0 }, run.WaitSent(PROTOCOL.CS_BUY_ENERGY, 1).Single());
 
             // stamina back, 20 diamonds left; all five buffs cost 65
@@ -123,9 +127,7 @@ public class PveStageTests
     {
         using (GameRun run = new GameRun(StageScript))
         {
-            run.LoginToHall();
-            run.WaitUntil(() => StageMgr.Instance().GetStageDataByStageID(1) != null, 5f, "the stages");
-            run.Do("click HallUI(Clone)/ButtonStart", "click HallUI(Clone)/ModePanel/ButtonMode4", "wait 0.6");
+            OpenStageList(run);
             run.Do("click StageList(Clone)/mBtnReward");
             run.WaitFor("GetAward(Clone)/mReward");
 

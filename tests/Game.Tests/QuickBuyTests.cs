@@ -92,8 +92,7 @@ public class QuickBuyTests
             Assert.Equal("7700", Text(run, Y + "mGoldTx1"));
 
             run.Do("click " + Y + "mBtnOK");
-            run.WaitForPackage(PROTOCOL.CS_ITEM_UPGRADE, 5f);
-            Assert.Equal(BagTests.Bytes(1001u, 57u, (byte)10, (byte)1), run.WaitSent(PROTOCOL.CS_ITEM_UPGRADE, 1).Single());
+            Assert.Equal(BagTests.Bytes(1001u, 57u, (byte)10, (byte)1), run.WaitSent(PROTOCOL.CS_ITEM_UPGRADE, 1, 5f).Single());
         }
     }
 
@@ -131,8 +130,7 @@ public class QuickBuyTests
             Assert.Equal("Resist stone", Text(run, Y + "mTitle"));
             Assert.Equal("Rewind Orb", Text(run, Y + "mName"));
             run.Do("click " + Y + "mBtnOK");
-            run.WaitForPackage(PROTOCOL.CS_MYSTICSTONE1, 5f);
-            Assert.Equal(BagTests.Bytes(1001u, 1u), run.WaitSent(PROTOCOL.CS_MYSTICSTONE1, 1).Single());
+            Assert.Equal(BagTests.Bytes(1001u, 1u), run.WaitSent(PROTOCOL.CS_MYSTICSTONE1, 1, 5f).Single());
             Assert.Equal("Resist stone mounted!", Text(run, Y + "mSuccessLB"));
         }
     }

@@ -68,7 +68,6 @@ public class RoomTests
             Assert.True(Shown(run, "RoomUI(Clone)/mEmotList") && !Shown(run, "RoomUI(Clone)/textList"));
             run.Do("click RoomUI(Clone)/mButtonEmot3");
             Assert.True(!Shown(run, "RoomUI(Clone)/mEmotList") && Shown(run, "RoomUI(Clone)/textList"));
-            run.WaitForPackage(PROTOCOL.CS_EXPRESSION);
             Assert.Equal("e90300004d00000003", Hex(run.WaitSent(PROTOCOL.CS_EXPRESSION, 1).Single()));
 
             run.Do("click RoomUI(Clone)/mBtnReady");
@@ -170,7 +169,6 @@ public class RoomTests
             // kick: nothing before a head is chosen, then that head's player
             run.Do("click RoomUI(Clone)/mBtnKick3");
             run.Do("click RoomUI(Clone)/mPlay3", "click RoomUI(Clone)/mBtnKick3");
-            run.WaitForPackage(PROTOCOL.CS_KICKOUT_PLAYER);
             Assert.Equal("e9030000d30700004d000000", Hex(run.WaitSent(PROTOCOL.CS_KICKOUT_PLAYER, 1).Single()));
 
             // a room of type 0 has no owner, even at position 0: no mode change, no kick, the free heads are matching
@@ -211,8 +209,7 @@ public class RoomTests
             Assert.Empty(run.Sent(PROTOCOL.CS_ROOM_REVERT));
 
             run.Server.Send("SC_READYSTART");
-            run.WaitForPackage(PROTOCOL.CS_ROOM_REVERT, 8f);
-            Assert.Equal("e90300004d000000", Hex(run.WaitSent(PROTOCOL.CS_ROOM_REVERT, 1).Single()));
+            Assert.Equal("e90300004d000000", Hex(run.WaitSent(PROTOCOL.CS_ROOM_REVERT, 1, 8f).Single()));
             Assert.False(Shown(run, "RoomUI(Clone)/mRoomCountDown/m_CountDown"));
         }
     }
@@ -232,7 +229,6 @@ public class RoomTests
 
             // the ray from the camera to the floor's middle meets its top (y -2) at 5/7 of the way
             run.Do("tap Scene/room(Clone)/Floor");
-            run.WaitForPackage(PROTOCOL.CS_MOVE_ROOM);
             byte[] move = run.WaitSent(PROTOCOL.CS_MOVE_ROOM, 1).Single();
             Assert.Equal("e90300004d000000", Hex(move.Take(8).ToArray()));
             Assert.Equal(3f * 5f / 7f, BitConverter.ToSingle(move, 8), 3);

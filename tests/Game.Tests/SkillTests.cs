@@ -166,7 +166,6 @@ public class SkillTests
             string gems = UI + "GemPanel/GemRoll/GemGrid/GemItemPrefab";
 
             run.Do("click " + gems + "2");
-            run.WaitForPackage(PROTOCOL.CS_MYSTICSTONE1);
             Assert.Equal("E9-03-00-00-02-00-00-00", Payload(run, PROTOCOL.CS_MYSTICSTONE1));
             run.Server.Send("SC_MYSTICSTONE1 u32:2");
             run.WaitFor(UI + "GemPanel/Gem1/Gem1Item");
@@ -180,7 +179,6 @@ public class SkillTests
             run.Do("click " + Msg2 + "noButton");
             Set(run, 8000, 50);
             run.Do("click " + UI + "GemPanel/Gem2/Lock", "click " + Box + "mOK");
-            run.WaitForPackage(PROTOCOL.CS_OPEN_MYSTICSTONE2);
             Assert.Equal("E9-03-00-00", Payload(run, PROTOCOL.CS_OPEN_MYSTICSTONE2));
             run.Server.Send("SC_OPEN_MYSTICSTONE2 u8:1");
             run.WaitUntil(() => run.Find(UI + "GemPanel/Gem2/Lock") == null, 5f, "slot 2 open");
@@ -209,7 +207,6 @@ public class SkillTests
             run.Do("click " + UI + "GemPanel/ButtonAddGem");
             Assert.Equal("Buy 4 gems for 2000 gold?", Text(run, Box + "mTip"));
             run.Do("click " + Box + "mOK");
-            run.WaitForPackage(PROTOCOL.CS_BUY_MYSTICSTONE);
             Assert.Equal("E9-03-00-00-04-00", Payload(run, PROTOCOL.CS_BUY_MYSTICSTONE));
 
             run.Server.Send("SC_MYSTICSTONE_NUM i16:99");
@@ -235,7 +232,6 @@ public class SkillTests
             OpenSkills(run);
             Assert.Equal("Buy 10 gems for 5000 gold?", Text(run, "MessageBoxGemUI(Clone)/mTip2"));
             run.Do("click MessageBoxGemUI(Clone)/mOK");
-            run.WaitForPackage(PROTOCOL.CS_BUY_MYSTICSTONE);
             Assert.Equal("E9-03-00-00-0A-00", Payload(run, PROTOCOL.CS_BUY_MYSTICSTONE));
 
             // Three gems are enough: no warning.

@@ -45,14 +45,12 @@ public class TaskTests
             Assert.Equal("4", Text(run, Quest + "Task3/mAward2UL"));
 
             run.Do("click " + Quest + "Task0/mBtnGo");
-            run.WaitForPackage(PROTOCOL.CS_TASK_REWARD);
             Assert.Equal(new uint[] { 1001, 101 }, Uints(run.WaitSent(PROTOCOL.CS_TASK_REWARD, 1).Single()));
             run.WaitUntil(() => Text(run, Quest + "Task0/mTaskDesc").StartsWith("Use 5 items"), 5f, "task 106");
 
             run.Do("click " + Quest + "Task1/mBtnGo");
             Assert.Equal("Spend 5 diamonds to finish this task now?", Text(run, "MessageBoxUI2(Clone)/Camera/Anchor/Panel/Message1"));
             run.Do("click " + Ok2);
-            run.WaitForPackage(PROTOCOL.CS_TASK_CHEAT);
             Assert.Equal(new uint[] { 1001, 102 }, Uints(run.WaitSent(PROTOCOL.CS_TASK_CHEAT, 1).Single()));
             run.WaitUntil(() => run.Get<UISprite>(Quest + "Task1/mCompleteImg").spriteName == "daocheng", 5f, "task 102 done");
         }
@@ -89,7 +87,6 @@ public class TaskTests
             run.Do("click " + Quest + "mAllCompleted/Button");
             Assert.Equal("Spend 30 diamonds to reset the random tasks?", Text(run, "MessageBoxUI2(Clone)/Camera/Anchor/Panel/Message1"));
             run.Do("click " + Ok2);
-            run.WaitForPackage(PROTOCOL.CS_TASK_RESET);
             Assert.Equal(new uint[] { 1001 }, Uints(run.WaitSent(PROTOCOL.CS_TASK_RESET, 1).Single()));
 
             SetRmb(run, 29);
@@ -123,7 +120,6 @@ public class TaskTests
             Assert.Equal("800", Text(run, Quest + "Task0/mAward2UL"));
             Assert.Null(run.Find(Quest + "Task1"));
             run.Do("click " + Quest + "Task0/mBtnGo");
-            run.WaitForPackage(PROTOCOL.CS_TASK_REWARD);
             Assert.Equal(new uint[] { 1001, 3 }, Uints(run.WaitSent(PROTOCOL.CS_TASK_REWARD, 1).Single()));
 
             // Two random tasks left of six: the first slot says so, the tasks follow it.
