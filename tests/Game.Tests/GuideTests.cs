@@ -335,8 +335,8 @@ public class GuideTests
             Assert.Equal("21_1_GuideEndTip", Saved());
             Assert.NotNull(run.Find(Masks + "GuidePanel/Step21_1_GuideEndTip/Tip"));
 
-            // The end tip's button calls OnGuideFinishPress (a button message of the prefab that the stand-in cannot wire).
-            run.Find(Masks).GetComponent<GuideUIModelAfter>().OnGuideFinishPress();
+            // The end tip's button message (UIButtonMessage) ends the guide.
+            run.Do("click " + Masks + "GuidePanel/Step21_1_GuideEndTip/Tip");
             Assert.Equal("22_1_GuideEnd", Saved());
             Assert.True(GuideManager.Instance().IsGuideFinish());
             Assert.Null(run.Find(Masks + "GuideMask/m_Center"));

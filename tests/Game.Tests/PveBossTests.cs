@@ -74,12 +74,17 @@ public class PveBossTests
             Assert.True(run.Get<UISlider>(Ui + "ProgressBar").value < 1f);
             Assert.Equal("item_8", run.Get<UISprite>("PVEGameUI(Clone)/mProgress/ItemProgress0/mIcon").spriteName);
             Assert.NotNull(run.Find("PVEGameUI(Clone)/mNoticeObj/Tips/Fire"));
+            // a damage label hides when its tween ends and a later hit shows it again
+            GameObject damage = run.Find("PVEBoss(Clone)/Skin/BossHit/Damage1");
+            run.WaitUntil(() => !damage.activeSelf, 5f, "the label's tween end");
+            run.WaitUntil(() => damage.activeSelf, 15f, "a later hit's label");
 
             byte[] over = run.WaitSent(PROTOCOL.CS_GAME_OVER_PVE, 1, 15f).Single();
             Assert.Equal(new byte[] { 0xe9, 0x03, 0, 0, 77, 0, 0, 0 }, over.Take(8).ToArray());
             Assert.InRange(BitConverter.ToUInt32(over, 8), 1000u, 15000u);
             Assert.Equal(1, over[12]);
             Assert.True(Boss().m_BossLife <= 0);
+            Assert.True(damage.transform.parent.childCount < 3000 / 170, "fewer labels than hits");
 
             run.WaitFor("Win(Clone)/mStarInfo", 10f);
             run.Do("wait 1");

@@ -7,6 +7,9 @@ public abstract class UITweener : MonoBehaviour
 {
     internal float duration = 1f;
     internal float delay;
+    // The prefab's receiver of the message named callWhenFinished, sent when the tween ends.
+    public GameObject eventReceiver;
+    public string callWhenFinished;
     float m_Factor;
     float m_Waited;
     bool m_Forward = true;
@@ -55,7 +58,11 @@ public abstract class UITweener : MonoBehaviour
         m_Factor = Mathf.Clamp01(m_Factor + (m_Forward ? step : -step));
         Sample(m_Factor);
         if ((m_Forward && m_Factor >= 1f) || (!m_Forward && m_Factor <= 0f))
+        {
             enabled = false;
+            if (eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished))
+                eventReceiver.SendMessage(callWhenFinished, this, SendMessageOptions.DontRequireReceiver);
+        }
     }
 
     internal void Sample(float factor)
