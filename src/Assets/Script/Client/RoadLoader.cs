@@ -87,7 +87,7 @@ public class RoadLoader : MonoBehaviour
 	{
 		for(int i = 0; i < m_ObjectCache.Count; i++)
 		{
-			if(m_ObjectCache[i] != null && m_ObjectCache[i].name.Equals("coin"))
+			if(m_ObjectCache[i] != null && (m_ObjectCache[i].name.Equals("coin") || m_ObjectCache[i].name.Equals("coin(Clone)")))
 			{
 				m_UsingCoinCache.Remove(m_ObjectCache[i]);
 			}
@@ -422,7 +422,7 @@ public class RoadLoaderManager : MonoBehaviour
 		}
 		
 		List<RoadObjectInfo> objects = new List<RoadObjectInfo>();
-		m_RoadObjectCache.Add(iRoadID,objects);
+		m_RoadObjectCache[iRoadID] = objects;
 		foreach(XmlNode subNode in xmlRoot.ChildNodes)
 		{
 			RoadObjectInfo info = new RoadObjectInfo();
