@@ -253,6 +253,12 @@ public class ShowBuffProgress : MonoBehaviour {
         }
     }
 
+    private void OnEnable()
+    {
+        if( null == mCharGameController ) return;
+        mCharGameController.onITemEffect += new CharGameController.ItemEffectEvent(UpItemEffect);
+    }
+
     private void OnDisable()
     {
         if( null == mCharGameController ) return;
