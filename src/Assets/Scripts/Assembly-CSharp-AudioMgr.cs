@@ -1215,7 +1215,7 @@ public class AudioMgr : MonoBehaviour
             m_MusicCfgID.n5Second2 = Convert.ToInt32(data.SelectSingleNode("cfg_HomeEndMusicID").InnerText);
 
             m_MusicCfgID.mComboMusicIDList = GetMusicListID(data.SelectSingleNode("cfg_ComboMusicID").InnerText);
-            m_MusicCfgID.nKill = Convert.ToByte(data.SelectSingleNode("cfg_KillMusicID").InnerText);
+            m_MusicCfgID.nKill = Convert.ToInt32(data.SelectSingleNode("cfg_KillMusicID").InnerText);
             m_MusicCfgID.nGameOver = Convert.ToInt32(data.SelectSingleNode("cfg_GameJiesuanMusicID").InnerText);
             m_MusicCfgID.nSilverMusicIDList = GetMusicListID(data.SelectSingleNode("cfg_SilverMusicID").InnerText);
             m_MusicCfgID.nDaoju = Convert.ToInt32(data.SelectSingleNode("cfg_ItemMusicID").InnerText);
@@ -1229,8 +1229,8 @@ public class AudioMgr : MonoBehaviour
 
             m_MusicCfgID.nUplevel = Convert.ToInt32(data.SelectSingleNode("cfg_UpLevelMusicID").InnerText);
             m_MusicCfgID.nLose = Convert.ToInt32(data.SelectSingleNode("cfg_GameLoseMusicID").InnerText);
-            m_MusicCfgID.nWin = Convert.ToByte(data.SelectSingleNode("cfg_GameWinMusicID").InnerText);
-            m_MusicCfgID.nRun = Convert.ToByte(data.SelectSingleNode("cfg_RoleRunMusicID").InnerText);
+            m_MusicCfgID.nWin = Convert.ToInt32(data.SelectSingleNode("cfg_GameWinMusicID").InnerText);
+            m_MusicCfgID.nRun = Convert.ToInt32(data.SelectSingleNode("cfg_RoleRunMusicID").InnerText);
 
             m_MusicCfgID.mStageBuffUpOrAtt = GetMusicListID(data.SelectSingleNode("cfg_StageBuffUpOrAtt").InnerText);
             m_MusicCfgID.mStageStartMusicID = Convert.ToInt32(data.SelectSingleNode("cfg_StageStartMusicID").InnerText);
