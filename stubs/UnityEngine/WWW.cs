@@ -71,6 +71,11 @@ namespace UnityEngine
             m_Done = true;
         }
 
+        public static string EscapeURL(string s)
+        {
+            return System.Net.WebUtility.UrlEncode(s);
+        }
+
         public bool isDone
         {
             get { return m_Done; }

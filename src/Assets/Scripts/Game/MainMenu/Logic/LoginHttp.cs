@@ -19,13 +19,13 @@ public class LoginHttp : MonoBehaviour
 
 	public void Regist(string account, string password)
     {
-        string url = serverDomain + "/Reg/?account=" + account + ";password=" + password;
+        string url = serverDomain + "/Reg/?account=" + WWW.EscapeURL(account) + ";password=" + WWW.EscapeURL(password);
         StartCoroutine(GET(url)); 
     }
 
     public void Login(string account, string password)
     {
-        string url = serverDomain + "/Login/?account=" + account + ";password=" + password;
+        string url = serverDomain + "/Login/?account=" + WWW.EscapeURL(account) + ";password=" + WWW.EscapeURL(password);
         StartCoroutine(GET(url)); 
     }
 
