@@ -116,5 +116,10 @@ namespace UnityEngine
         {
             Coroutines.Stop(this, methodName);
         }
+
+        public void StopCoroutine(IEnumerator routine)
+        {
+            Coroutines.Stop(this, routine);
+        }
     }
 }

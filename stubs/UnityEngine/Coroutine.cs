@@ -23,6 +23,7 @@ namespace UnityEngine
     {
         internal MonoBehaviour m_Owner;
         internal string m_Name;
+        internal IEnumerator m_Routine;
         internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal object m_Wait;
         internal float m_ResumeAt;
@@ -55,6 +56,7 @@ namespace UnityEngine.StandIn
             Coroutine co = new Coroutine();
             co.m_Owner = owner;
             co.m_Name = name;
+            co.m_Routine = routine;
             co.m_Stack.Push(routine);
             s_Running.Add(co);
             Advance(co);
@@ -65,6 +67,14 @@ namespace UnityEngine.StandIn
         {
             foreach (Coroutine co in s_Running)
                 if (co.m_Owner == (object)owner && co.m_Name == name)
+                    co.m_Done = true;
+            s_Running.RemoveAll(co => co.m_Done);
+        }
+
+        internal static void Stop(MonoBehaviour owner, IEnumerator routine)
+        {
+            foreach (Coroutine co in s_Running)
+                if (co.m_Owner == (object)owner && co.m_Routine == routine)
                     co.m_Done = true;
             s_Running.RemoveAll(co => co.m_Done);
         }

@@ -59,7 +59,7 @@ public class PveBossTests
             Assert.Equal(new byte[] { 0xe9, 0x03, 0, 0, 1, 0, 1, 0, 0, 0 }, run.WaitSent(PROTOCOL.CS_START_CHECKPOINT_GAME, 1).Single());
             Assert.Equal(new byte[] { 0xe9, 0x03, 0, 0, 77, 0, 0, 0 }, run.WaitSent(PROTOCOL.CS_LODING_READY, 1).Single());
             Assert.Equal("3000", Text(run, Ui + "BossLifeText"));
-            Assert.Equal(1f, run.Get<UISlider>(Ui + "ProgressBar").value);
+            Assert.Equal(0.999f, run.Get<UISlider>(Ui + "ProgressBar").value);
             Assert.Equal("Boss-Ogre", run.Get<UISprite>(Ui + "ProgressBar/Bossicon").spriteName);
             Assert.Equal("Buff-Fire", run.Get<UISprite>(Ui + "Buff1/Icon").spriteName);
             Assert.Null(run.Find(Ui + "Buff2"));

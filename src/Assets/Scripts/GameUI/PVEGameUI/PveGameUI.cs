@@ -54,6 +54,7 @@ public class PveGameUI : MonoBehaviour
     //BOSS发送道具
     private UISlider mBossBuffProgress = null;
     private UISprite mBossBuffBack = null;
+    private IEnumerator mBossBuffCoroutine = null;
 
     private BaseStateManager m_GameStateManager;
     private GameState m_GameState = GameState.WAIT;//游戏状态
@@ -340,8 +341,12 @@ public class PveGameUI : MonoBehaviour
         if (mItem != null)
         {
             int nImgID = mItem.GetImageID();
-            StopCoroutine("DelayShowBossThrowBuff");
-            StartCoroutine(DelayShowBossThrowBuff(nTime, nImgID));
+            if (mBossBuffCoroutine != null)
+            {
+                StopCoroutine(mBossBuffCoroutine);
+            }
+            mBossBuffCoroutine = DelayShowBossThrowBuff(nTime, nImgID);
+            StartCoroutine(mBossBuffCoroutine);
         }
     }
 
@@ -387,7 +392,7 @@ public class PveGameUI : MonoBehaviour
         int nCurIndex = 0;
         for (int i = 0; i < mBloodList.Count; i++)
         {
-            if(mBloodList[i].nMin <= nCurBlood && nCurBlood < mBloodList[i].nMax)
+            if(mBloodList[i].nMin <= nCurBlood && nCurBlood <= mBloodList[i].nMax)
             {
                 nCurIndex = i;
                 return nCurIndex;
