@@ -24,6 +24,7 @@ public class MallComfirmBuyModel : MonoBehaviour
 	
 	private Player mCurPlayer;
 	private MallUIModel m_mallUIModel;
+	private ShopManager mShopMgr;
 	private int mAllShopGold;
 	private int mAllShopRMB;
 	private ShopItemType mCurShopItemType;
@@ -61,7 +62,8 @@ public class MallComfirmBuyModel : MonoBehaviour
 		
 		OnInitShopItem(bSaveImage);
 		
-		ShopManager.Instance().OnCurCartChange+=OnCurCartChange;
+		mShopMgr = ShopManager.Instance();
+		mShopMgr.OnCurCartChange+=OnCurCartChange;
 	}
 	//初始化过期数据
 	public void InitExpired()
@@ -71,7 +73,8 @@ public class MallComfirmBuyModel : MonoBehaviour
 		mBtnAskfor.isEnabled = false;
 		mBtnSend.isEnabled = false;
 		//各种消息注册 购物车初始化后才能获取里面的数据
-		ShopManager.Instance().OnCurCartChange+=OnCurCartChange;
+		mShopMgr = ShopManager.Instance();
+		mShopMgr.OnCurCartChange+=OnCurCartChange;
 	}
 	private	void	InitUIObj()
 	{
@@ -627,6 +630,10 @@ public class MallComfirmBuyModel : MonoBehaviour
 	
 	void OnDestroy()
 	{
+		if (mShopMgr != null)
+		{
+			mShopMgr.OnCurCartChange-=OnCurCartChange;
+		}
 		//把对象变成可动
 		if (mCurPlayer != null)
 		{
