@@ -136,6 +136,7 @@ public class MessageBoxUIShowMgr : MonoBehaviour
         m_SocketErrUI.SetActive(true);
         mSocketErrMessage1.text = strSocketErrDesc;
         mSocketErrMessage1.gameObject.SetActive(true);
+        mSocketErrMessage2.gameObject.SetActive(false);
     }
 
     public void ShowSocketErrUI()
