@@ -92,6 +92,7 @@ public class PVEGameScene : Scene
     }
 
     int m_surplusTime = 10000;                   //剩余时间(单位为毫秒)
+    float m_surplusRemainder = 0f;               //不足一毫秒的累计时间
 
     /// <summary>
     /// 接收关卡信息的包，开始副本倒计时
@@ -287,7 +288,10 @@ public class PVEGameScene : Scene
     {
         if (m_stateManager.m_GameState == GameState.GAMING)
         {
-            m_surplusTime -= (int)(Time.deltaTime * 1000);
+            m_surplusRemainder += Time.deltaTime * 1000;
+            int elapsed = (int)m_surplusRemainder;
+            m_surplusRemainder -= elapsed;
+            m_surplusTime -= elapsed;
             if (m_surplusTime <= 0)
             {
                 m_surplusTime = 0;
