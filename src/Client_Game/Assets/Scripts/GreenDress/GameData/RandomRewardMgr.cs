@@ -313,7 +313,7 @@ public class RandomRewardMgr : MonoBehaviour
             switch(tRandomList[i])
             {
                 case CardRewardType.CARD_REWARD_GOLD:
-                int randomIndex = UnityEngine.Random.Range(0, mRandomGold.Count - 1);
+                int randomIndex = UnityEngine.Random.Range(0, mRandomGold.Count);
                 CardRewardData goldRewardData = mRandomGold[randomIndex];
 
                     reward.nRewardType = (uint)0;
@@ -325,7 +325,7 @@ public class RandomRewardMgr : MonoBehaviour
 
 
                 case CardRewardType.CARD_REWARD_EXP:
-                int randomIndexExp = UnityEngine.Random.Range(0, mRandomExp.Count - 1);
+                int randomIndexExp = UnityEngine.Random.Range(0, mRandomExp.Count);
 
                 CardRewardData expRewardData = mRandomExp[randomIndexExp];
 
@@ -337,7 +337,7 @@ public class RandomRewardMgr : MonoBehaviour
                 break;
 
                 case CardRewardType.CARD_REWARD_RMB:
-                int randomIndexRmb = UnityEngine.Random.Range(0, mRandomRmb.Count - 1);
+                int randomIndexRmb = UnityEngine.Random.Range(0, mRandomRmb.Count);
                 CardRewardData rmbRewardData = mRandomRmb [randomIndexRmb];
 
                 reward.nRewardType = (uint)2;
@@ -349,7 +349,7 @@ public class RandomRewardMgr : MonoBehaviour
                 break;
 
                 case CardRewardType.CARD_REWARD_MYSTICTONE:
-                int randomIndexMy = UnityEngine.Random.Range(0, mRandomTone.Count - 1);
+                int randomIndexMy = UnityEngine.Random.Range(0, mRandomTone.Count);
                 CardRewardData mysticRewardData = mRandomTone[randomIndexMy];
 
                 reward.nRewardType = (uint)3;
@@ -361,7 +361,7 @@ public class RandomRewardMgr : MonoBehaviour
 
 
                 case CardRewardType.CARD_REWARD_CARDDOUBLEGOLD:
-                int randomIndexDGold = UnityEngine.Random.Range(0, mRandomDGold.Count - 1);
+                int randomIndexDGold = UnityEngine.Random.Range(0, mRandomDGold.Count);
                 CardRewardData doubleGoldRewardData = mRandomDGold[randomIndexDGold];
 
                 reward.nRewardType = (uint)4;
@@ -371,7 +371,7 @@ public class RandomRewardMgr : MonoBehaviour
                 break;
 
                 case CardRewardType.CARD_REWARD_CARDDOUBLEEXP:
-                int randomIndexDExp = UnityEngine.Random.Range(0, mRandomDExp.Count - 1);
+                int randomIndexDExp = UnityEngine.Random.Range(0, mRandomDExp.Count);
                 CardRewardData doubleExpRewardData = mRandomDExp[randomIndexDExp];
 
                 reward.nRewardType = (uint)5;
@@ -387,7 +387,7 @@ public class RandomRewardMgr : MonoBehaviour
 
                 if (CharacterManager.Instance().GetMaster().GetSex() == 1)
                 {
-                    randomIndexItem = UnityEngine.Random.Range(0, mRandomBoyItem.Count - 1);
+                    randomIndexItem = UnityEngine.Random.Range(0, mRandomBoyItem.Count);
                     CardRewardData boyItemRewardData = mRandomBoyItem[randomIndexItem];
 
                     reward.nRewardType = (uint)6;
@@ -397,7 +397,7 @@ public class RandomRewardMgr : MonoBehaviour
                 }
                 else
                 {
-                    randomIndexItem = UnityEngine.Random.Range(0, mRandomGirlItem.Count - 1);
+                    randomIndexItem = UnityEngine.Random.Range(0, mRandomGirlItem.Count);
 
                     CardRewardData girlItemRewardData = mRandomGirlItem[randomIndexItem];
 
@@ -454,7 +454,7 @@ public class RandomRewardMgr : MonoBehaviour
             switch (tTemp[i])
             {
                 case CardRewardType.CARD_REWARD_GOLD:
-                    int randomIndex = UnityEngine.Random.Range(0, mRandomGold.Count - 1);
+                    int randomIndex = UnityEngine.Random.Range(0, mRandomGold.Count);
                     CardRewardData goldRewardData = mRandomGold[randomIndex];
 
                     reward.nRewardType = (uint)0;
@@ -466,7 +466,7 @@ public class RandomRewardMgr : MonoBehaviour
 
 
                 case CardRewardType.CARD_REWARD_EXP:
-                    int randomIndexExp = UnityEngine.Random.Range(0, mRandomExp.Count - 1);
+                    int randomIndexExp = UnityEngine.Random.Range(0, mRandomExp.Count);
 
                     CardRewardData expRewardData = mRandomExp[randomIndexExp];
 
@@ -478,7 +478,7 @@ public class RandomRewardMgr : MonoBehaviour
                     break;
 
                 case CardRewardType.CARD_REWARD_RMB:
-                    int randomIndexRmb = UnityEngine.Random.Range(0, mRandomRmb.Count - 1);
+                    int randomIndexRmb = UnityEngine.Random.Range(0, mRandomRmb.Count);
                     CardRewardData rmbRewardData = mRandomRmb[randomIndexRmb];
 
                     reward.nRewardType = (uint)2;
@@ -490,7 +490,7 @@ public class RandomRewardMgr : MonoBehaviour
                     break;
 
                 case CardRewardType.CARD_REWARD_MYSTICTONE:
-                    int randomIndexMy = UnityEngine.Random.Range(0, mRandomTone.Count - 1);
+                    int randomIndexMy = UnityEngine.Random.Range(0, mRandomTone.Count);
                     CardRewardData mysticRewardData = mRandomTone[randomIndexMy];
 
                     reward.nRewardType = (uint)3;
@@ -502,7 +502,7 @@ public class RandomRewardMgr : MonoBehaviour
 
 
                 case CardRewardType.CARD_REWARD_CARDDOUBLEGOLD:
-                    int randomIndexDGold = UnityEngine.Random.Range(0, mRandomDGold.Count - 1);
+                    int randomIndexDGold = UnityEngine.Random.Range(0, mRandomDGold.Count);
                     CardRewardData doubleGoldRewardData = mRandomDGold[randomIndexDGold];
 
                     reward.nRewardType = (uint)4;
@@ -512,7 +512,7 @@ public class RandomRewardMgr : MonoBehaviour
                     break;
 
                 case CardRewardType.CARD_REWARD_CARDDOUBLEEXP:
-                    int randomIndexDExp = UnityEngine.Random.Range(0, mRandomDExp.Count - 1);
+                    int randomIndexDExp = UnityEngine.Random.Range(0, mRandomDExp.Count);
                     CardRewardData doubleExpRewardData = mRandomDExp[randomIndexDExp];
 
                     reward.nRewardType = (uint)5;
@@ -528,7 +528,7 @@ public class RandomRewardMgr : MonoBehaviour
 
                     if (CharacterManager.Instance().GetMaster().GetSex() == 1)
                     {
-                        randomIndexItem = UnityEngine.Random.Range(0, mRandomBoyItem.Count - 1);
+                        randomIndexItem = UnityEngine.Random.Range(0, mRandomBoyItem.Count);
                         CardRewardData boyItemRewardData = mRandomBoyItem[randomIndexItem];
 
                         reward.nRewardType = (uint)6;
@@ -538,7 +538,7 @@ public class RandomRewardMgr : MonoBehaviour
                     }
                     else
                     {
-                        randomIndexItem = UnityEngine.Random.Range(0, mRandomGirlItem.Count - 1);
+                        randomIndexItem = UnityEngine.Random.Range(0, mRandomGirlItem.Count);
 
                         CardRewardData girlItemRewardData = mRandomGirlItem[randomIndexItem];
 
@@ -600,7 +600,7 @@ public class RandomRewardMgr : MonoBehaviour
             switch (tRandomList[i])
             {
                 case CardRewardType.CARD_REWARD_GOLD:
-                    int randomIndex = UnityEngine.Random.Range(0, mRandomGold.Count - 1);
+                    int randomIndex = UnityEngine.Random.Range(0, mRandomGold.Count);
                     CardRewardData goldRewardData = mRandomGold[randomIndex];
 
                     reward.nRewardType = (uint)0;
@@ -612,7 +612,7 @@ public class RandomRewardMgr : MonoBehaviour
 
 
                 case CardRewardType.CARD_REWARD_EXP:
-                    int randomIndexExp = UnityEngine.Random.Range(0, mRandomExp.Count - 1);
+                    int randomIndexExp = UnityEngine.Random.Range(0, mRandomExp.Count);
 
                     CardRewardData expRewardData = mRandomExp[randomIndexExp];
 
@@ -624,7 +624,7 @@ public class RandomRewardMgr : MonoBehaviour
                     break;
 
                 case CardRewardType.CARD_REWARD_RMB:
-                    int randomIndexRmb = UnityEngine.Random.Range(0, mRandomRmb.Count - 1);
+                    int randomIndexRmb = UnityEngine.Random.Range(0, mRandomRmb.Count);
                     CardRewardData rmbRewardData = mRandomRmb[randomIndexRmb];
 
                     reward.nRewardType = (uint)2;
@@ -636,7 +636,7 @@ public class RandomRewardMgr : MonoBehaviour
                     break;
 
                 case CardRewardType.CARD_REWARD_MYSTICTONE:
-                    int randomIndexMy = UnityEngine.Random.Range(0, mRandomTone.Count - 1);
+                    int randomIndexMy = UnityEngine.Random.Range(0, mRandomTone.Count);
                     CardRewardData mysticRewardData = mRandomTone[randomIndexMy];
 
                     reward.nRewardType = (uint)3;
@@ -648,7 +648,7 @@ public class RandomRewardMgr : MonoBehaviour
 
 
                 case CardRewardType.CARD_REWARD_CARDDOUBLEGOLD:
-                    int randomIndexDGold = UnityEngine.Random.Range(0, mRandomDGold.Count - 1);
+                    int randomIndexDGold = UnityEngine.Random.Range(0, mRandomDGold.Count);
                     CardRewardData doubleGoldRewardData = mRandomDGold[randomIndexDGold];
 
                     reward.nRewardType = (uint)4;
@@ -658,7 +658,7 @@ public class RandomRewardMgr : MonoBehaviour
                     break;
 
                 case CardRewardType.CARD_REWARD_CARDDOUBLEEXP:
-                    int randomIndexDExp = UnityEngine.Random.Range(0, mRandomDExp.Count - 1);
+                    int randomIndexDExp = UnityEngine.Random.Range(0, mRandomDExp.Count);
                     CardRewardData doubleExpRewardData = mRandomDExp[randomIndexDExp];
 
                     reward.nRewardType = (uint)5;
@@ -674,7 +674,7 @@ public class RandomRewardMgr : MonoBehaviour
 
                     if (CharacterManager.Instance().GetMaster().GetSex() == 1)
                     {
-                        randomIndexItem = UnityEngine.Random.Range(0, mRandomBoyItem.Count - 1);
+                        randomIndexItem = UnityEngine.Random.Range(0, mRandomBoyItem.Count);
                         CardRewardData boyItemRewardData = mRandomBoyItem[randomIndexItem];
 
                         reward.nRewardType = (uint)6;
@@ -684,7 +684,7 @@ public class RandomRewardMgr : MonoBehaviour
                     }
                     else
                     {
-                        randomIndexItem = UnityEngine.Random.Range(0, mRandomGirlItem.Count - 1);
+                        randomIndexItem = UnityEngine.Random.Range(0, mRandomGirlItem.Count);
 
                         CardRewardData girlItemRewardData = mRandomGirlItem[randomIndexItem];
 
