@@ -382,7 +382,7 @@ public class RoadManager : MonoBehaviour
 
         characterRoadIdDic.Remove(accountid);
 
-        int minIndex = roadnum;
+        int minIndex = m_maxIndex;
         foreach (uint accountId in characterRoadIdDic.Keys)
         {
             if (characterRoadIdDic[accountId] < minIndex)
