@@ -79,6 +79,7 @@ public class CharGameController : PlayerController
     private float m_UpStart = 0f;
     private float m_UpTarget = 0f;
     private float m_UpT = 0f;
+    private int m_FlyToken = 0;
     protected int nTriggerChangeSpeed = 0;                  //触发器改变速度
     protected bool m_TriggerSpeedFlag = false;              //触发器改变速度的方式。True=加速，false=减速
     private bool m_isSlowDownTriggerSpeed = false;          //当触发器状态结束，将触发器的速度置0的时候使用
@@ -1648,12 +1649,20 @@ public class CharGameController : PlayerController
         m_Character.SetCharacterPlaneFly();
         m_Effect.StartEffect(52);
         nFlySpeedUP = 10000;
+        int flyToken = ++m_FlyToken;
 
         yield return new WaitForSeconds(flytime);
+        if (flyToken != m_FlyToken)
+        {
+            yield break;
+        }
         nFlySpeedUP = 0;
         m_Character.SetCharacterSpeed(2f);
         m_Effect.EndEffect(52);
-        m_MainState = MainState.Normal;
+        if (m_MainState == MainState.RocketFly)
+        {
+            m_MainState = MainState.Normal;
+        }
     }
 
     private void RocketFlyState()
