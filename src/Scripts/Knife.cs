@@ -151,6 +151,8 @@ public class Knife : MonoBehaviour
         if (state)
         {
             m_Distance = 0;
+            m_hisDis = 0;
+            m_hits = 0;
         }
         else
         {
