@@ -13,12 +13,20 @@ public class KnifeTip : MonoBehaviour {
 
         m_pos.x = screenPos.x;
         m_pos.y = screenPos.y;
-        Knifed = Instantiate(prefab, Camera.main.ScreenToWorldPoint(m_pos), Quaternion.identity) as GameObject;
+        if (Knifed == null)
+            Knifed = Instantiate(prefab, Camera.main.ScreenToWorldPoint(m_pos), Quaternion.identity) as GameObject;
+    }
+
+    void OnEnable()
+    {
+        if (Knifed == null)
+            Start();
     }
 
     void OnDisable()
     {
         Destroy(Knifed);
+        Knifed = null;
     }
 
     void Update()
