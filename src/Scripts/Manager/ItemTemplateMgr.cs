@@ -251,7 +251,7 @@ public class ItemTemplateMgr : MonoBehaviour
 				break;
         }
 
-        strRes = s_strItem + strImageName;
+        strRes = s_strTexture + strImageName;
     }
 
     /// <summary>
