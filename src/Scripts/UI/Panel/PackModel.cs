@@ -758,8 +758,9 @@ public class PackModel : MonoBehaviour
 
         if (_Used.Count == 1)
         {
-            ShowEquipAttribute(_Used[0], true);
+            ShowUPEquip(null, false);
             ShowDNEquip(null, false);
+            ShowEquipAttribute(_Used[0], true);
         }
 
         if (_Used.Count >= 2)
