@@ -66,7 +66,7 @@ public class SocketPackageProcess : IDisposable
 				using (BinaryReader brByte = new BinaryReader(msByte))
 				{
 					// 如果byte的长度小于协议包头的长度，直接返回
-					if (msByte.Length < s_nPackageHeadLength)
+					if (m_nTempProtocol == 0 && msByte.Length < s_nPackageHeadLength)
 					{
 						return listPackage.ToArray();
 					}

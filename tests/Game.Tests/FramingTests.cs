@@ -23,6 +23,11 @@ public class FramingTests
         Assert.Single(packages);
         Assert.Equal((uint)PROTOCOL.SC_RETURN_INFO, packages[0].Protocol);
         Assert.Equal(new byte[] { 1, 2, 3, 4, 5 }, packages[0].Data);
+
+        // the header alone, then a payload shorter than a header
+        byte[] small = Frame((uint)PROTOCOL.SC_LOGIN, 7, 8, 9);
+        Assert.Empty(process.ProcessBytesToPackage(small, 0, 8));
+        Assert.Equal(new byte[] { 7, 8, 9 }, process.ProcessBytesToPackage(small, 8, 3).Single().Data);
     }
 
     [Fact]
