@@ -170,27 +170,27 @@ public class StageMgr : MonoBehaviour
     /// </summary>
     public int GetBuffPrice(POINT_BUFF buff)
     {
-        if ((this.mBuffList & POINT_BUFF.POINT_BUFF_FIRATT) == POINT_BUFF.POINT_BUFF_FIRATT)
+        if ((buff & POINT_BUFF.POINT_BUFF_FIRATT) == POINT_BUFF.POINT_BUFF_FIRATT)
         {
             return mStageBuffList[0].nBuffPrice;
         }
 
-        if ((this.mBuffList & POINT_BUFF.POINT_BUFF_WINDATT) == POINT_BUFF.POINT_BUFF_WINDATT)
+        if ((buff & POINT_BUFF.POINT_BUFF_WINDATT) == POINT_BUFF.POINT_BUFF_WINDATT)
         {
             return mStageBuffList[1].nBuffPrice;
         }
 
-        if ((this.mBuffList & POINT_BUFF.POINT_BUFF_MINEATT) == POINT_BUFF.POINT_BUFF_MINEATT)
+        if ((buff & POINT_BUFF.POINT_BUFF_MINEATT) == POINT_BUFF.POINT_BUFF_MINEATT)
         {
             return mStageBuffList[2].nBuffPrice;
         }
 
-        if ((this.mBuffList & POINT_BUFF.POINT_BUFF_CO) == POINT_BUFF.POINT_BUFF_CO)
+        if ((buff & POINT_BUFF.POINT_BUFF_CO) == POINT_BUFF.POINT_BUFF_CO)
         {
             return mStageBuffList[3].nBuffPrice;
         }
 
-        if ((this.mBuffList & POINT_BUFF.POINT_BUFF_BNA) == POINT_BUFF.POINT_BUFF_BNA)
+        if ((buff & POINT_BUFF.POINT_BUFF_BNA) == POINT_BUFF.POINT_BUFF_BNA)
         {
             return mStageBuffList[4].nBuffPrice;
         }
@@ -208,7 +208,11 @@ public class StageMgr : MonoBehaviour
         int Damage = 0;
         if ((this.mBuffList & buff) == buff)
         {
-            Damage = (int)(mStageBuffList[0].nPublicValue1);
+            StageBuffCfg cfg = GetStageBuffData(buff);
+            if (cfg != null)
+            {
+                Damage = (int)(cfg.nPublicValue1);
+            }
         }
 
         return Damage;
