@@ -336,7 +336,7 @@ public class SkillManager : MonoBehaviour
         {
             next = (byte)((byte)SkillType.WangluoType);
         }
-        return CurrentSkillDic[next].cfg_SkillID;
+        return GetCurrentSkill(next).cfg_SkillID;
     }
 
     #endregion
