@@ -98,6 +98,28 @@ public class InviteTests
     }
 
     [Fact]
+    public void AFriendWhoComesInAtAnotherHeadLeavesTheHeadHeWaitedOnFreeForTheNextInvite()
+    {
+        string script = RoomTests.Script.Replace("on CS_ENTER_ROOM send SC_ADD_PLAYER u32:2003", "# ") + Friends;
+        using (GameRun run = RoomTests.EnterRoom(script, "mPlay2"))
+        {
+            OpenFriendList(run, "mPlay3");
+            run.Do("click RoomFriendList(Clone)/mGridTF/0/mInvited");
+            run.Server.Send("SC_FRIENDS_INVITE_SUCCESS str:buddy1");
+            run.WaitFor("RoomUI(Clone)/mPlay3/BackgroundWithNoIcon/InviedName", 5f);
+
+            run.Server.Send("SC_ADD_PLAYER u32:3001 str:buddy1 u8:1 u8:6 u32:0 u32:0 u32:0 u32:0 u32:0 u32:0 u32:0 u32:0 u32:0 u8:3 u32:100 f32:0 f32:-1 f32:0 u32:0 u8:0 u32:0");
+            run.WaitFor("RoomUI(Clone)/mPlay4/BackgroundWithIcon", 5f);
+            Assert.NotNull(run.Find("RoomUI(Clone)/mPlay3/BackgroundWithNoIcon/Invite"));
+
+            run.Do("click RoomFriendList(Clone)/mGridTF/1/mInvited");
+            run.Server.Send("SC_FRIENDS_INVITE_SUCCESS str:buddy2");
+            run.WaitFor("RoomUI(Clone)/mPlay3/BackgroundWithNoIcon/InviedName", 5f);
+            Assert.Equal("Waiting...", Label(run, "RoomUI(Clone)/mPlay3/BackgroundWithNoIcon/InviedName"));
+        }
+    }
+
+    [Fact]
     public void AnInvitationInTheHallIsAcceptedRefusedOrTimedOutAndClosingTheListRefusesWhatIsLeft()
     {
         using (GameRun run = new GameRun(GameRun.LoginScript))

@@ -197,6 +197,11 @@ public class RoomUIModel : MonoBehaviour {
     private GameObject mLookFriend4;
 
     private bool bCanShowDelayTime = false;
+
+    private IEnumerator mHeadCD2 = null;
+    private IEnumerator mHeadCD3 = null;
+    private IEnumerator mHeadCD4 = null;
+    private IEnumerator mReadyTimeCD = null;
     #region 好友邀请
     private void UpdateCDStartEvent(string strName , int nCDTime)
     {
@@ -250,7 +255,7 @@ public class RoomUIModel : MonoBehaviour {
                         }
                     }
                     SetHeadCDIsUsing(nCurEnjoyHeadIndex , 0);
-                    SetHeadCDIsUsing(nHeadIndex , 1);
+                    SetHeadCDIsUsing(nHeadIndex , (byte)(mBeInvitedFriendToObjIndex.ContainsKey(strOldName) ? 1 : 2));
                     if (mBeInvitedFriendToObjIndex.ContainsKey(strOldName))
                     {
                         mBeInvitedFriendToObjIndex[strOldName] = nHeadIndex;
@@ -340,16 +345,19 @@ public class RoomUIModel : MonoBehaviour {
         switch (nHeadIndex)
         {
             case 1:
-                StopCoroutine("DelayShowHead2");
-                StartCoroutine(DelayShowHead2(strName, nCDTime));
+                if (mHeadCD2 != null) StopCoroutine(mHeadCD2);
+                mHeadCD2 = DelayShowHead2(strName, nCDTime);
+                StartCoroutine(mHeadCD2);
                 break;
             case 2:
-                StopCoroutine("DelayShowHead3");
-                StartCoroutine(DelayShowHead3(strName, nCDTime));
+                if (mHeadCD3 != null) StopCoroutine(mHeadCD3);
+                mHeadCD3 = DelayShowHead3(strName, nCDTime);
+                StartCoroutine(mHeadCD3);
                 break;
             case 3:
-                StopCoroutine("DelayShowHead4");
-                StartCoroutine(DelayShowHead4(strName, nCDTime));
+                if (mHeadCD4 != null) StopCoroutine(mHeadCD4);
+                mHeadCD4 = DelayShowHead4(strName, nCDTime);
+                StartCoroutine(mHeadCD4);
                 break;
             default:
                 break;
@@ -361,7 +369,7 @@ public class RoomUIModel : MonoBehaviour {
         switch (nHeadIndex)
         {
             case 1:
-                StopCoroutine("DelayShowHead2");
+                if (mHeadCD2 != null) StopCoroutine(mHeadCD2);
                 UILabel UIName_2 = mPlay2.transform.FindChild("BackgroundWithNoIcon/InviedName").GetComponent<UILabel>();
                 UILabel UITime_2 = mPlay2.transform.FindChild("BackgroundWithNoIcon/Countdown").GetComponent<UILabel>();
                 GameObject ObjInvited_2 = mPlay2.transform.FindChild("BackgroundWithNoIcon/Invite").gameObject;
@@ -376,7 +384,7 @@ public class RoomUIModel : MonoBehaviour {
                 }
                 break;
             case 2:
-                StopCoroutine("DelayShowHead3");
+                if (mHeadCD3 != null) StopCoroutine(mHeadCD3);
                 UILabel UIName_3 = mPlay3.transform.FindChild("BackgroundWithNoIcon/InviedName").GetComponent<UILabel>();
                 UILabel UITime_3 = mPlay3.transform.FindChild("BackgroundWithNoIcon/Countdown").GetComponent<UILabel>();
                 GameObject ObjInvited_3 = mPlay3.transform.FindChild("BackgroundWithNoIcon/Invite").gameObject;
@@ -391,7 +399,7 @@ public class RoomUIModel : MonoBehaviour {
                 }
                 break;
             case 3:
-                StopCoroutine("DelayShowHead4");
+                if (mHeadCD4 != null) StopCoroutine(mHeadCD4);
                 UILabel UIName_4 = mPlay4.transform.FindChild("BackgroundWithNoIcon/InviedName").GetComponent<UILabel>();
                 UILabel UITime_4 = mPlay4.transform.FindChild("BackgroundWithNoIcon/Countdown").GetComponent<UILabel>();
                 GameObject ObjInvited_4 = mPlay4.transform.FindChild("BackgroundWithNoIcon/Invite").gameObject;
@@ -1751,7 +1759,9 @@ public class RoomUIModel : MonoBehaviour {
         {
             if (bShow)
             {
-                StartCoroutine(DelayShowReadyTime());
+                if (mReadyTimeCD != null) StopCoroutine(mReadyTimeCD);
+                mReadyTimeCD = DelayShowReadyTime();
+                StartCoroutine(mReadyTimeCD);
             }
             else
             {
