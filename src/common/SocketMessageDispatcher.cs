@@ -3420,7 +3420,7 @@ public class SocketMessageDispatcher
 
             StageMgr.Instance().UpdateBossData(obj.nBoosID, obj);
         }
-        SocketMessage.SendEnd();
+        SocketMessage.ReceiveEnd();
     }
 
     /// <summary>
@@ -3471,7 +3471,7 @@ public class SocketMessageDispatcher
             cfg.cfg_CritDamageLvMod = (int)SocketMessage.ReceiveUint();
             StageMgr.Instance().UpdateWeaponCfg(cfg.cfg_AttEffectID, cfg);
         }
-        SocketMessage.SendEnd();
+        SocketMessage.ReceiveEnd();
     }
 
     //首充奖励
@@ -3494,7 +3494,7 @@ public class SocketMessageDispatcher
         }
         byte isFirst = SocketMessage.ReceiveByte();
 
-        SocketMessage.SendEnd();
+        SocketMessage.ReceiveEnd();
 
         Master master = CharacterManager.Instance().GetMaster();
         if (master != null)
@@ -3510,7 +3510,7 @@ public class SocketMessageDispatcher
         //'0'表示成功  '1'表示首充已领取
         SocketMessage.ReceiveBegin(data);
         byte bResult = SocketMessage.ReceiveByte();
-        SocketMessage.SendEnd();
+        SocketMessage.ReceiveEnd();
 
         if (bResult > 0)
         {
@@ -3543,7 +3543,7 @@ public class SocketMessageDispatcher
             obj.nPercent = SocketMessage.ReceiveUint();
             list.Add(obj);
         }
-        SocketMessage.SendEnd();
+        SocketMessage.ReceiveEnd();
 
         Master master = CharacterManager.Instance().GetMaster();
         if (master != null)
@@ -3557,7 +3557,7 @@ public class SocketMessageDispatcher
         SocketMessage.ReceiveBegin(data);
         //0：兑换成功，1：钻石不足，  2：兑换次数达到当天上限，3：兑换次数达到本月上限
         byte isResult = SocketMessage.ReceiveByte();
-        SocketMessage.SendEnd();
+        SocketMessage.ReceiveEnd();
         ConvertGold uiComm = script as ConvertGold;
         if (uiComm != null)
         {
