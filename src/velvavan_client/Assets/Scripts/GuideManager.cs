@@ -388,7 +388,16 @@ public class GuideManager : MonoBehaviour
         string[] strs = step.Split('_');
         if (strs.Length > 1)
         {
-            return Convert.ToInt32(strs[1]);
+            string minor = strs[1];
+            int len = 0;
+            while (len < minor.Length && minor[len] >= '0' && minor[len] <= '9')
+            {
+                len++;
+            }
+            if (len > 0)
+            {
+                return Convert.ToInt32(minor.Substring(0, len));
+            }
         }
         return 1;
     }
