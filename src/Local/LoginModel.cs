@@ -510,32 +510,32 @@ public class LoginModel : MonoBehaviour
 		if (string.IsNullOrEmpty(response))
 		{
 			base.StartCoroutine(this.EnableButton());
-			GameObject gameObject = Utility.CreateGameObjectFromPrefab("UI/Prefabs/MessageBoxUI1");
-			if (gameObject != null)
+			GameObject messageBoxObj = Utility.CreateGameObjectFromPrefab("UI/Prefabs/MessageBoxUI1");
+			if (messageBoxObj != null)
 			{
-				MessageBoxUI messageBoxUI = gameObject.GetComponent<MessageBoxUI>();
+				MessageBoxUI messageBoxUI = messageBoxObj.GetComponent<MessageBoxUI>();
 				if (messageBoxUI != null)
 				{
-					string text = StringManager.Instance().Get(141);
-					messageBoxUI.SetMessageBox(text);
+					string strMessage = StringManager.Instance().Get(141);
+					messageBoxUI.SetMessageBox(strMessage);
 				}
 			}
 			return;
 		}
 		IDictionary dictionary = (IDictionary)Json.Deserialize(response);
-		long num = (long)dictionary["res"];
-		switch (num + 1L)
+		long nResult = (long)dictionary["res"];
+		switch (nResult + 1L)
 		{
 		case 0:
 			Debug.LogError("no http");
 			break;
 		case 1:
 		{
-			string text2 = (string)dictionary["UID"];
-			this.m_LoginUID = text2;
+			string strUID = (string)dictionary["UID"];
+			this.m_LoginUID = strUID;
 			if (this.IsSocketConneted())
 			{
-				this.CS_LOGIN(text2, string.Empty, 0);
+				this.CS_LOGIN(strUID, string.Empty, 0);
 			}
 			else
 			{
@@ -697,10 +697,10 @@ public class LoginModel : MonoBehaviour
 	}
 	private void OnAccountFreeze()
 	{
-		GameObject gameObject = Utility.CreateGameObjectFromPrefab("UI/Prefabs/MessageBoxUI1");
-		if (gameObject != null)
+		GameObject messageBoxObj = Utility.CreateGameObjectFromPrefab("UI/Prefabs/MessageBoxUI1");
+		if (messageBoxObj != null)
 		{
-			MessageBoxUI messageBoxUI = gameObject.GetComponent<MessageBoxUI>();
+			MessageBoxUI messageBoxUI = messageBoxObj.GetComponent<MessageBoxUI>();
 			if (messageBoxUI != null)
 			{
 				messageBoxUI.SetMessageBox(StringManager.Instance().Get(155));
@@ -714,10 +714,10 @@ public class LoginModel : MonoBehaviour
 	}
 	private void OnAccountReplaced()
 	{
-		GameObject gameObject = Utility.CreateGameObjectFromPrefab("UI/Prefabs/MessageBoxUI1");
-		if (gameObject != null)
+		GameObject messageBoxObj = Utility.CreateGameObjectFromPrefab("UI/Prefabs/MessageBoxUI1");
+		if (messageBoxObj != null)
 		{
-			MessageBoxUI messageBoxUI = gameObject.GetComponent<MessageBoxUI>();
+			MessageBoxUI messageBoxUI = messageBoxObj.GetComponent<MessageBoxUI>();
 			if (messageBoxUI != null)
 			{
 				messageBoxUI.SetMessageBox(StringManager.Instance().Get(140));
@@ -731,10 +731,10 @@ public class LoginModel : MonoBehaviour
 	}
 	private void OnReturnForbidLogin()
 	{
-		GameObject gameObject = Utility.CreateGameObjectFromPrefab("UI/Prefabs/MessageBoxUI1");
-		if (gameObject != null)
+		GameObject messageBoxObj = Utility.CreateGameObjectFromPrefab("UI/Prefabs/MessageBoxUI1");
+		if (messageBoxObj != null)
 		{
-			MessageBoxUI messageBoxUI = gameObject.GetComponent<MessageBoxUI>();
+			MessageBoxUI messageBoxUI = messageBoxObj.GetComponent<MessageBoxUI>();
 			if (messageBoxUI != null)
 			{
 				messageBoxUI.SetMessageBox(StringManager.Instance().Get(242));
@@ -748,10 +748,10 @@ public class LoginModel : MonoBehaviour
 	}
 	private void OnCreateRoleFail()
 	{
-		GameObject gameObject = Utility.CreateGameObjectFromPrefab("UI/Prefabs/MessageBoxUI1");
-		if (gameObject != null)
+		GameObject messageBoxObj = Utility.CreateGameObjectFromPrefab("UI/Prefabs/MessageBoxUI1");
+		if (messageBoxObj != null)
 		{
-			MessageBoxUI messageBoxUI = gameObject.transform.GetComponent<MessageBoxUI>();
+			MessageBoxUI messageBoxUI = messageBoxObj.transform.GetComponent<MessageBoxUI>();
 			if (messageBoxUI != null)
 			{
 				messageBoxUI.SetMessageBox(StringManager.Instance().Get(156));
@@ -760,10 +760,10 @@ public class LoginModel : MonoBehaviour
 	}
 	private void OnServerWaring()
 	{
-		GameObject gameObject = Utility.CreateGameObjectFromPrefab("UI/Prefabs/MessageBoxUI1");
-		if (gameObject != null)
+		GameObject messageBoxObj = Utility.CreateGameObjectFromPrefab("UI/Prefabs/MessageBoxUI1");
+		if (messageBoxObj != null)
 		{
-			MessageBoxUI messageBoxUI = gameObject.transform.GetComponent<MessageBoxUI>();
+			MessageBoxUI messageBoxUI = messageBoxObj.transform.GetComponent<MessageBoxUI>();
 			if (messageBoxUI != null)
 			{
 				messageBoxUI.SetMessageBox(StringManager.Instance().Get(157));
@@ -894,37 +894,37 @@ public class LoginModel : MonoBehaviour
 	{
 		if (this.msex == 2)
 		{
-			int num = UnityEngine.Random.Range(0, this.m_RandNameDictionary[4].Length - 1);
-			int num2 = UnityEngine.Random.Range(0, this.m_RandNameDictionary[5].Length - 1);
-			int num3 = UnityEngine.Random.Range(0, this.m_RandNameDictionary[6].Length - 1);
-			int num4 = UnityEngine.Random.Range(0, this.m_RandNameDictionary[7].Length - 1);
-			string text = this.m_RandNameDictionary[4][num];
-			string text2 = this.m_RandNameDictionary[5][num2];
-			string text3 = this.m_RandNameDictionary[6][num3];
-			string text4 = this.m_RandNameDictionary[7][num4];
+			int nIndex1 = UnityEngine.Random.Range(0, this.m_RandNameDictionary[4].Length - 1);
+			int nIndex2 = UnityEngine.Random.Range(0, this.m_RandNameDictionary[5].Length - 1);
+			int nIndex3 = UnityEngine.Random.Range(0, this.m_RandNameDictionary[6].Length - 1);
+			int nIndex4 = UnityEngine.Random.Range(0, this.m_RandNameDictionary[7].Length - 1);
+			string strPart1 = this.m_RandNameDictionary[4][nIndex1];
+			string strPart2 = this.m_RandNameDictionary[5][nIndex2];
+			string strPart3 = this.m_RandNameDictionary[6][nIndex3];
+			string strPart4 = this.m_RandNameDictionary[7][nIndex4];
 			this.InputRandName.label.text = string.Empty;
 			UILabel label = this.InputRandName.label;
-			label.text += text;
-			label.text += text2;
-			label.text += text3;
-			label.text += text4;
+			label.text += strPart1;
+			label.text += strPart2;
+			label.text += strPart3;
+			label.text += strPart4;
 		}
 		else
 		{
-			int num5 = UnityEngine.Random.Range(0, this.m_RandNameDictionary[0].Length - 1);
-			int num6 = UnityEngine.Random.Range(0, this.m_RandNameDictionary[1].Length - 1);
-			int num7 = UnityEngine.Random.Range(0, this.m_RandNameDictionary[2].Length - 1);
-			int num8 = UnityEngine.Random.Range(0, this.m_RandNameDictionary[3].Length - 1);
-			string text5 = this.m_RandNameDictionary[0][num5];
-			string text6 = this.m_RandNameDictionary[1][num6];
-			string text7 = this.m_RandNameDictionary[2][num7];
-			string text8 = this.m_RandNameDictionary[3][num8];
+			int nIndex1 = UnityEngine.Random.Range(0, this.m_RandNameDictionary[0].Length - 1);
+			int nIndex2 = UnityEngine.Random.Range(0, this.m_RandNameDictionary[1].Length - 1);
+			int nIndex3 = UnityEngine.Random.Range(0, this.m_RandNameDictionary[2].Length - 1);
+			int nIndex4 = UnityEngine.Random.Range(0, this.m_RandNameDictionary[3].Length - 1);
+			string strPart1 = this.m_RandNameDictionary[0][nIndex1];
+			string strPart2 = this.m_RandNameDictionary[1][nIndex2];
+			string strPart3 = this.m_RandNameDictionary[2][nIndex3];
+			string strPart4 = this.m_RandNameDictionary[3][nIndex4];
 			this.InputRandName.label.text = string.Empty;
-			UILabel label2 = this.InputRandName.label;
-			label2.text += text5;
-			label2.text += text6;
-			label2.text += text7;
-			label2.text += text8;
+			UILabel label = this.InputRandName.label;
+			label.text += strPart1;
+			label.text += strPart2;
+			label.text += strPart3;
+			label.text += strPart4;
 		}
 	}
 	private void openCreatRole()
@@ -1068,8 +1068,8 @@ public class LoginModel : MonoBehaviour
 	}
 	private void OnBtnJoin(GameObject obj)
 	{
-		string text = this.InputRandName.label.text;
-		if (text.Length < 1 || text.Length > 6)
+		string strName = this.InputRandName.label.text;
+		if (strName.Length < 1 || strName.Length > 6)
 		{
 			if (this.NameTag1)
 			{
@@ -1082,19 +1082,19 @@ public class LoginModel : MonoBehaviour
 		}
 		else
 		{
-			if (text.Contains(" "))
+			if (strName.Contains(" "))
 			{
 				this.NewRoleNameError2();
 				return;
 			}
-			if (ChatManager.Instance().HasForbiddenWord(text))
+			if (ChatManager.Instance().HasForbiddenWord(strName))
 			{
 				this.NewRoleNameError2();
 				return;
 			}
 			if (!string.IsNullOrEmpty(this.m_LoginUID))
 			{
-				this.CS_LOGIN(this.m_LoginUID, text, this.msex);
+				this.CS_LOGIN(this.m_LoginUID, strName, this.msex);
 				if (this.m_BtnJoin)
 				{
 					this.m_BtnJoin.isEnabled = false;
@@ -1109,12 +1109,10 @@ public class LoginModel : MonoBehaviour
 	private void CreateMaster()
 	{
 		this.m_ManPlayer = this.FakeMaster(10000u, "fakeMaster", 1, 1, 0u, 0u, 0u, 0u, 0u, 0u, 0u, 0u, 0u);
-		Transform transform = this.m_ManPlayer.gameObject.transform;
-		transform.localPosition = new Vector3(1.57f, 0f, -1f);
+		this.m_ManPlayer.gameObject.transform.localPosition = new Vector3(1.57f, 0f, -1f);
 		this.m_ManPlayer.tag = "Master";
 		this.m_WemPlayer = this.FakeMaster(20000u, "fakeMaster", 2, 1, 0u, 0u, 0u, 0u, 0u, 0u, 0u, 0u, 0u);
-		Transform transform2 = this.m_WemPlayer.gameObject.transform;
-		transform2.localPosition = new Vector3(1.57f, 0f, -1f);
+		this.m_WemPlayer.gameObject.transform.localPosition = new Vector3(1.57f, 0f, -1f);
 		this.m_WemPlayer.tag = "Player";
 		this.CharacterBorn(this.m_ManPlayer, 1, 1);
 		this.CharacterBorn(this.m_WemPlayer, 0, 2);
@@ -1140,12 +1138,12 @@ public class LoginModel : MonoBehaviour
 		{
 			this.m_BoyPos = nPos;
 		}
-		if (player != null && (int)nPos < this.m_BornTransforms.Length)
+		if (player != null && nPos < this.m_BornTransforms.Length)
 		{
-			Transform transform = player.gameObject.transform;
-			transform.position = this.m_BornTransforms[(int)nPos].transform.position;
-			transform.localScale = this.m_BornTransforms[(int)nPos].localScale;
-			transform.rotation = this.m_BornTransforms[(int)nPos].rotation;
+			Transform playerTransform = player.gameObject.transform;
+			playerTransform.position = this.m_BornTransforms[nPos].transform.position;
+			playerTransform.localScale = this.m_BornTransforms[nPos].localScale;
+			playerTransform.rotation = this.m_BornTransforms[nPos].rotation;
 			if (nPos == 0)
 			{
 				Color color = new Color(1f, 1f, 1f, 1f);
@@ -1326,14 +1324,14 @@ public class LoginModel : MonoBehaviour
 			if (result == 0)
 			{
 				Debug.Log(string.Format("------result[{0}]----", result));
-				GameObject gameObject = Utility.CreateGameObjectFromPrefab("UI/Prefabs/MessageBoxUI1");
-				if (gameObject != null)
+				GameObject messageBoxObj = Utility.CreateGameObjectFromPrefab("UI/Prefabs/MessageBoxUI1");
+				if (messageBoxObj != null)
 				{
-					MessageBoxUI messageBoxUI = gameObject.GetComponent<MessageBoxUI>();
+					MessageBoxUI messageBoxUI = messageBoxObj.GetComponent<MessageBoxUI>();
 					if (messageBoxUI != null)
 					{
-						string text = StringManager.Instance().Get(84);
-						messageBoxUI.SetMessageBox(text);
+						string strMessage = StringManager.Instance().Get(84);
+						messageBoxUI.SetMessageBox(strMessage);
 						messageBoxUI.OnOkPressed += new MessageBoxUI.ButtonEvent(this.OnMessageOk);
 					}
 				}
@@ -1507,10 +1505,10 @@ public class LoginModel : MonoBehaviour
 		{
 			if (result == 0)
 			{
-				GameObject gameObject = Utility.CreateGameObjectFromPrefab("UI/Prefabs/MessageBoxUI1");
-				if (gameObject != null)
+				GameObject messageBoxObj = Utility.CreateGameObjectFromPrefab("UI/Prefabs/MessageBoxUI1");
+				if (messageBoxObj != null)
 				{
-					MessageBoxUI messageBoxUI = gameObject.GetComponent<MessageBoxUI>();
+					MessageBoxUI messageBoxUI = messageBoxObj.GetComponent<MessageBoxUI>();
 					if (messageBoxUI != null)
 					{
 						string text = StringManager.Instance().Get(84);
@@ -1588,14 +1586,14 @@ public class LoginModel : MonoBehaviour
 		{
 			if (result == 0)
 			{
-				GameObject gameObject = Utility.CreateGameObjectFromPrefab("UI/Prefabs/MessageBoxUI1");
-				if (gameObject != null)
+				GameObject messageBoxObj = Utility.CreateGameObjectFromPrefab("UI/Prefabs/MessageBoxUI1");
+				if (messageBoxObj != null)
 				{
-					MessageBoxUI messageBoxUI = gameObject.GetComponent<MessageBoxUI>();
+					MessageBoxUI messageBoxUI = messageBoxObj.GetComponent<MessageBoxUI>();
 					if (messageBoxUI != null)
 					{
-						string text = StringManager.Instance().Get(84);
-						messageBoxUI.SetMessageBox(text);
+						string strMessage = StringManager.Instance().Get(84);
+						messageBoxUI.SetMessageBox(strMessage);
 						messageBoxUI.OnOkPressed += new MessageBoxUI.ButtonEvent(this.OnXiaoMiMessageOk);
 					}
 				}
@@ -1677,14 +1675,14 @@ public class LoginModel : MonoBehaviour
             }
             else
             {
-                GameObject gameObject = Utility.CreateGameObjectFromPrefab("UI/Prefabs/MessageBoxUI1");
-                if (gameObject != null)
+                GameObject messageBoxObj = Utility.CreateGameObjectFromPrefab("UI/Prefabs/MessageBoxUI1");
+                if (messageBoxObj != null)
                 {
-                    MessageBoxUI messageBoxUI = gameObject.GetComponent<MessageBoxUI>();
+                    MessageBoxUI messageBoxUI = messageBoxObj.GetComponent<MessageBoxUI>();
                     if (messageBoxUI != null)
                     {
-                        string text = StringManager.Instance().Get(84);
-                        messageBoxUI.SetMessageBox(text);
+                        string strMessage = StringManager.Instance().Get(84);
+                        messageBoxUI.SetMessageBox(strMessage);
                         messageBoxUI.OnOkPressed += new MessageBoxUI.ButtonEvent(this.OnUCAndroidMessageOk);
                     }
                 }
@@ -1795,14 +1793,14 @@ public class LoginModel : MonoBehaviour
 		}
 		else
 		{
-			GameObject gameObject = Utility.CreateGameObjectFromPrefab("UI/Prefabs/MessageBoxUI1");
-			if (gameObject != null)
+			GameObject messageBoxObj = Utility.CreateGameObjectFromPrefab("UI/Prefabs/MessageBoxUI1");
+			if (messageBoxObj != null)
 			{
-				MessageBoxUI messageBoxUI = gameObject.GetComponent<MessageBoxUI>();
+				MessageBoxUI messageBoxUI = messageBoxObj.GetComponent<MessageBoxUI>();
 				if (messageBoxUI != null)
 				{
-					string text = StringManager.Instance().Get(84);
-					messageBoxUI.SetMessageBox(text);
+					string strMessage = StringManager.Instance().Get(84);
+					messageBoxUI.SetMessageBox(strMessage);
 					messageBoxUI.OnOkPressed += new MessageBoxUI.ButtonEvent(this.OnTongbuMessageOK);
 				}
 			}
