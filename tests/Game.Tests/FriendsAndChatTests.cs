@@ -4,7 +4,7 @@ using System.Text;
 using UnityEngine;
 using Xunit;
 
-// J23 friend list, J24 search and add, J25 chat, J26 friend online award (issue 11).
+// J23 friend list, J24 search and add, J25 chat, J26 friend online award.
 public class FriendsAndChatTests
 {
     const string Friends = "FriendUI(Clone)/mFriendGrid";
