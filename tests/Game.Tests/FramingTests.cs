@@ -8,7 +8,7 @@ public class FramingTests
 {
     static byte[] Frame(uint protocol, params byte[] payload)
     {
-        return BitConverter.GetBytes((uint)(8 + payload.Length)).Concat(BitConverter.GetBytes(protocol)).Concat(payload).ToArray();
+        return BitConverter.GetBytes(SocketPackageProcess.s_nPackageHeadLength + (uint)payload.Length).Concat(BitConverter.GetBytes(protocol)).Concat(payload).ToArray();
     }
 
     [Fact]
@@ -26,8 +26,9 @@ public class FramingTests
 
         // the header alone, then a payload shorter than a header
         byte[] small = Frame((uint)PROTOCOL.SC_LOGIN, 7, 8, 9);
-        Assert.Empty(process.ProcessBytesToPackage(small, 0, 8));
-        Assert.Equal(new byte[] { 7, 8, 9 }, process.ProcessBytesToPackage(small, 8, 3).Single().Data);
+        int head = (int)SocketPackageProcess.s_nPackageHeadLength;
+        Assert.Empty(process.ProcessBytesToPackage(small, 0, head));
+        Assert.Equal(new byte[] { 7, 8, 9 }, process.ProcessBytesToPackage(small, head, 3).Single().Data);
     }
 
     [Fact]
