@@ -114,12 +114,12 @@ namespace UnityEngine
 
         public void StopCoroutine(string methodName)
         {
-            Coroutines.Stop(this, methodName);
+            Coroutines.Stop(this, co => co.m_Name == methodName);
         }
 
         public void StopCoroutine(IEnumerator routine)
         {
-            Coroutines.Stop(this, routine);
+            Coroutines.Stop(this, co => co.m_Routine == routine);
         }
     }
 }

@@ -63,18 +63,11 @@ namespace UnityEngine.StandIn
             return co;
         }
 
-        internal static void Stop(MonoBehaviour owner, string name)
+        // Stops the owner's coroutines that match (started under a name, or from an enumerator).
+        internal static void Stop(MonoBehaviour owner, System.Predicate<Coroutine> match)
         {
             foreach (Coroutine co in s_Running)
-                if (co.m_Owner == (object)owner && co.m_Name == name)
-                    co.m_Done = true;
-            s_Running.RemoveAll(co => co.m_Done);
-        }
-
-        internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine co in s_Running)
-                if (co.m_Owner == (object)owner && co.m_Routine == routine)
+                if (co.m_Owner == (object)owner && match(co))
                     co.m_Done = true;
             s_Running.RemoveAll(co => co.m_Done);
         }
