@@ -219,6 +219,26 @@ public class GameRaceTests
         }
     }
 
+    // The arrows at the bottom show the others behind one's role (the robot Arrow0, the rival Arrow1); a rival who
+    // overtakes loses his arrow while the robot behind keeps his.
+    [Fact]
+    public void TheArrowsShowTheOthersBehindAndARivalWhoOvertakesLosesHis()
+    {
+        // One's role at +50% speed leaves the robot and the rival behind.
+        using (GameRun run = new GameRun(Race.Replace("u8:4 u32:7 u8:0 u32:0", "u8:4 u32:7 u8:0 u32:5000")))
+        {
+            MasterGameController master = StartRace(run);
+            Sim(run, 8f);
+            Assert.NotNull(run.Find(Panel + "BottomAnchor/Arrow0"));
+            Assert.NotNull(run.Find(Panel + "BottomAnchor/Arrow1"));
+
+            run.Server.Send("SC_COORD_SYNC u32:2000001 f32:1.6 f32:0 f32:" + (master.transform.position.z + 40f).ToString(System.Globalization.CultureInfo.InvariantCulture) + " i16:0 u32:0");
+            Sim(run, 1f);
+            Assert.Null(run.Find(Panel + "BottomAnchor/Arrow1"));
+            Assert.NotNull(run.Find(Panel + "BottomAnchor/Arrow0"));
+        }
+    }
+
     [Fact]
     public void TouchingCoinsMonstersAndAnItemBoxAddsGoldKillsAndAsksForTheItem()
     {

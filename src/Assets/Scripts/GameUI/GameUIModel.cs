@@ -2086,6 +2086,15 @@ public class GameUIModel : MonoBehaviour
                 playerDistance.fDistance = fMasterCurrentZ - iter.Value.transform.position.z;
                 playerAfterDistance.Add(playerDistance);
             }
+            else
+            {
+                //隐藏已不在师傅后面的玩家的箭头
+                GameObject Arrow = GetArrowObjByIndex(GetArrowObjIndexByAccID(iter.Value.GetAccountID()));
+                if (Arrow != null)
+                {
+                    Arrow.SetActive(false);
+                }
+            }
         }
 
         if (playerAfterDistance.Count == 0)
