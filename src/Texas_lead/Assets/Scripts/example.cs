@@ -9,7 +9,7 @@ public class example : MonoBehaviour {
 	}
 	IEnumerator Down()
 	{
-	    WWW www = new WWW("http://www.gamestudio.example/Package/putty.exe");
+	    WWW www = new WWW("https://www.gamestudio.example/Package/putty.exe");
 		yield return www;
 		if(www.error!=null)
 		{
